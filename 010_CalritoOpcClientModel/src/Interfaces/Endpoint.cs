@@ -1,0 +1,15 @@
+namespace Calrito.Opc.Client.Model.Interfaces
+{
+    /// <summary>
+    /// State of the endpoint as lock, unlock or unaccesible
+    /// </summary>
+    public enum EndPoint
+    {
+        /// <summary>
+        /// Invalid marks an endpoint that cannot be reached.
+        /// </summary>
+        Lock,
+        Unlock,
+        Invalid
+    }
+}

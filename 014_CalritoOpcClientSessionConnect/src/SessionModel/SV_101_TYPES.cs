@@ -1,0 +1,48 @@
+namespace Calrito.Opc.Client.SessionConnect.SessionModel
+{
+	internal enum SV_101_TYPES : uint
+	{
+		SV_TYPE_WORKSTATION = 1u,
+		/// <summary>
+		/// Takes 2 implicitly; the other flags are explicit single bits that combine in a mask.
+		/// </summary>
+		SV_TYPE_SERVER,
+		SV_TYPE_SQLSERVER = 4u,
+		SV_TYPE_DOMAIN_CTRL = 8u,
+		SV_TYPE_DOMAIN_BAKCTRL = 16u,
+		SV_TYPE_TIME_SOURCE = 32u,
+		SV_TYPE_AFP = 64u,
+		SV_TYPE_NOVELL = 128u,
+		SV_TYPE_DOMAIN_MEMBER = 256u,
+		SV_TYPE_PRINTQ_SERVER = 512u,
+		SV_TYPE_DIALIN_SERVER = 1024u,
+		SV_TYPE_XENIX_SERVER = 2048u,
+		/// <summary>
+		/// Shares 2048 with the Xenix flag, so the two cannot be told apart in a mask.
+		/// </summary>
+		SV_TYPE_SERVER_UNIX = 2048u,
+		SV_TYPE_NT = 4096u,
+		SV_TYPE_WFW = 8192u,
+		SV_TYPE_SERVER_MFPN = 16384u,
+		SV_TYPE_SERVER_NT = 32768u,
+		SV_TYPE_POTENTIAL_BROWSER = 65536u,
+		SV_TYPE_BACKUP_BROWSER = 131072u,
+		SV_TYPE_MASTER_BROWSER = 262144u,
+		SV_TYPE_DOMAIN_MASTER = 524288u,
+		SV_TYPE_SERVER_OSF = 1048576u,
+		SV_TYPE_SERVER_VMS = 2097152u,
+		SV_TYPE_WINDOWS = 4194304u,
+		SV_TYPE_DFS = 8388608u,
+		SV_TYPE_CLUSTER_NT = 16777216u,
+		SV_TYPE_TERMINALSERVER = 33554432u,
+		SV_TYPE_CLUSTER_VS_NT = 67108864u,
+		SV_TYPE_DCE = 268435456u,
+		SV_TYPE_ALTERNATE_XPORT = 536870912u,
+		SV_TYPE_LOCAL_LIST_ONLY = 1073741824u,
+		SV_TYPE_DOMAIN_ENUM = 2147483648u,
+		/// <summary>
+		/// Every bit set, so it matches any type mask.
+		/// </summary>
+		SV_TYPE_ALL = 4294967295u
+	}
+}

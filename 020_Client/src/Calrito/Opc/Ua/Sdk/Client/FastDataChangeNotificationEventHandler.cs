@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Calrito.Opc.Ua.Sdk.Client;
+
+namespace Calrito.Opc.Ua.Sdk.Client
+{
+    /// <summary>
+    /// A delegate used to handle notification events.
+    /// </summary>
+    public delegate void FastDataChangeNotificationEventHandler(
+        Subscription subscription,
+        DataChangeNotification notification,
+        IList<string> stringTable
+        );
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Calrito.Opc.Ua.Sdk.Client;
+
+namespace Calrito.Opc.Ua.Sdk.Client
+{
+    /// <summary>
+    /// A delegate used to handle events.
+    /// </summary>
+    public delegate void FastEventNotificationEventHandler(
+        Subscription subscription,
+        EventNotificationList notification,
+        IList<string> stringTable
+        );
+}

@@ -1,0 +1,7 @@
+namespace Calrito.Opc.Ua.Sdk.Client
+{
+    /// <summary>
+    /// A delegate used to handle notification events.
+    /// </summary>
+    public delegate void NotificationEventHandler(Session session, NotificationEventArgs e);
+}
