@@ -35,7 +35,7 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
             if (_maxSize.HasValue && list.Count == _maxSize + 1)
             {
                 lastObject = this[list.Count - 1];
-                this.RemoveAt(list.Count - 1);
+                list.RemoveAt(list.Count - 1);
 
             }
 
