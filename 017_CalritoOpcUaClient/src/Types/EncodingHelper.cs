@@ -67,7 +67,7 @@ namespace Calrito.Opc.Ua.Client.Types
         /// <summary>
         /// Execute a private method of any object
         /// </summary>
-        public static object ExecuteDecoderPrivateMethod(IDecoder decoder, string methodName, Type[] parameterTypes, object[] parameters)
+        public static object ExecuteDecoderPrivateMethod(IDecoder decoder, string methodName, Type[] parameterTypes, params object[] parameters)
         {
             if (decoder == null) return null;
             var type = decoder.GetType();
