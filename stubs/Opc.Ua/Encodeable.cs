@@ -159,6 +159,17 @@ namespace Opc.Ua
             return ReadArray(fieldName, ValueRanks.OneDimension, BuiltInType.Null, systemType, encodeableTypeId);
         }
 
+        /// <summary>Reads the fields of a DataValue (XML and JSON name its status differently).</summary>
+        protected DataValue ReadDataValueFields(string statusFieldName)
+        {
+            DataValue value = new DataValue(ReadVariant("Value"), ReadStatusCode(statusFieldName));
+            value.SourceTimestamp = ReadDateTime("SourceTimestamp");
+            value.SourcePicoseconds = ReadUInt16("SourcePicoseconds");
+            value.ServerTimestamp = ReadDateTime("ServerTimestamp");
+            value.ServerPicoseconds = ReadUInt16("ServerPicoseconds");
+            return value;
+        }
+
         /// <summary>Creates the encodeable of a type, or fails with BadDecodingError.</summary>
         protected static IEncodeable CreateEncodeable(Type systemType, ExpandedNodeId encodeableTypeId)
         {

@@ -157,13 +157,7 @@ namespace Opc.Ua
                     case BuiltInType.LocalizedText: return new LocalizedText(ReadString("Locale"), ReadString("Text"));
                     case BuiltInType.ExtensionObject: return ReadExtensionObjectObject();
                     case BuiltInType.Variant: return ReadVariantObject();
-                    case BuiltInType.DataValue:
-                        DataValue value = new DataValue(ReadVariant("Value"), ReadStatusCode("Status"));
-                        value.SourceTimestamp = ReadDateTime("SourceTimestamp");
-                        value.SourcePicoseconds = ReadUInt16("SourcePicoseconds");
-                        value.ServerTimestamp = ReadDateTime("ServerTimestamp");
-                        value.ServerPicoseconds = ReadUInt16("ServerPicoseconds");
-                        return value;
+                    case BuiltInType.DataValue: return ReadDataValueFields("Status");
                     case BuiltInType.DiagnosticInfo:
                         CheckNestingLevel(m_nestingLevel, m_context);
                         return new DiagnosticInfo

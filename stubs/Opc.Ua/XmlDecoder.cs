@@ -137,13 +137,7 @@ namespace Opc.Ua
                         string locale = ReadString("Locale");
                         return new LocalizedText(locale, ReadString("Text"));
                     case BuiltInType.ExtensionObject: return ReadExtensionObjectBody();
-                    case BuiltInType.DataValue:
-                        DataValue value = new DataValue(ReadVariant("Value"), ReadStatusCode("StatusCode"));
-                        value.SourceTimestamp = ReadDateTime("SourceTimestamp");
-                        value.SourcePicoseconds = ReadUInt16("SourcePicoseconds");
-                        value.ServerTimestamp = ReadDateTime("ServerTimestamp");
-                        value.ServerPicoseconds = ReadUInt16("ServerPicoseconds");
-                        return value;
+                    case BuiltInType.DataValue: return ReadDataValueFields("StatusCode");
                     case BuiltInType.DiagnosticInfo:
                         return new DiagnosticInfo
                         {
