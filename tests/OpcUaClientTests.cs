@@ -167,6 +167,17 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(new ExpandedNodeId(9999u, TestNs), value.TypeId);
         }
 
+        [Fact]
+        public void XmlExtensionObjectWithoutBodyKeepsItsTypeId()
+        {
+            var decoder = Xml("<Value><ua:TypeId><ua:Identifier>ns=1;i=5003</ua:Identifier></ua:TypeId></Value>", Context());
+
+            ExtensionObject value = DecoderHelper.DecodeExtensionObject(decoder, "Value");
+
+            Assert.Null(value.Body);
+            Assert.Equal(new ExpandedNodeId(5003u, TestNs), value.TypeId);
+        }
+
         private static EndpointDescription Endpoint(string policyUri)
         {
             return new EndpointDescription

@@ -14,6 +14,9 @@ namespace Opc.Ua
         public const string UriSchemeOpcTcp = "opc.tcp";
         public const string UriSchemeHttps = "https";
 
+        /// <summary>The default discovery URLs of a host (format with the host name): OPC UA TCP first.</summary>
+        public static readonly string[] DiscoveryUrls = { "opc.tcp://{0}:4840", "https://{0}:4843" };
+
         /// <summary>The trace categories; the first ten bits match those of the client's own mask.</summary>
         public static class TraceMasks
         {
@@ -56,6 +59,28 @@ namespace Opc.Ua
                 return list1.Count == list2.Count && list1.Cast<object>().Zip(list2.Cast<object>(), IsEqual).All(b => b);
             }
             return value1.Equals(value2);
+        }
+    }
+
+    /// <summary>The base of the client's service callers: checks that a response matches its request.</summary>
+    public class ClientBase
+    {
+        /// <summary>Fails with BadUnexpectedError unless the response has one result per request.</summary>
+        public static void ValidateResponse(IList response, IList request)
+        {
+            if (response == null || request == null || response.Count != request.Count)
+            {
+                throw new ServiceResultException(StatusCodes.BadUnexpectedError, "The response does not have one result per request.");
+            }
+        }
+
+        /// <summary>Fails with BadUnexpectedError when diagnostics are returned but not one per request.</summary>
+        public static void ValidateDiagnosticInfos(DiagnosticInfoCollection response, IList request)
+        {
+            if (response != null && response.Count > 0 && (request == null || response.Count != request.Count))
+            {
+                throw new ServiceResultException(StatusCodes.BadUnexpectedError, "The response does not have one diagnostic per request.");
+            }
         }
     }
 

@@ -233,8 +233,8 @@ namespace Calrito.Opc.Ua.Client.Types
             if (!((bool)EncodingHelper.ExecuteDecoderPrivateMethod(decoder, "BeginField", new Type[] { typeof(string), typeof(bool) }, "Body", true)) == true)
             {
                 // With no Body element, the extension object keeps only its type id.
-                EncodingHelper.ExecuteDecoderPrivateMethod(decoder,"EndField", new Type[] { typeof(string) }, fieldName);
                 decoder.PopNamespace();
+                EncodingHelper.ExecuteDecoderPrivateMethod(decoder,"EndField", new Type[] { typeof(string) }, fieldName);
                 return new ExtensionObject(absoluteId);
             }
 
