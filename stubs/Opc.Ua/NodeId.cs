@@ -293,7 +293,7 @@ namespace Opc.Ua
         public override string ToString()
         {
             string text = m_serverIndex > 0 ? Utils.Format("svr={0};", m_serverIndex) : string.Empty;
-            if (m_namespaceUri != null) return text + "nsu=" + Uri.EscapeDataString(m_namespaceUri) + ";" + NodeId.FormatIdentifier(IdType, Identifier);
+            if (m_namespaceUri != null) return text + "nsu=" + m_namespaceUri.Replace("%", "%25").Replace(";", "%3B") + ";" + NodeId.FormatIdentifier(IdType, Identifier);
             return text + m_nodeId;
         }
     }
