@@ -431,7 +431,7 @@ namespace Opc.Ua
     }
 
     /// <summary>A node with its common attributes.</summary>
-    public class Node
+    public class Node : INode, ILocalNode
     {
         public NodeId NodeId { get; set; } = NodeId.Null;
         public NodeClass NodeClass { get; set; }
@@ -440,6 +440,10 @@ namespace Opc.Ua
         public LocalizedText Description { get; set; } = LocalizedText.Null;
         public uint WriteMask { get; set; }
         public uint UserWriteMask { get; set; }
+        public NodeId TypeDefinitionId { get; set; } = NodeId.Null;
+        public ReferenceCollection References { get; } = new ReferenceCollection();
+        ExpandedNodeId INode.NodeId { get { return NodeId; } }
+        ExpandedNodeId INode.TypeDefinitionId { get { return TypeDefinitionId; } }
 
         public override string ToString() { return DisplayName != null ? DisplayName.Text : BrowseName.ToString(); }
     }

@@ -86,6 +86,13 @@ namespace Opc.Ua
         public const uint BadConnectionClosed = 0x80AE0000;
         public const uint BadInvalidState = 0x80AF0000;
         public const uint BadTooManyArguments = 0x80E50000;
+        public const uint BadCertificateUntrusted = 0x801A0000;
+        public const uint BadBrowseNameInvalid = 0x80600000;
+        public const uint BadViewIdUnknown = 0x806B0000;
+        public const uint BadConfigurationError = 0x80890000;
+        public const uint BadAggregateListMismatch = 0x80D40000;
+        public const uint BadAggregateNotSupported = 0x80D50000;
+        public const uint BadNotExecutable = 0x81110000;
 
         private static readonly Dictionary<uint, string> s_names = typeof(StatusCodes)
             .GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.IsLiteral)

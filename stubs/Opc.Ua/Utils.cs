@@ -47,6 +47,20 @@ namespace Opc.Ua
             return index < 0 ? uri : uri.Substring(0, index) + System.Net.Dns.GetHostName() + uri.Substring(index + "localhost".Length);
         }
 
+        /// <summary>A copy of a value: arrays element by element, ICloneable values by Clone; other values are immutable and shared.</summary>
+        public static object Clone(object value)
+        {
+            Array array = value as Array;
+            if (array != null)
+            {
+                Array copy = (Array)array.Clone();
+                if (!array.GetType().GetElementType().IsValueType) for (int ii = 0; ii < array.Length; ii++) copy.SetValue(Clone(array.GetValue(ii)), ii);
+                return copy;
+            }
+            ICloneable cloneable = value as ICloneable;
+            return cloneable != null && !(value is string) ? cloneable.Clone() : value;
+        }
+
         /// <summary>Compares two values deeply: arrays and lists element by element, encodeables by IsEqual, XML by its text.</summary>
         public static bool IsEqual(object value1, object value2)
         {

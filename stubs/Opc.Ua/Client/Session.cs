@@ -1,0 +1,562 @@
+// Stand-in for the OPC UA stack (Opc.Ua.Client): the client session. It reaches a server started in the same
+// process by its endpoint URL (no network; a URL with no server fails with BadNotConnected) and calls its
+// services: browse, read, write, call, translate, history, subscriptions; a timer checks that the server lives.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using ServerMonitoredItem = Opc.Ua.Server.MonitoredItem;
+using ServerSession = Opc.Ua.Server.Session;
+using ServerSubscription = Opc.Ua.Server.Subscription;
+using System.Threading.Tasks;
+using Opc.Ua.Server;
+
+namespace Opc.Ua.Client
+{
+    public class KeepAliveEventArgs : EventArgs
+    {
+        public KeepAliveEventArgs(ServiceResult status, ServerState currentState, DateTime currentTime) { Status = status; CurrentState = currentState; CurrentTime = currentTime; }
+        public ServiceResult Status { get; private set; }
+        public ServerState CurrentState { get; private set; }
+        public DateTime CurrentTime { get; private set; }
+        public bool CancelKeepAlive { get; set; }
+    }
+
+    public class NotificationEventArgs : EventArgs
+    {
+        public NotificationEventArgs(Subscription subscription, NotificationMessage message) { Subscription = subscription; NotificationMessage = message; StringTable = new List<string>(); }
+        public Subscription Subscription { get; private set; }
+        public NotificationMessage NotificationMessage { get; private set; }
+        public IList<string> StringTable { get; private set; }
+    }
+
+    public class PublishErrorEventArgs : EventArgs
+    {
+        public PublishErrorEventArgs(ServiceResult status, uint subscriptionId) { Status = status; SubscriptionId = subscriptionId; }
+        public ServiceResult Status { get; private set; }
+        public uint SubscriptionId { get; private set; }
+    }
+
+    public delegate void KeepAliveEventHandler(Session session, KeepAliveEventArgs e);
+    public delegate void NotificationEventHandler(Session session, NotificationEventArgs e);
+    public delegate void PublishErrorEventHandler(Session session, PublishErrorEventArgs e);
+
+    public class Session : ClientBase, IDisposable
+    {
+        private readonly List<Subscription> m_subscriptions = new List<Subscription>();
+        private StandardServer m_server;
+        private ServerSession m_session;
+        private Timer m_keepAliveTimer;
+        private int m_keepAliveInterval = 5000;
+
+        private Session(ApplicationConfiguration configuration, ConfiguredEndpoint endpoint)
+        {
+            Configuration = configuration ?? new ApplicationConfiguration();
+            ConfiguredEndpoint = endpoint;
+            MessageContext = Configuration.CreateMessageContext();
+            SystemContext = new SystemContext { NamespaceUris = MessageContext.NamespaceUris, EncodeableFactory = MessageContext.Factory };
+            NodeCache = new NodeCache(this);
+            SystemContext.TypeTable = NodeCache;
+            DefaultSubscription = new Subscription();
+            OperationTimeout = endpoint.Configuration.OperationTimeout;
+        }
+
+        /// <summary>Connects to the endpoint's server and opens a session on it.</summary>
+        public static Task<Session> Create(ApplicationConfiguration configuration, ConfiguredEndpoint endpoint, bool updateBeforeConnect, string sessionName, uint sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
+        {
+            try
+            {
+                Session session = new Session(configuration, endpoint) { SessionTimeout = sessionTimeout, PreferredLocales = preferredLocales != null ? preferredLocales.ToArray() : new string[0] };
+                if (updateBeforeConnect) session.UpdateEndpoint();
+                session.Open(sessionName, identity);
+                return Task.FromResult(session);
+            }
+            catch (Exception e)
+            {
+                TaskCompletionSource<Session> failed = new TaskCompletionSource<Session>();
+                failed.SetException(e);
+                return failed.Task;
+            }
+        }
+
+        /// <summary>Reverse connect: opens the session over the connection a server made to the client's URL.</summary>
+        public static Task<Session> Create(ApplicationConfiguration configuration, ITransportWaitingConnection connection, ConfiguredEndpoint endpoint, bool updateBeforeConnect, bool checkDomain, string sessionName, uint sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
+        {
+            return Create(configuration, endpoint, updateBeforeConnect, sessionName, sessionTimeout, identity, preferredLocales);
+        }
+
+        public ApplicationConfiguration Configuration { get; private set; }
+        public ConfiguredEndpoint ConfiguredEndpoint { get; private set; }
+        public EndpointDescription Endpoint { get { return ConfiguredEndpoint.Description; } }
+        public string SessionName { get; private set; }
+        public NodeId SessionId { get { return m_session != null ? m_session.Id : null; } }
+        public UserIdentity Identity { get; private set; }
+        public string[] PreferredLocales { get; private set; }
+        public uint SessionTimeout { get; private set; }
+        public int OperationTimeout { get; set; }
+        public object Handle { get; set; }
+        public bool Connected { get { return m_session != null && !m_session.Closed; } }
+        public ServiceMessageContext MessageContext { get; private set; }
+        public SystemContext SystemContext { get; private set; }
+        public NamespaceTable NamespaceUris { get { return MessageContext.NamespaceUris; } }
+        public IEncodeableFactory Factory { get { return MessageContext.Factory; } }
+        public NodeCache NodeCache { get; private set; }
+        public ITypeTable TypeTree { get { return NodeCache; } }
+        public Subscription DefaultSubscription { get; set; }
+        public IEnumerable<Subscription> Subscriptions { get { lock (m_subscriptions) return m_subscriptions.ToList(); } }
+        public int SubscriptionCount { get { lock (m_subscriptions) return m_subscriptions.Count; } }
+        public DateTime LastKeepAliveTime { get; private set; }
+        public bool KeepAliveStopped { get; private set; }
+
+        /// <summary>How often the session reads the server state; changing it restarts the timer.</summary>
+        public int KeepAliveInterval
+        {
+            get { return m_keepAliveInterval; }
+            set { m_keepAliveInterval = value; if (m_keepAliveTimer != null) m_keepAliveTimer.Change(value, value); }
+        }
+
+        public event KeepAliveEventHandler KeepAlive;
+        public event NotificationEventHandler Notification;
+        public event PublishErrorEventHandler PublishError;
+        public event EventHandler SessionClosing;
+
+        /// <summary>Replaces the endpoint description with the server's own for the same URL and security.</summary>
+        private void UpdateEndpoint()
+        {
+            EndpointDescription current = Endpoint;
+            EndpointDescription match = StandardServer.Connect(current.EndpointUrl).GetEndpoints().FirstOrDefault(e => e.SecurityMode == current.SecurityMode && e.SecurityPolicyUri == current.SecurityPolicyUri);
+            if (match != null) ConfiguredEndpoint = new ConfiguredEndpoint(null, match, ConfiguredEndpoint.Configuration);
+        }
+
+        public void Open(string sessionName, UserIdentity identity)
+        {
+            StandardServer server = StandardServer.Connect(Endpoint.EndpointUrl);
+            if (Endpoint.SecurityMode != MessageSecurityMode.None && Endpoint.ServerCertificate != null)
+            {
+                Configuration.CertificateValidator.Validate(new X509Certificate2(Endpoint.ServerCertificate));
+            }
+            m_session = server.SessionManager.Create(Endpoint.EndpointUrl, Endpoint.SecurityMode == MessageSecurityMode.Invalid ? MessageSecurityMode.None : Endpoint.SecurityMode, Endpoint.SecurityPolicyUri, sessionName, identity);
+            m_server = server;
+            SessionName = sessionName;
+            Identity = m_session.Identity;
+            FetchNamespaceTables();
+            LastKeepAliveTime = DateTime.UtcNow;
+            m_keepAliveTimer = new Timer(OnKeepAlive, null, m_keepAliveInterval, m_keepAliveInterval);
+        }
+
+        /// <summary>Reads the server's namespace array into NamespaceUris.</summary>
+        public void FetchNamespaceTables()
+        {
+            DataValue value = ReadValue(VariableIds.Server_NamespaceArray);
+            string[] uris = value.Value as string[];
+            if (uris != null) NamespaceUris.Update(uris);
+        }
+
+        private void OnKeepAlive(object state)
+        {
+            ServiceResult status = ServiceResult.Good;
+            ServerState serverState = ServerState.Unknown;
+            try
+            {
+                DataValue value = ReadValue(VariableIds.Server_ServerStatus_State);
+                serverState = value.Value is int ? (ServerState)(int)value.Value : ServerState.Unknown;
+                LastKeepAliveTime = DateTime.UtcNow;
+                KeepAliveStopped = false;
+            }
+            catch (ServiceResultException e)
+            {
+                status = e.Result;
+                KeepAliveStopped = true;
+            }
+            KeepAliveEventHandler handler = KeepAlive;
+            if (handler == null) return;
+            KeepAliveEventArgs args = new KeepAliveEventArgs(status, serverState, DateTime.UtcNow);
+            handler(this, args);
+            if (args.CancelKeepAlive && m_keepAliveTimer != null) m_keepAliveTimer.Change(Timeout.Infinite, Timeout.Infinite);
+        }
+
+        /// <summary>The server session, checked before each service call.</summary>
+        private ServerSession Channel()
+        {
+            if (m_session == null || m_server == null) throw new ServiceResultException(StatusCodes.BadSessionIdInvalid, "The session is not open.");
+            if (m_server.CurrentState != ServerState.Running) throw new ServiceResultException(StatusCodes.BadNotConnected, "The connection to the server was lost.");
+            m_session.Touch();
+            return m_session;
+        }
+
+        internal StandardServer ServerInstance { get { Channel(); return m_server; } }
+        internal ServerSession ServerSession { get { return Channel(); } }
+
+        private static ResponseHeader Response() { return new ResponseHeader { Timestamp = DateTime.UtcNow, ServiceResult = StatusCodes.Good }; }
+
+        public StatusCode Close() { return Close(OperationTimeout); }
+
+        public StatusCode Close(int timeout)
+        {
+            if (m_session == null) return StatusCodes.Good;
+            if (SessionClosing != null) SessionClosing(this, EventArgs.Empty);
+            if (m_keepAliveTimer != null) { m_keepAliveTimer.Dispose(); m_keepAliveTimer = null; }
+            foreach (Subscription subscription in Subscriptions) subscription.Stop();
+            if (m_server != null) m_server.SessionManager.Close(m_session);
+            m_session.Closed = true;
+            return StatusCodes.Good;
+        }
+
+        public void Dispose() { Close(); }
+
+        #region Subscriptions
+        public bool AddSubscription(Subscription subscription)
+        {
+            lock (m_subscriptions)
+            {
+                if (m_subscriptions.Contains(subscription)) return false;
+                subscription.Session = this;
+                m_subscriptions.Add(subscription);
+                return true;
+            }
+        }
+
+        public bool RemoveSubscription(Subscription subscription)
+        {
+            if (subscription.Created) subscription.Delete(false);
+            lock (m_subscriptions) return m_subscriptions.Remove(subscription);
+        }
+
+        public bool RemoveSubscriptions(IEnumerable<Subscription> subscriptions)
+        {
+            bool removed = false;
+            foreach (Subscription subscription in subscriptions.ToList()) removed |= RemoveSubscription(subscription);
+            return removed;
+        }
+
+        internal void OnNotification(Subscription subscription, NotificationMessage message)
+        {
+            NotificationEventHandler handler = Notification;
+            if (handler != null) handler(this, new NotificationEventArgs(subscription, message));
+        }
+
+        internal void OnPublishError(ServiceResult status, uint subscriptionId)
+        {
+            PublishErrorEventHandler handler = PublishError;
+            if (handler != null) handler(this, new PublishErrorEventArgs(status, subscriptionId));
+        }
+        #endregion
+
+        #region View services
+        public ResponseHeader Browse(RequestHeader requestHeader, ViewDescription view, uint requestedMaxReferencesPerNode, BrowseDescriptionCollection nodesToBrowse, out BrowseResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            if (view != null && !NodeId.IsNull(view.ViewId) && m_server.FindNode(view.ViewId) == null) throw new ServiceResultException(StatusCodes.BadViewIdUnknown);
+            if (nodesToBrowse == null || nodesToBrowse.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            results = new BrowseResultCollection(nodesToBrowse.Select(d => m_server.Browse(session, d, requestedMaxReferencesPerNode)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        /// <summary>Browses one node; a continuation point comes back when more references wait.</summary>
+        public ResponseHeader Browse(RequestHeader requestHeader, ViewDescription view, NodeId nodeToBrowse, uint maxResultsToReturn, BrowseDirection browseDirection, NodeId referenceTypeId, bool includeSubtypes, uint nodeClassMask, out byte[] continuationPoint, out ReferenceDescriptionCollection references)
+        {
+            BrowseResultCollection results;
+            DiagnosticInfoCollection diagnosticInfos;
+            BrowseDescription description = new BrowseDescription { NodeId = nodeToBrowse, BrowseDirection = browseDirection, ReferenceTypeId = referenceTypeId, IncludeSubtypes = includeSubtypes, NodeClassMask = nodeClassMask, ResultMask = (uint)BrowseResultMask.All };
+            ResponseHeader response = Browse(requestHeader, view, maxResultsToReturn, new BrowseDescriptionCollection { description }, out results, out diagnosticInfos);
+            if (StatusCode.IsBad(results[0].StatusCode)) throw new ServiceResultException(results[0].StatusCode.Code);
+            continuationPoint = results[0].ContinuationPoint;
+            references = results[0].References;
+            return response;
+        }
+
+        public ResponseHeader BrowseNext(RequestHeader requestHeader, bool releaseContinuationPoints, ByteStringCollection continuationPoints, out BrowseResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            lock (m_server.Lock) results = new BrowseResultCollection(continuationPoints.Select(c => session.BrowseNext(c, releaseContinuationPoints, 0)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        public ResponseHeader BrowseNext(RequestHeader requestHeader, bool releaseContinuationPoint, byte[] continuationPoint, out byte[] revisedContinuationPoint, out ReferenceDescriptionCollection references)
+        {
+            BrowseResultCollection results;
+            DiagnosticInfoCollection diagnosticInfos;
+            ResponseHeader response = BrowseNext(requestHeader, releaseContinuationPoint, new ByteStringCollection { continuationPoint }, out results, out diagnosticInfos);
+            if (StatusCode.IsBad(results[0].StatusCode)) throw new ServiceResultException(results[0].StatusCode.Code);
+            revisedContinuationPoint = results[0].ContinuationPoint;
+            references = results[0].References;
+            return response;
+        }
+
+        /// <summary>Every reference of a node that the browse options select, following continuation points.</summary>
+        public ReferenceDescriptionCollection FetchReferences(NodeId nodeId)
+        {
+            byte[] continuationPoint;
+            ReferenceDescriptionCollection references;
+            Browse(null, null, nodeId, 0, BrowseDirection.Both, ReferenceTypeIds.References, true, 0, out continuationPoint, out references);
+            return references;
+        }
+
+        public ResponseHeader TranslateBrowsePathsToNodeIds(RequestHeader requestHeader, BrowsePathCollection browsePaths, out BrowsePathResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            results = new BrowsePathResultCollection(browsePaths.Select(p => m_server.TranslateBrowsePath(session, p)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+        #endregion
+
+        #region Attribute and method services
+        public ResponseHeader Read(RequestHeader requestHeader, double maxAge, TimestampsToReturn timestampsToReturn, ReadValueIdCollection nodesToRead, out DataValueCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            if (nodesToRead == null || nodesToRead.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            if (timestampsToReturn > TimestampsToReturn.Neither || timestampsToReturn < TimestampsToReturn.Source) throw new ServiceResultException(StatusCodes.BadTimestampsToReturnInvalid);
+            results = new DataValueCollection(nodesToRead.Select(n => m_server.Read(session, n, timestampsToReturn)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        public DataValue ReadValue(NodeId nodeId)
+        {
+            DataValueCollection results;
+            DiagnosticInfoCollection diagnosticInfos;
+            Read(null, 0, TimestampsToReturn.Both, new ReadValueIdCollection { new ReadValueId { NodeId = nodeId, AttributeId = Attributes.Value } }, out results, out diagnosticInfos);
+            if (StatusCode.IsBad(results[0].StatusCode)) throw new ServiceResultException(results[0].StatusCode.Code);
+            return results[0];
+        }
+
+        public object ReadValue(NodeId nodeId, Type expectedType)
+        {
+            object value = ReadValue(nodeId).Value;
+            ExtensionObject extension = value as ExtensionObject;
+            if (extension != null && expectedType.IsInstanceOfType(extension.Body)) return extension.Body;
+            if (value != null && !expectedType.IsInstanceOfType(value)) throw ServiceResultException.Create(StatusCodes.BadTypeMismatch, "Server returned value unexpected type: {0} != {1}", value.GetType().Name, expectedType.Name);
+            return value;
+        }
+
+        /// <summary>Reads the attributes of a node and returns the Node subclass of its node class.</summary>
+        public Node ReadNode(NodeId nodeId)
+        {
+            uint[] attributes = { Attributes.NodeId, Attributes.NodeClass, Attributes.BrowseName, Attributes.DisplayName, Attributes.Description, Attributes.WriteMask, Attributes.UserWriteMask,
+                Attributes.IsAbstract, Attributes.Symmetric, Attributes.InverseName, Attributes.ContainsNoLoops, Attributes.EventNotifier, Attributes.Value, Attributes.DataType, Attributes.ValueRank,
+                Attributes.ArrayDimensions, Attributes.AccessLevel, Attributes.UserAccessLevel, Attributes.MinimumSamplingInterval, Attributes.Historizing, Attributes.Executable, Attributes.UserExecutable, Attributes.DataTypeDefinition };
+            DataValueCollection values;
+            DiagnosticInfoCollection diagnosticInfos;
+            Read(null, 0, TimestampsToReturn.Neither, new ReadValueIdCollection(attributes.Select(a => new ReadValueId { NodeId = nodeId, AttributeId = a })), out values, out diagnosticInfos);
+            if (StatusCode.IsBad(values[0].StatusCode)) throw new ServiceResultException(values[0].StatusCode.Code);
+            Dictionary<uint, DataValue> read = attributes.Select((a, i) => new { a, v = values[i] }).ToDictionary(x => x.a, x => x.v);
+            Func<uint, object> get = a => StatusCode.IsBad(read[a].StatusCode) ? null : read[a].Value;
+            Node node;
+            switch ((NodeClass)(int)get(Attributes.NodeClass))
+            {
+                case NodeClass.Object: node = new ObjectNode { EventNotifier = (byte)(get(Attributes.EventNotifier) ?? (byte)0) }; break;
+                case NodeClass.Method: node = new MethodNode { Executable = get(Attributes.Executable) as bool? == true, UserExecutable = get(Attributes.UserExecutable) as bool? == true }; break;
+                case NodeClass.ObjectType: node = new ObjectTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true }; break;
+                case NodeClass.DataType: node = new DataTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, DataTypeDefinition = get(Attributes.DataTypeDefinition) as ExtensionObject }; break;
+                case NodeClass.ReferenceType: node = new ReferenceTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, Symmetric = get(Attributes.Symmetric) as bool? == true, InverseName = get(Attributes.InverseName) as LocalizedText }; break;
+                case NodeClass.View: node = new ViewNode { ContainsNoLoops = get(Attributes.ContainsNoLoops) as bool? == true, EventNotifier = (byte)(get(Attributes.EventNotifier) ?? (byte)0) }; break;
+                case NodeClass.VariableType:
+                    node = new VariableTypeNode { Value = new Variant(get(Attributes.Value)), DataType = get(Attributes.DataType) as NodeId, ValueRank = (int)(get(Attributes.ValueRank) ?? ValueRanks.Any),
+                        ArrayDimensions = new UInt32Collection((uint[])get(Attributes.ArrayDimensions) ?? new uint[0]), IsAbstract = get(Attributes.IsAbstract) as bool? == true };
+                    break;
+                default:
+                    node = new VariableNode { Value = new Variant(get(Attributes.Value)), DataType = get(Attributes.DataType) as NodeId, ValueRank = (int)(get(Attributes.ValueRank) ?? ValueRanks.Any),
+                        ArrayDimensions = new UInt32Collection((uint[])get(Attributes.ArrayDimensions) ?? new uint[0]), AccessLevel = (byte)(get(Attributes.AccessLevel) ?? (byte)0),
+                        UserAccessLevel = (byte)(get(Attributes.UserAccessLevel) ?? (byte)0), MinimumSamplingInterval = (double)(get(Attributes.MinimumSamplingInterval) ?? 0d), Historizing = get(Attributes.Historizing) as bool? == true };
+                    break;
+            }
+            node.NodeId = (NodeId)get(Attributes.NodeId);
+            node.BrowseName = (QualifiedName)get(Attributes.BrowseName);
+            node.DisplayName = (LocalizedText)get(Attributes.DisplayName);
+            node.Description = get(Attributes.Description) as LocalizedText ?? LocalizedText.Null;
+            node.WriteMask = (uint)(get(Attributes.WriteMask) ?? 0u);
+            node.UserWriteMask = (uint)(get(Attributes.UserWriteMask) ?? 0u);
+            return node;
+        }
+
+        public ResponseHeader Write(RequestHeader requestHeader, WriteValueCollection nodesToWrite, out StatusCodeCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            if (nodesToWrite == null || nodesToWrite.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            results = new StatusCodeCollection(nodesToWrite.Select(w => m_server.Write(session, w)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        public ResponseHeader Call(RequestHeader requestHeader, CallMethodRequestCollection methodsToCall, out CallMethodResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            if (methodsToCall == null || methodsToCall.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            results = new CallMethodResultCollection(methodsToCall.Select(m => m_server.Call(session, m)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        /// <summary>Calls a method and returns its output values; a bad result throws.</summary>
+        public IList<object> Call(NodeId objectId, NodeId methodId, params object[] args)
+        {
+            CallMethodResultCollection results;
+            DiagnosticInfoCollection diagnosticInfos;
+            CallMethodRequest request = new CallMethodRequest { ObjectId = objectId, MethodId = methodId, InputArguments = new VariantCollection((args ?? new object[0]).Select(a => new Variant(a))) };
+            Call(null, new CallMethodRequestCollection { request }, out results, out diagnosticInfos);
+            if (StatusCode.IsBad(results[0].StatusCode)) throw new ServiceResultException(results[0].StatusCode.Code);
+            return results[0].OutputArguments.Select(v => v.Value).ToList();
+        }
+        #endregion
+
+        #region History services
+        public ResponseHeader HistoryRead(RequestHeader requestHeader, ExtensionObject historyReadDetails, TimestampsToReturn timestampsToReturn, bool releaseContinuationPoints, HistoryReadValueIdCollection nodesToRead, out HistoryReadResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            HistoryReadDetails details = historyReadDetails != null ? historyReadDetails.Body as HistoryReadDetails : null;
+            if (details == null) throw new ServiceResultException(StatusCodes.BadHistoryOperationInvalid);
+            if (nodesToRead == null || nodesToRead.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            ReadProcessedDetails processed = details as ReadProcessedDetails;
+            if (processed != null && processed.AggregateType.Count != nodesToRead.Count) throw new ServiceResultException(StatusCodes.BadAggregateListMismatch);
+            results = new HistoryReadResultCollection(nodesToRead.Select((n, i) => m_server.HistoryRead(session, details, timestampsToReturn, releaseContinuationPoints, n, i)));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+
+        public ResponseHeader HistoryUpdate(RequestHeader requestHeader, ExtensionObjectCollection historyUpdateDetails, out HistoryUpdateResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
+        {
+            ServerSession session = Channel();
+            if (historyUpdateDetails == null || historyUpdateDetails.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
+            results = new HistoryUpdateResultCollection(historyUpdateDetails.Select(d => d != null && d.Body is HistoryUpdateDetails
+                ? m_server.HistoryUpdate(session, (HistoryUpdateDetails)d.Body) : new HistoryUpdateResult { StatusCode = StatusCodes.BadHistoryOperationInvalid }));
+            diagnosticInfos = new DiagnosticInfoCollection();
+            return Response();
+        }
+        #endregion
+    }
+
+    /// <summary>A connection a server opened to the client for reverse connect: its server's URI and endpoint URL.</summary>
+    public interface ITransportWaitingConnection
+    {
+        string ServerUri { get; }
+        Uri EndpointUrl { get; }
+    }
+
+    /// <summary>Browses one node at a time with fixed options; MoreReferences lets the caller stop continued browses.</summary>
+    public class Browser
+    {
+        public Browser(Session session)
+        {
+            Session = session;
+            BrowseDirection = BrowseDirection.Forward;
+            ReferenceTypeId = ReferenceTypeIds.HierarchicalReferences;
+            IncludeSubtypes = true;
+            ResultMask = (uint)BrowseResultMask.All;
+        }
+
+        public Session Session { get; set; }
+        public ViewDescription View { get; set; }
+        public uint MaxReferencesReturned { get; set; }
+        public BrowseDirection BrowseDirection { get; set; }
+        public NodeId ReferenceTypeId { get; set; }
+        public bool IncludeSubtypes { get; set; }
+        public uint NodeClassMask { get; set; }
+        public uint ResultMask { get; set; }
+        public bool ContinueUntilDone { get; set; }
+
+        public event BrowserEventHandler MoreReferences;
+
+        public ReferenceDescriptionCollection Browse(NodeId nodeId)
+        {
+            if (Session == null) throw new ServiceResultException(StatusCodes.BadServerNotConnected, "Cannot browse if not connected to a server.");
+            BrowseResultCollection results;
+            DiagnosticInfoCollection diagnosticInfos;
+            BrowseDescription description = new BrowseDescription { NodeId = nodeId, BrowseDirection = BrowseDirection, ReferenceTypeId = ReferenceTypeId, IncludeSubtypes = IncludeSubtypes, NodeClassMask = NodeClassMask, ResultMask = ResultMask };
+            Session.Browse(null, View, MaxReferencesReturned, new BrowseDescriptionCollection { description }, out results, out diagnosticInfos);
+            if (StatusCode.IsBad(results[0].StatusCode)) throw new ServiceResultException(results[0].StatusCode.Code);
+            ReferenceDescriptionCollection references = new ReferenceDescriptionCollection(results[0].References);
+            byte[] continuationPoint = results[0].ContinuationPoint;
+            while (continuationPoint != null)
+            {
+                bool stop = false;
+                if (!ContinueUntilDone && MoreReferences != null)
+                {
+                    BrowserEventArgs args = new BrowserEventArgs(references);
+                    MoreReferences(this, args);
+                    stop = args.Cancel;
+                    ContinueUntilDone |= args.ContinueUntilDone;
+                }
+                else if (!ContinueUntilDone) stop = true;
+                ReferenceDescriptionCollection more;
+                Session.BrowseNext(null, stop, continuationPoint, out continuationPoint, out more);
+                if (stop) break;
+                references.AddRange(more);
+            }
+            return references;
+        }
+    }
+
+    public class BrowserEventArgs : EventArgs
+    {
+        internal BrowserEventArgs(ReferenceDescriptionCollection references) { References = references; }
+        public bool Cancel { get; set; }
+        public bool ContinueUntilDone { get; set; }
+        public ReferenceDescriptionCollection References { get; private set; }
+    }
+
+    public delegate void BrowserEventHandler(Browser sender, BrowserEventArgs e);
+
+    /// <summary>Asks a server at a discovery URL for its endpoints and for the servers it knows.</summary>
+    public class DiscoveryClient : IDisposable
+    {
+        private readonly StandardServer m_server;
+
+        private DiscoveryClient(Uri discoveryUrl)
+        {
+            Endpoint = new EndpointDescription { EndpointUrl = discoveryUrl.ToString() };
+            m_server = StandardServer.Connect(discoveryUrl.ToString());
+        }
+
+        public static DiscoveryClient Create(Uri discoveryUrl) { return new DiscoveryClient(discoveryUrl); }
+        public static DiscoveryClient Create(Uri discoveryUrl, EndpointConfiguration configuration) { return new DiscoveryClient(discoveryUrl); }
+
+        public EndpointDescription Endpoint { get; private set; }
+
+        private StandardServer Server
+        {
+            get
+            {
+                if (m_server.CurrentState != ServerState.Running) throw new ServiceResultException(StatusCodes.BadNotConnected, "The connection to the server was lost.");
+                return m_server;
+            }
+        }
+
+        public EndpointDescriptionCollection GetEndpoints(StringCollection profileUris)
+        {
+            return new EndpointDescriptionCollection(Server.GetEndpoints().Where(e => profileUris == null || profileUris.Count == 0 || profileUris.Contains(e.TransportProfileUri)));
+        }
+
+        public ApplicationDescriptionCollection FindServers(StringCollection serverUris) { return Server.FindServers(serverUris); }
+
+        public ServerOnNetworkCollection FindServersOnNetwork(uint startingRecordId, uint maxRecordsToReturn, StringCollection serverCapabilityFilter, out DateTime lastCounterResetTime)
+        {
+            lastCounterResetTime = Server.StartTime;
+            return Server.FindServersOnNetwork(startingRecordId, maxRecordsToReturn, serverCapabilityFilter);
+        }
+
+        public void Close() { }
+
+        public void Dispose() { }
+    }
+
+    public static class CoreClientUtils
+    {
+        /// <summary>The endpoint of the server at the URL: the most secure one when security is wanted, else one without security.</summary>
+        public static EndpointDescription SelectEndpoint(string discoveryUrl, bool useSecurity, int operationTimeout = -1)
+        {
+            using (DiscoveryClient client = DiscoveryClient.Create(new Uri(discoveryUrl)))
+            {
+                EndpointDescriptionCollection endpoints = client.GetEndpoints(null);
+                EndpointDescription selected = useSecurity ? endpoints.OrderByDescending(e => e.SecurityLevel).ThenByDescending(e => e.SecurityMode).FirstOrDefault()
+                    : endpoints.FirstOrDefault(e => e.SecurityMode == MessageSecurityMode.None);
+                if (selected == null) throw ServiceResultException.Create(StatusCodes.BadSecurityPolicyRejected, "The server at {0} has no suitable endpoint.", discoveryUrl);
+                return selected;
+            }
+        }
+    }
+}

@@ -1,0 +1,422 @@
+// Stand-in for the OPC UA stack (Opc.Ua.Client): subscriptions and monitored items. A created subscription
+// publishes on a timer thread at its publishing interval; data changes and events reach each item's
+// Notification event and the subscription's fast callbacks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ServerMonitoredItem = Opc.Ua.Server.MonitoredItem;
+using ServerSession = Opc.Ua.Server.Session;
+using ServerSubscription = Opc.Ua.Server.Subscription;
+
+namespace Opc.Ua.Client
+{
+    [Flags]
+    public enum SubscriptionChangeMask { None = 0, Created = 1, Deleted = 2, Modified = 4, ItemsAdded = 8, ItemsRemoved = 16, ItemsCreated = 32, ItemsDeleted = 64, ItemsModified = 128 }
+
+    public class SubscriptionStateChangedEventArgs : EventArgs
+    {
+        public SubscriptionStateChangedEventArgs(SubscriptionChangeMask status) { Status = status; }
+        public SubscriptionChangeMask Status { get; private set; }
+    }
+
+    public class MonitoredItemNotificationEventArgs : EventArgs
+    {
+        public MonitoredItemNotificationEventArgs(object notificationValue) { NotificationValue = notificationValue; }
+        /// <summary>A MonitoredItemNotification or an EventFieldList.</summary>
+        public object NotificationValue { get; private set; }
+    }
+
+    public delegate void SubscriptionStateChangedEventHandler(Subscription subscription, SubscriptionStateChangedEventArgs e);
+    public delegate void FastDataChangeNotificationEventHandler(Subscription subscription, DataChangeNotification notification, IList<string> stringTable);
+    public delegate void FastEventNotificationEventHandler(Subscription subscription, EventNotificationList notification, IList<string> stringTable);
+    public delegate void MonitoredItemNotificationEventHandler(MonitoredItem monitoredItem, MonitoredItemNotificationEventArgs e);
+
+    public class Subscription
+    {
+        private readonly List<MonitoredItem> m_items = new List<MonitoredItem>();
+        private readonly object m_publishLock = new object();
+        private ServerSubscription m_subscription;
+        private Timer m_timer;
+
+        public Subscription()
+        {
+            DisplayName = "Subscription";
+            PublishingInterval = 1000;
+            KeepAliveCount = 10;
+            LifetimeCount = 1000;
+            PublishingEnabled = true;
+            TimestampsToReturn = TimestampsToReturn.Both;
+        }
+
+        /// <summary>A subscription with the settings of the template.</summary>
+        public Subscription(Subscription template) : this()
+        {
+            if (template == null) return;
+            DisplayName = template.DisplayName; PublishingInterval = template.PublishingInterval; KeepAliveCount = template.KeepAliveCount;
+            LifetimeCount = template.LifetimeCount; MaxNotificationsPerPublish = template.MaxNotificationsPerPublish; Priority = template.Priority;
+            PublishingEnabled = template.PublishingEnabled; TimestampsToReturn = template.TimestampsToReturn; Handle = template.Handle;
+        }
+
+        public string DisplayName { get; set; }
+        public int PublishingInterval { get; set; }
+        public uint KeepAliveCount { get; set; }
+        public uint LifetimeCount { get; set; }
+        public uint MaxNotificationsPerPublish { get; set; }
+        public byte Priority { get; set; }
+        public bool PublishingEnabled { get; set; }
+        public TimestampsToReturn TimestampsToReturn { get; set; }
+        public object Handle { get; set; }
+        public Session Session { get; internal set; }
+        public uint Id { get { return m_subscription != null ? m_subscription.Id : 0; } }
+        public bool Created { get { return m_subscription != null; } }
+        public double CurrentPublishingInterval { get; private set; }
+        public uint CurrentKeepAliveCount { get; private set; }
+        public uint CurrentLifetimeCount { get; private set; }
+        public bool CurrentPublishingEnabled { get; private set; }
+        public DateTime LastNotificationTime { get; private set; }
+        public IEnumerable<MonitoredItem> MonitoredItems { get { lock (m_items) return m_items.ToList(); } }
+        public uint MonitoredItemCount { get { lock (m_items) return (uint)m_items.Count; } }
+
+        public event SubscriptionStateChangedEventHandler StateChanged;
+        public event EventHandler PublishStatusChanged;
+        public FastDataChangeNotificationEventHandler FastDataChangeCallback;
+        public FastEventNotificationEventHandler FastEventCallback;
+
+        public void AddItem(MonitoredItem item)
+        {
+            lock (m_items) { if (m_items.Contains(item)) return; m_items.Add(item); item.Subscription = this; }
+            Changed(SubscriptionChangeMask.ItemsAdded);
+        }
+
+        public void AddItems(IEnumerable<MonitoredItem> items) { foreach (MonitoredItem item in items) AddItem(item); }
+
+        public void RemoveItem(MonitoredItem item) { RemoveItems(new[] { item }); }
+
+        /// <summary>Removes items from the subscription; created ones are deleted on the server by the next ApplyChanges.</summary>
+        public void RemoveItems(IEnumerable<MonitoredItem> items)
+        {
+            lock (m_items) foreach (MonitoredItem item in items.ToList()) { m_items.Remove(item); if (item.Created) m_deleted.Add(item); }
+            Changed(SubscriptionChangeMask.ItemsRemoved);
+        }
+
+        private readonly List<MonitoredItem> m_deleted = new List<MonitoredItem>();
+
+        public MonitoredItem FindItemByClientHandle(uint clientHandle) { lock (m_items) return m_items.FirstOrDefault(i => i.ClientHandle == clientHandle); }
+
+        private ServerSubscription ServerItem
+        {
+            get
+            {
+                if (Session == null) throw new ServiceResultException(StatusCodes.BadSessionIdInvalid, "The subscription has not been added to a session.");
+                Session.ServerSession.Touch();
+                if (m_subscription == null) throw new ServiceResultException(StatusCodes.BadSubscriptionIdInvalid, "The subscription has not been created.");
+                return m_subscription;
+            }
+        }
+
+        /// <summary>Creates the subscription on the server, with its items, and starts publishing.</summary>
+        public void Create()
+        {
+            if (Created) throw new ServiceResultException(StatusCodes.BadInvalidState, "Subscription has already been created.");
+            if (Session == null) throw new ServiceResultException(StatusCodes.BadSessionIdInvalid, "The subscription has not been added to a session.");
+            ServerSession session = Session.ServerSession;
+            m_subscription = Session.ServerInstance.SubscriptionManager.Create(session, PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, PublishingEnabled, Priority);
+            Revised();
+            CreateItems();
+            m_timer = new Timer(OnPublish, null, (int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
+            Changed(SubscriptionChangeMask.Created);
+        }
+
+        private void Revised()
+        {
+            CurrentPublishingInterval = m_subscription.PublishingInterval;
+            CurrentKeepAliveCount = m_subscription.MaxKeepAliveCount;
+            CurrentLifetimeCount = m_subscription.LifetimeCount;
+            CurrentPublishingEnabled = m_subscription.PublishingEnabled;
+        }
+
+        /// <summary>Sends the changed settings to the server.</summary>
+        public void Modify()
+        {
+            ServerSubscription subscription = ServerItem;
+            lock (Session.ServerInstance.Lock) subscription.Modify(PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, Priority);
+            Revised();
+            if (m_timer != null) m_timer.Change((int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
+            Changed(SubscriptionChangeMask.Modified);
+        }
+
+        public void SetPublishingMode(bool enabled)
+        {
+            ServerItem.PublishingEnabled = enabled;
+            PublishingEnabled = CurrentPublishingEnabled = enabled;
+            Changed(SubscriptionChangeMask.Modified);
+        }
+
+        /// <summary>Deletes the subscription on the server; silent swallows the errors.</summary>
+        public void Delete(bool silent)
+        {
+            try
+            {
+                ServerSubscription subscription = ServerItem;
+                Stop();
+                Session.ServerInstance.SubscriptionManager.Delete(subscription);
+            }
+            catch (ServiceResultException) { if (!silent) throw; }
+            finally { Stop(); m_subscription = null; lock (m_items) foreach (MonitoredItem item in m_items) item.SetStatus(null, null); }
+            Changed(SubscriptionChangeMask.Deleted);
+        }
+
+        internal void Stop()
+        {
+            lock (m_publishLock) { if (m_timer != null) m_timer.Dispose(); m_timer = null; }
+        }
+
+        /// <summary>Deletes removed items, creates new ones and modifies changed ones.</summary>
+        public void ApplyChanges()
+        {
+            DeleteItems();
+            CreateItems();
+            ModifyItems();
+        }
+
+        public IList<MonitoredItem> CreateItems()
+        {
+            ServerSubscription subscription = ServerItem;
+            List<MonitoredItem> created = new List<MonitoredItem>();
+            foreach (MonitoredItem item in MonitoredItems.Where(i => !i.Created))
+            {
+                try
+                {
+                    ReadValueId itemToMonitor = new ReadValueId { NodeId = item.ResolvedNodeId, AttributeId = item.AttributeId, IndexRange = item.IndexRange, DataEncoding = item.Encoding };
+                    item.SetStatus(subscription.CreateItem(itemToMonitor, item.MonitoringMode, item.ClientHandle, item.SamplingInterval, item.Filter, item.QueueSize, item.DiscardOldest, TimestampsToReturn), null);
+                    created.Add(item);
+                }
+                catch (ServiceResultException e) { item.SetStatus(null, e.Result); }
+            }
+            Changed(SubscriptionChangeMask.ItemsCreated);
+            return created;
+        }
+
+        public IList<MonitoredItem> ModifyItems()
+        {
+            ServerSubscription subscription = ServerItem;
+            List<MonitoredItem> modified = new List<MonitoredItem>();
+            foreach (MonitoredItem item in MonitoredItems.Where(i => i.Created && i.AttributesModified))
+            {
+                try
+                {
+                    ServerMonitoredItem serverItem = subscription.Find(item.Status.Id);
+                    lock (Session.ServerInstance.Lock) serverItem.Modify(item.MonitoringMode, item.ClientHandle, item.SamplingInterval, item.Filter, item.QueueSize, item.DiscardOldest);
+                    item.SetStatus(serverItem, null);
+                    modified.Add(item);
+                }
+                catch (ServiceResultException e) { item.Status.Error = e.Result; }
+            }
+            Changed(SubscriptionChangeMask.ItemsModified);
+            return modified;
+        }
+
+        public IList<MonitoredItem> DeleteItems()
+        {
+            ServerSubscription subscription = ServerItem;
+            List<MonitoredItem> deleted;
+            lock (m_items) { deleted = m_deleted.ToList(); m_deleted.Clear(); }
+            foreach (MonitoredItem item in deleted)
+            {
+                try { subscription.DeleteItem(item.Status.Id); } catch (ServiceResultException) { }
+                item.SetStatus(null, null);
+            }
+            Changed(SubscriptionChangeMask.ItemsDeleted);
+            return deleted;
+        }
+
+        /// <summary>Sets the monitoring mode of created items; the result of each item, in order.</summary>
+        public List<ServiceResult> SetMonitoringMode(MonitoringMode monitoringMode, IList<MonitoredItem> monitoredItems)
+        {
+            ServerSubscription subscription = ServerItem;
+            List<ServiceResult> results = new List<ServiceResult>();
+            foreach (MonitoredItem item in monitoredItems)
+            {
+                try
+                {
+                    ServerMonitoredItem serverItem = subscription.Find(item.Status.Id);
+                    serverItem.MonitoringMode = monitoringMode;
+                    item.MonitoringMode = monitoringMode;
+                    item.SetStatus(serverItem, null);
+                    results.Add(ServiceResult.Good);
+                }
+                catch (ServiceResultException e) { results.Add(e.Result); }
+            }
+            return results;
+        }
+
+        private void Changed(SubscriptionChangeMask change)
+        {
+            SubscriptionStateChangedEventHandler handler = StateChanged;
+            if (handler != null) handler(this, new SubscriptionStateChangedEventArgs(change));
+        }
+
+        /// <summary>The timer's publish: fetches messages while the server has more and hands them out.</summary>
+        private void OnPublish(object state)
+        {
+            if (!Monitor.TryEnter(m_publishLock)) return;
+            try
+            {
+                if (m_timer == null) return;
+                bool more = true;
+                while (more && m_subscription != null)
+                {
+                    NotificationMessage message;
+                    try
+                    {
+                        Session.ServerSession.Touch();
+                        message = m_subscription.Publish(out more);
+                    }
+                    catch (ServiceResultException e)
+                    {
+                        Session.OnPublishError(e.Result, Id);
+                        return;
+                    }
+                    if (message == null) return;
+                    LastNotificationTime = DateTime.UtcNow;
+                    Deliver(message);
+                }
+            }
+            finally { Monitor.Exit(m_publishLock); }
+        }
+
+        private void Deliver(NotificationMessage message)
+        {
+            if (message.IsEmpty)
+            {
+                EventHandler keepAlive = PublishStatusChanged;
+                if (keepAlive != null) keepAlive(this, EventArgs.Empty);
+            }
+            foreach (ExtensionObject data in message.NotificationData)
+            {
+                DataChangeNotification changes = data.Body as DataChangeNotification;
+                EventNotificationList events = data.Body as EventNotificationList;
+                if (changes != null && FastDataChangeCallback != null) FastDataChangeCallback(this, changes, new List<string>());
+                if (events != null && FastEventCallback != null) FastEventCallback(this, events, new List<string>());
+            }
+            foreach (MonitoredItemNotification change in message.GetDataChanges()) Item(change.ClientHandle, change, message);
+            foreach (EventFieldList fields in message.GetEvents()) Item(fields.ClientHandle, fields, message);
+            if (!message.IsEmpty) Session.OnNotification(this, message);
+        }
+
+        private void Item(uint clientHandle, object notification, NotificationMessage message)
+        {
+            MonitoredItem item = FindItemByClientHandle(clientHandle);
+            if (item != null) item.OnNotification(notification, message);
+        }
+    }
+
+    public class MonitoredItemStatus
+    {
+        public uint Id { get; internal set; }
+        public bool Created { get; internal set; }
+        public ServiceResult Error { get; internal set; }
+        public MonitoringMode MonitoringMode { get; internal set; }
+        public double SamplingInterval { get; internal set; }
+        public uint QueueSize { get; internal set; }
+        public bool DiscardOldest { get; internal set; }
+        public MonitoringFilter Filter { get; internal set; }
+    }
+
+    /// <summary>A monitored item: an attribute of a node for data changes, or the EventNotifier of an object for events.</summary>
+    public class MonitoredItem
+    {
+        private static long s_lastClientHandle;
+        private readonly Queue<object> m_cache = new Queue<object>();
+        private NodeId m_startNodeId = NodeId.Null;
+        private uint m_attributeId = Attributes.Value;
+        private MonitoringMode m_monitoringMode = MonitoringMode.Reporting;
+        private int m_samplingInterval = -1;
+        private MonitoringFilter m_filter;
+        private uint m_queueSize;
+        private bool m_discardOldest = true;
+
+        public MonitoredItem() : this((uint)Interlocked.Increment(ref s_lastClientHandle)) { }
+
+        public MonitoredItem(uint clientHandle)
+        {
+            ClientHandle = clientHandle;
+            Status = new MonitoredItemStatus();
+            DisplayName = "MonitoredItem";
+            CacheQueueSize = 1;
+        }
+
+        /// <summary>An item with the settings of the template and a new client handle.</summary>
+        public MonitoredItem(MonitoredItem template) : this()
+        {
+            if (template == null) return;
+            DisplayName = template.DisplayName; StartNodeId = template.StartNodeId; AttributeId = template.AttributeId; IndexRange = template.IndexRange;
+            MonitoringMode = template.MonitoringMode; SamplingInterval = template.SamplingInterval; Filter = template.Filter; QueueSize = template.QueueSize;
+            DiscardOldest = template.DiscardOldest; Handle = template.Handle; CacheQueueSize = template.CacheQueueSize;
+        }
+
+        public uint ClientHandle { get; private set; }
+        public string DisplayName { get; set; }
+        public object Handle { get; set; }
+        public Subscription Subscription { get; internal set; }
+        public NodeId StartNodeId { get { return m_startNodeId; } set { m_startNodeId = value; AttributesModified = true; } }
+        public NodeId ResolvedNodeId { get { return m_startNodeId; } }
+        public NodeClass NodeClass { get; set; }
+        public uint AttributeId { get { return m_attributeId; } set { m_attributeId = value; AttributesModified = true; } }
+        public string IndexRange { get; set; }
+        public QualifiedName Encoding { get; set; }
+        public MonitoringMode MonitoringMode { get { return m_monitoringMode; } set { m_monitoringMode = value; AttributesModified = true; } }
+        public int SamplingInterval { get { return m_samplingInterval; } set { m_samplingInterval = value; AttributesModified = true; } }
+        public MonitoringFilter Filter { get { return m_filter; } set { m_filter = value; AttributesModified = true; } }
+        public uint QueueSize { get { return m_queueSize; } set { m_queueSize = value; AttributesModified = true; } }
+        public bool DiscardOldest { get { return m_discardOldest; } set { m_discardOldest = value; AttributesModified = true; } }
+        public bool AttributesModified { get; private set; }
+        public int CacheQueueSize { get; set; }
+        public MonitoredItemStatus Status { get; private set; }
+        public bool Created { get { return Status.Created; } }
+        /// <summary>The last notification: a MonitoredItemNotification or an EventFieldList.</summary>
+        public object LastValue { get; private set; }
+        public NotificationMessage LastMessage { get; private set; }
+
+        public event MonitoredItemNotificationEventHandler Notification;
+
+        internal void SetStatus(ServerMonitoredItem serverItem, ServiceResult error)
+        {
+            Status.Created = serverItem != null;
+            Status.Id = serverItem != null ? serverItem.Id : 0;
+            Status.Error = error;
+            if (serverItem == null) return;
+            Status.MonitoringMode = serverItem.MonitoringMode;
+            Status.SamplingInterval = serverItem.SamplingInterval;
+            Status.QueueSize = serverItem.QueueSize;
+            Status.DiscardOldest = serverItem.DiscardOldest;
+            Status.Filter = serverItem.Filter;
+            AttributesModified = false;
+        }
+
+        internal void OnNotification(object notification, NotificationMessage message)
+        {
+            lock (m_cache)
+            {
+                LastValue = notification;
+                LastMessage = message;
+                m_cache.Enqueue(notification);
+                while (m_cache.Count > Math.Max(CacheQueueSize, 1)) m_cache.Dequeue();
+            }
+            MonitoredItemNotificationEventHandler handler = Notification;
+            if (handler != null) handler(this, new MonitoredItemNotificationEventArgs(notification));
+        }
+
+        /// <summary>The data values received since the last call, oldest first.</summary>
+        public IList<DataValue> DequeueValues()
+        {
+            lock (m_cache) { List<DataValue> values = m_cache.OfType<MonitoredItemNotification>().Select(n => n.Value).ToList(); m_cache.Clear(); return values; }
+        }
+
+        public IList<EventFieldList> DequeueEvents()
+        {
+            lock (m_cache) { List<EventFieldList> events = m_cache.OfType<EventFieldList>().ToList(); m_cache.Clear(); return events; }
+        }
+    }
+}
