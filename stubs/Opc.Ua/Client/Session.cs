@@ -84,6 +84,11 @@ namespace Opc.Ua.Client
         /// <summary>Reverse connect: opens the session over the connection a server made to the client's URL.</summary>
         public static Task<Session> Create(ApplicationConfiguration configuration, ITransportWaitingConnection connection, ConfiguredEndpoint endpoint, bool updateBeforeConnect, bool checkDomain, string sessionName, uint sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
         {
+            if (endpoint == null)
+            {
+                EndpointDescription description = CoreClientUtils.SelectEndpoint(connection.EndpointUrl.ToString(), false);
+                endpoint = new ConfiguredEndpoint(null, description, EndpointConfiguration.Create(configuration));
+            }
             return Create(configuration, endpoint, updateBeforeConnect, sessionName, sessionTimeout, identity, preferredLocales);
         }
 
@@ -173,7 +178,8 @@ namespace Opc.Ua.Client
             KeepAliveEventHandler handler = KeepAlive;
             if (handler == null) return;
             KeepAliveEventArgs args = new KeepAliveEventArgs(status, serverState, DateTime.UtcNow);
-            handler(this, args);
+            try { handler(this, args); }
+            catch (Exception e) { Utils.Trace(e, "Error while raising the KeepAlive event."); }
             if (args.CancelKeepAlive && m_keepAliveTimer != null) m_keepAliveTimer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
@@ -437,6 +443,39 @@ namespace Opc.Ua.Client
         Uri EndpointUrl { get; }
     }
 
+    /// <summary>Waits for servers that connect to the client's URLs (reverse connect): a running server connects to every URL it was given with AddReverseConnection.</summary>
+    public class ReverseConnectManager : IDisposable
+    {
+        private class WaitingConnection : ITransportWaitingConnection
+        {
+            public string ServerUri { get; set; }
+            public Uri EndpointUrl { get; set; }
+        }
+
+        private readonly List<Uri> m_endpoints = new List<Uri>();
+
+        public void AddEndpoint(Uri endpointUrl) { lock (m_endpoints) if (!m_endpoints.Contains(endpointUrl)) m_endpoints.Add(endpointUrl); }
+
+        public void StartService(ApplicationConfiguration configuration) { }
+
+        /// <summary>The connection of the first server (with the URI, when one is given) that connects to the URL; cancelling ends the wait.</summary>
+        public async Task<ITransportWaitingConnection> WaitForConnection(Uri endpointUrl, string serverUri, CancellationToken ct = default(CancellationToken))
+        {
+            AddEndpoint(endpointUrl);
+            while (true)
+            {
+                StandardServer server = StandardServer.RunningServers().FirstOrDefault(s => s.ConnectsTo(endpointUrl.ToString()) && (serverUri == null || s.Configuration.ApplicationUri == serverUri));
+                if (server != null && server.Configuration.ServerConfiguration.BaseAddresses.Count > 0)
+                {
+                    return new WaitingConnection { ServerUri = server.Configuration.ApplicationUri, EndpointUrl = new Uri(server.Configuration.ServerConfiguration.BaseAddresses[0]) };
+                }
+                await Task.Delay(50, ct);
+            }
+        }
+
+        public void Dispose() { }
+    }
+
     /// <summary>Browses one node at a time with fixed options; MoreReferences lets the caller stop continued browses.</summary>
     public class Browser
     {
@@ -514,6 +553,7 @@ namespace Opc.Ua.Client
 
         public static DiscoveryClient Create(Uri discoveryUrl) { return new DiscoveryClient(discoveryUrl); }
         public static DiscoveryClient Create(Uri discoveryUrl, EndpointConfiguration configuration) { return new DiscoveryClient(discoveryUrl); }
+        public static DiscoveryClient Create(ApplicationConfiguration application, ITransportWaitingConnection connection, EndpointConfiguration configuration) { return new DiscoveryClient(connection.EndpointUrl); }
 
         public EndpointDescription Endpoint { get; private set; }
 

@@ -280,7 +280,8 @@ namespace Opc.Ua.Client
                     }
                     if (message == null) return;
                     LastNotificationTime = DateTime.UtcNow;
-                    Deliver(message);
+                    try { Deliver(message); }
+                    catch (Exception e) { Utils.Trace(e, "Error while processing a notification message of subscription {0}.", Id); }
                 }
             }
             finally { Monitor.Exit(m_publishLock); }

@@ -15,6 +15,7 @@ namespace Opc.Ua.Server
         private readonly Dictionary<NodeId, List<NodeStateReference>> m_pending = new Dictionary<NodeId, List<NodeStateReference>>();
         private readonly Dictionary<NodeId, NodeHistory> m_history = new Dictionary<NodeId, NodeHistory>();
         private readonly List<string> m_urls = new List<string>();
+        private readonly List<string> m_reverseConnections = new List<string>();
 
         public StandardServer()
         {
@@ -72,6 +73,22 @@ namespace Opc.Ua.Server
         }
 
         protected virtual void OnServerStopping() { }
+
+        /// <summary>Makes the server connect to a client's URL for reverse connect (see ReverseConnectManager).</summary>
+        public void AddReverseConnection(Uri url, int timeout = 15000, int maxSessionCount = 0, bool enabled = true)
+        {
+            lock (m_reverseConnections) m_reverseConnections.Add(Key(url.ToString()));
+        }
+
+        public bool RemoveReverseConnection(Uri url)
+        {
+            lock (m_reverseConnections) return m_reverseConnections.Remove(Key(url.ToString()));
+        }
+
+        internal bool ConnectsTo(string clientUrl)
+        {
+            lock (m_reverseConnections) return m_reverseConnections.Contains(Key(clientUrl));
+        }
 
         public void Dispose() { Stop(); }
 
