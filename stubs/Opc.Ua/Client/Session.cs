@@ -204,7 +204,7 @@ namespace Opc.Ua.Client
             if (m_session == null) return StatusCodes.Good;
             if (SessionClosing != null) SessionClosing(this, EventArgs.Empty);
             if (m_keepAliveTimer != null) { m_keepAliveTimer.Dispose(); m_keepAliveTimer = null; }
-            foreach (Subscription subscription in Subscriptions) subscription.Stop();
+            foreach (Subscription subscription in Subscriptions.Where(s => s.Created)) subscription.Delete(true);
             if (m_server != null) m_server.SessionManager.Close(m_session);
             m_session.Closed = true;
             return StatusCodes.Good;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Opc.Ua.Server;
 
 namespace Opc.Ua
@@ -670,6 +671,15 @@ namespace Opc.Ua
             if (typeof(T).IsEnum) return (T)Enum.ToObject(typeof(T), value);
             ExtensionObject extension = value as ExtensionObject;
             if (extension != null && extension.Body is T) return (T)extension.Body;
+            Array array = value as Array;
+            if (array != null && typeof(T).IsArray)
+            {
+                Type elementType = typeof(T).GetElementType();
+                Array converted = Array.CreateInstance(elementType, array.Length);
+                MethodInfo cast = typeof(NodeStates).GetMethod("Cast", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(elementType);
+                for (int ii = 0; ii < array.Length; ii++) converted.SetValue(cast.Invoke(null, new[] { array.GetValue(ii) }), ii);
+                return (T)(object)converted;
+            }
             return (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
