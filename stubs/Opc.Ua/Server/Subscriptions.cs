@@ -359,7 +359,7 @@ namespace Opc.Ua.Server
             if (IsEventItem)
             {
                 BaseObjectState obj = Node as BaseObjectState;
-                if ((obj == null ? ((ViewState)Node).EventNotifier : obj.EventNotifier & EventNotifiers.SubscribeToEvents) == 0) throw new ServiceResultException(StatusCodes.BadNotSupported);
+                if (((obj == null ? ((ViewState)Node).EventNotifier : obj.EventNotifier) & EventNotifiers.SubscribeToEvents) == 0) throw new ServiceResultException(StatusCodes.BadNotSupported);
                 EventFilter eventFilter = filter as EventFilter;
                 if (filter != null && eventFilter == null) throw new ServiceResultException(StatusCodes.BadFilterNotAllowed);
                 if (eventFilter == null || eventFilter.SelectClauses.Count == 0) throw new ServiceResultException(StatusCodes.BadEventFilterInvalid);
