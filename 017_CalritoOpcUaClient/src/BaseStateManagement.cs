@@ -93,10 +93,16 @@ namespace Calrito.Opc.Ua.Client
         }
 
         /// <summary>The state Connect reaches when active.</summary>
-        protected abstract State ActiveState { get; }
+        protected virtual State ActiveState
+        {
+            get { return State.Operational; }
+        }
 
         /// <summary>The state Connect reaches when not active.</summary>
-        protected abstract State InactiveState { get; }
+        protected virtual State InactiveState
+        {
+            get { return State.Connected; }
+        }
 
         /// <summary>True when the parent exists on the server, so that this object can be created.</summary>
         protected abstract bool ParentConnected { get; }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Calrito.Opc.Ua.Client.Types;
 using Opc.Ua;
 
@@ -68,6 +69,43 @@ namespace Calrito.Opc.Ua.Client
         /// The data type of the processed value, where known.
         /// </summary>
         public NodeId DataType { get; private set; }
+
+        /// <summary>
+        /// Turns a number (or an array of numbers) of one of the session's enumerated types into
+        /// an EnumValue (or an array of them) as the processed value; other values stay as they are.
+        /// </summary>
+        public void TryConvertToEnumValue(ClientSession session, NodeId dataType, int valueRank)
+        {
+            EnumTypeInfo enumTypeInfo = session != null && !NodeId.IsNull(dataType) ? session.GetComplexTypeInfo(dataType) as EnumTypeInfo : null;
+            if (enumTypeInfo == null || Wrapped.Value == null)
+            {
+                return;
+            }
+
+            Array numbers = Wrapped.Value as Array;
+            if (numbers == null && valueRank == ValueRanks.Scalar)
+            {
+                ProcessedValue = ToEnumValue(session, dataType, Wrapped.Value);
+            }
+            else if (numbers != null && numbers.Rank == 1)
+            {
+                ProcessedValue = numbers.Cast<object>().Select(number => ToEnumValue(session, dataType, number)).ToArray();
+            }
+            else
+            {
+                return;
+            }
+
+            ProcessedValueComplexTypeInfo = enumTypeInfo;
+            DataType = dataType;
+        }
+
+        private static EnumValue ToEnumValue(ClientSession session, NodeId dataType, object number)
+        {
+            EnumValue enumValue = (EnumValue)session.GetDefaultValueForDatatype(dataType, ValueRanks.Scalar);
+            enumValue.Value = unchecked((int)Convert.ToInt64(number));
+            return enumValue;
+        }
 
         /// <summary>
         /// Takes the complex value out of its extension object.
