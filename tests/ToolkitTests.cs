@@ -185,6 +185,10 @@ namespace Calrito.Opc.Client.Tests
 
             session.Disconnect(true);
             Assert.Equal(State.Disconnected, subscription.TargetState);
+            session.DeleteSubscriptions(new List<ClientSubscription> { subscription });
+            session.Connect(true, true);
+            Assert.Empty(session.Subscriptions);
+            Assert.Equal(State.Disconnected, subscription.CurrentState);
             session.Dispose();
         }
 

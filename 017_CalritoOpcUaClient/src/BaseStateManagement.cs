@@ -196,6 +196,21 @@ namespace Calrito.Opc.Ua.Client
         }
 
         /// <summary>
+        /// Disconnects the objects deep and removes them from the list of their owner.
+        /// </summary>
+        internal static void Delete<T>(IEnumerable<T> objects, List<T> owner) where T : BaseStateManagement
+        {
+            foreach (T item in objects.ToList())
+            {
+                item.Disconnect(true);
+                lock (owner)
+                {
+                    owner.Remove(item);
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets CurrentState and raises StateChanged when it changed.
         /// </summary>
         protected void SetState(State state)

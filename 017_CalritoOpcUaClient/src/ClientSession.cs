@@ -181,6 +181,15 @@ namespace Calrito.Opc.Ua.Client
             }
         }
 
+        /// <summary>
+        /// Deletes the subscriptions (and their items) on the server and removes them from the
+        /// session.
+        /// </summary>
+        public void DeleteSubscriptions(List<ClientSubscription> subscriptions)
+        {
+            Delete(subscriptions, m_subscriptions);
+        }
+
         internal void Add(ClientSubscription subscription)
         {
             lock (m_subscriptions)

@@ -117,14 +117,7 @@ namespace Calrito.Opc.Ua.Client
         /// </summary>
         public void DeleteItems(List<ClientMonitoredItem> items)
         {
-            foreach (ClientMonitoredItem item in items)
-            {
-                item.Disconnect(true);
-                lock (m_items)
-                {
-                    m_items.Remove(item);
-                }
-            }
+            Delete(items, m_items);
         }
 
         internal void Add(ClientMonitoredItem item)
