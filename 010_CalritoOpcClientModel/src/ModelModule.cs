@@ -1,7 +1,8 @@
 namespace Calrito.Opc.Client.Model
 {
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
     using Calrito.Opc.Client.Model.Implementations;
 
     public class ModelModule : IModule

@@ -19,11 +19,17 @@ namespace Calrito.Opc.Client.Model
         StartStop = 128,
         ExternalSystem = 256,
         Security = 512,
+        Exception = 1024,
+        Warning = 2048,
         /// <summary>
         /// This flag tags log entries written by this client, such as the subscription-created
         /// message; it sits on its own bit, apart from the lower masks.
         /// </summary>
         CalritoOpcUaClient = 4096,
+        Critical = 8192,
+        Uncertain = 16384,
+        Browsing = 32768,
+        ConfigFileLoad = 65536,
         /// <summary>
         /// All is int.MaxValue, so every flag bit that can be set in a non-negative int is set.
         /// </summary>

@@ -10,6 +10,9 @@ namespace Calrito.Opc.Client.Model.Interfaces
         /// </summary>
         Text,
         Combo,
-        ComboWithCheck
+        ComboWithCheck,
+        TextBox,
+        CheckBox,
+        DropDownMenu
     }
 }

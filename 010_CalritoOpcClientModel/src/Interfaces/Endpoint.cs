@@ -10,6 +10,9 @@ namespace Calrito.Opc.Client.Model.Interfaces
         /// </summary>
         Lock,
         Unlock,
-        Invalid
+        Invalid,
+        New_Error,
+        Old_Secure,
+        Old_Unsecure
     }
 }

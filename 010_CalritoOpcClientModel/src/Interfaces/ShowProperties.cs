@@ -23,6 +23,18 @@ namespace Calrito.Opc.Client.Model.Interfaces
         EventLogItems,
         MonitoredAndEventItems,
         PropertyGridBasedOnDataTemplate,
-        ErrorMessage
+        ErrorMessage,
+        SessionSelected,
+        BrowseItemSelected,
+        Single,
+        MultiSelection,
+        Union,
+        Node,
+        Error,
+        MonitoredItemList,
+        EventMultipleMonitoredItemList,
+        ValuesLogsList,
+        EventsLogsList,
+        ConfigurationWithInputArgument
     }
 }

@@ -16,6 +16,11 @@ namespace Calrito.Opc.Client.Model.Interfaces
         /// <summary>
         /// Not valid, error
         /// </summary>
-        Error
+        Error,
+        NotValidated,
+        Validated,
+        ErrorValidation,
+        Applicable,
+        NotApplicable
     }
 }

@@ -1,5 +1,5 @@
 using Opc.Ua;
-using Calrito.Opc.Client.Model.Events;
+using static Calrito.Opc.Client.Model.Events;
 using Calrito.Opc.Client.Model.PropertyView.Implementation;
 using Calrito.Opc.Client.Model.PropertyView.Interfaces;
 using Calrito.Opc.Ua.Client.Nodes;

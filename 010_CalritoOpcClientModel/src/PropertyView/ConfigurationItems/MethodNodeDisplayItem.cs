@@ -4,7 +4,7 @@ using System.Resources ;
 
 using Opc.Ua;
 
-using Calrito.Opc.Client.Model.Events;
+using static Calrito.Opc.Client.Model.Events;
 using Calrito.Opc.Client.Model.PropertyView.Interfaces;
 using Calrito.Opc.Client.Model.PropertyView.Implementation;
 using Calrito.Opc.Client.Model.Resources ;

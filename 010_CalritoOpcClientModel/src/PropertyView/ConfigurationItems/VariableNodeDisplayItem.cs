@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Opc.Ua;
-using Calrito.Opc.Client.Model.Model;
 using Calrito.Opc.Client.Model.PropertyView.Implementation;
 using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.Model.Resources;
 using Calrito.Opc.Ua.Client.Nodes;
 using System.ComponentModel;
 using Calrito.Opc.Client.Model.PropertyView.Interfaces;
-using Calrito.Opc.Client.Model.Events;
+using static Calrito.Opc.Client.Model.Events;
 using Calrito.Opc.Client.ControlLibrary.TreeList;
 
 namespace Calrito.Opc.Client.Model.PropertyView.ConfigurationItems

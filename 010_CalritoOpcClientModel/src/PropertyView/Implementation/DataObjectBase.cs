@@ -2,7 +2,7 @@ using System;
 using Calrito.Opc.Client.Model.PropertyView.Interfaces;
 using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Client.Model.Interfaces.Properties;
-using Calrito.Opc.Client.Model.Events;
+using static Calrito.Opc.Client.Model.Events;
 
 namespace Calrito.Opc.Client.Model.PropertyView.Implementation
 {

@@ -1,0 +1,25 @@
+namespace Calrito.Opc.Client.Model
+{
+    using System.Security.Cryptography.X509Certificates;
+
+    /// <summary>
+    /// A certificate as the certificates dialog lists it, with the store it was found in.
+    /// </summary>
+    public class CertificateInfo
+    {
+        public CertificateInfo(X509Certificate2 certificate, string storePath)
+        {
+            Certificate = certificate;
+            StorePath = storePath;
+        }
+
+        public X509Certificate2 Certificate { get; private set; }
+
+        public string StorePath { get; private set; }
+
+        public string Thumbprint
+        {
+            get { return Certificate.Thumbprint; }
+        }
+    }
+}
