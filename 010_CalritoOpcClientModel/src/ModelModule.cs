@@ -32,6 +32,9 @@ namespace Calrito.Opc.Client.Model
               typeof(HelpProvider),
               new ContainerControlledLifetimeManager()
             );
+
+            // The global commands act on the project's selection.
+            ProjectCommands.InitializeGlobalComands(unityContainer.Resolve<ProjectStructure>());
         }
 
         #endregion
