@@ -3,7 +3,8 @@ namespace Calrito.Opc.Client.Model
     using System;
     using System.IO;
     using System.Xml.Serialization;
-    using Utils = global::Opc.Ua.Utils;
+    using global::Opc.Ua;
+    using Calrito.Opc.Ua.Client;
 
     /// <summary>
     /// The client's application-wide services: the UA application, the settings, their files and the log.
@@ -11,6 +12,7 @@ namespace Calrito.Opc.Client.Model
     public static class ApplicationManagement
     {
         private static readonly object _logFileLock = new object();
+        private static ClientApplication _application;
 
         static ApplicationManagement()
         {
@@ -50,6 +52,34 @@ namespace Calrito.Opc.Client.Model
         public static string FilePathCustomReverseServerDiscovery
         {
             get { return Path.Combine(DataDirectory, "CustomReverseServerDiscovery.xml"); }
+        }
+
+        /// <summary>
+        /// The UA application: it makes the sessions and holds the certificates (in DataDirectory's pki folder).
+        /// </summary>
+        public static ClientApplication Application
+        {
+            get
+            {
+                if (_application == null)
+                {
+                    string pki = Path.Combine(DataDirectory, "pki");
+                    _application = new ClientApplication(new ApplicationConfiguration
+                    {
+                        ApplicationName = "Calrito OPC UA Client",
+                        ApplicationUri = "urn:localhost:Calrito:OpcUaClient",
+                        ApplicationType = ApplicationType.Client,
+                        SecurityConfiguration = new SecurityConfiguration
+                        {
+                            ApplicationCertificate = new CertificateIdentifier { StorePath = Path.Combine(pki, "own"), SubjectName = ApplicationSettings.ApplicationCertificateSubject },
+                            TrustedPeerCertificates = new CertificateTrustList { StorePath = Path.Combine(pki, "trusted") },
+                            RejectedCertificateStore = new CertificateStoreIdentifier { StorePath = Path.Combine(pki, "rejected") }
+                        }
+                    });
+                }
+
+                return _application;
+            }
         }
 
         /// <summary>
