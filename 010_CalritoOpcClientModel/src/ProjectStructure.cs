@@ -387,7 +387,7 @@ namespace Calrito.Opc.Client.Model
                 DeleteSubscription(subscription);
             }
 
-            session.Session.Disconnect(true);
+            session.Session.Dispose();
             _sessions.Remove(session);
             Unselect(session);
             ProjectIsModified = true;
@@ -403,7 +403,7 @@ namespace Calrito.Opc.Client.Model
             }
 
             subscription.DetachEvents();
-            subscription.Subscription.Delete();
+            subscription.Session.Session.DeleteSubscription(subscription.Subscription);
             subscription.Session.Subscriptions.Remove(subscription);
             Unselect(subscription);
             ProjectIsModified = true;

@@ -312,7 +312,7 @@ namespace Calrito.Opc.Client.Model.Project
                 startingNode.Browse();
                 startingNode.CreateChildrenAfterBrowse();
 
-                foreach (var child in startingNode.Children)
+                foreach (EventFilterDisplayItem child in startingNode.Children)
                 {
                     SearchRecursive(child, pathNodeIndex - 1);
                 }

@@ -157,6 +157,11 @@ namespace Calrito.Opc.Client.Model.Project
             }
         }
 
+        /// <summary>
+        /// The browse shows the references between the nodes as levels of their own.
+        /// </summary>
+        public bool ShowReferences { get; set; }
+
         public SessionDisplayItem SessionDisplayItem 
         {
             get
