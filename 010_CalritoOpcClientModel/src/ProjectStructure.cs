@@ -403,7 +403,7 @@ namespace Calrito.Opc.Client.Model
             }
 
             subscription.DetachEvents();
-            subscription.Session.Session.DeleteSubscription(subscription.Subscription);
+            subscription.Session.Session.DeleteSubscriptions(new List<ClientSubscription> { subscription.Subscription });
             subscription.Session.Subscriptions.Remove(subscription);
             Unselect(subscription);
             ProjectIsModified = true;

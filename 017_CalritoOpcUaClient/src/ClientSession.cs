@@ -199,18 +199,6 @@ namespace Calrito.Opc.Ua.Client
         }
 
         /// <summary>
-        /// Deletes the subscription (and its items) on the server and removes it from the session.
-        /// </summary>
-        public void DeleteSubscription(ClientSubscription subscription)
-        {
-            subscription.Disconnect(true);
-            lock (m_subscriptions)
-            {
-                m_subscriptions.Remove(subscription);
-            }
-        }
-
-        /// <summary>
         /// Closes the session for good; it cannot connect again.
         /// </summary>
         public void Dispose()
