@@ -16,7 +16,7 @@ using Xunit;
 namespace Calrito.Opc.Client.Tests
 {
     /// <summary>
-    /// An in-process server for the model tests: a Boiler object (an event notifier) with a Pressure variable.
+    /// An in-process server for the model tests: a Boiler object (an event notifier) with a Pressure variable and a Vent method.
     /// </summary>
     public class ModelServer : IDisposable
     {
@@ -31,6 +31,9 @@ namespace Calrito.Opc.Client.Tests
             Boiler.AddReference(ReferenceTypeIds.Organizes, true, ObjectIds.ObjectsFolder);
             Pressure = new BaseDataVariableState(Boiler) { NodeId = new NodeId("Pressure", ns), BrowseName = new QualifiedName("Pressure", ns), DataType = DataTypeIds.Double, ValueRank = ValueRanks.Scalar, Value = 1.5, AccessLevel = AccessLevels.CurrentReadOrWrite, UserAccessLevel = AccessLevels.CurrentReadOrWrite };
             Boiler.AddChild(Pressure);
+            Vent = new MethodState(Boiler) { NodeId = new NodeId("Vent", ns), BrowseName = new QualifiedName("Vent", ns) };
+            Vent.InputArguments = new PropertyState<Argument[]>(Vent) { Value = new[] { new Argument("seconds", DataTypeIds.Double, ValueRanks.Scalar, "how long") } };
+            Boiler.AddChild(Vent);
             Server.AddNode(Boiler);
 
             // The model as the program's start sets it up: ModelModule registers ProjectStructure and the commands.
@@ -42,6 +45,7 @@ namespace Calrito.Opc.Client.Tests
         public StandardServer Server { get; private set; }
         public BaseObjectState Boiler { get; private set; }
         public BaseDataVariableState Pressure { get; private set; }
+        public MethodState Vent { get; private set; }
         public ProjectStructure Project { get; private set; }
 
         public void Dispose()
@@ -222,6 +226,10 @@ namespace Calrito.Opc.Client.Tests
             m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             m_project.CreateProcessingEventItem(subscription, "Boiler", new ExpandedNodeId(m_server.Boiler.NodeId), null);
             WaitUntil(() => subscription.ChildrenItems.All(i => !i.IsProcessing));
+            session.Connect(false, true);
+            m_project.CreateMethod(subscription, "Vent", m_server.Boiler.NodeId, m_server.Vent.NodeId);
+            ((MethodDisplayItem)subscription.ChildrenItems[2]).InputArguments[0].Value = 30.0;
+            session.Disconnect(true);
             string file = Path.GetTempFileName();
 
             m_project.SaveProject(file);
@@ -242,6 +250,10 @@ namespace Calrito.Opc.Client.Tests
             Assert.Contains(item, m_project.MonitoredItemDisplayItems);
             var eventItem = Assert.IsType<EventItemDisplayItem>(loadedSubscription.ChildrenItems[1]);
             Assert.Equal("Boiler", eventItem.Name);
+            var loadedMethod = Assert.IsType<MethodDisplayItem>(loadedSubscription.ChildrenItems[2]);
+            Assert.Equal(m_server.Vent.NodeId.ToString(), loadedMethod.MethodId);
+            Assert.Equal("seconds", loadedMethod.InputArguments[0].Name);
+            Assert.Equal(30.0, loadedMethod.InputArguments[0].Value);
 
             // The loaded items are the project's own: started, they report.
             loaded.Connect(true, true);

@@ -3,7 +3,7 @@ using Calrito.Opc.Client.ApplicationSettingsManagement.Resources;
 using Calrito.Opc.Client.Interfaces.Services.DialogService;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
-using Calrito.Opc.Client.Model.ApplicationManagement;
+using static Calrito.Opc.Client.Model.ApplicationManagement;
 using Calrito.Opc.Client.Services;
 using Calrito.Opc.Client.UIModel.AdvancedCollections;
 using Calrito.Opc.Client.UIModel.MVVM;
