@@ -21,5 +21,13 @@ namespace Calrito.Opc.Client.Model
         {
             get { return Certificate.Thumbprint; }
         }
+
+        /// <summary>
+        /// The name of the certificate's file: its common name and thumbprint, e.g. "Client [1A2B...].der".
+        /// </summary>
+        public string GetFileName()
+        {
+            return string.Format("{0} [{1}].der", Certificate.GetNameInfo(X509NameType.SimpleName, false), Thumbprint);
+        }
     }
 }
