@@ -252,9 +252,8 @@ namespace Calrito.Opc.Client.Model.Project
                         objectNode = objectNode.Parent as EventFilterDisplayItem;
                     }
 
-                    // The namespace index is taken from the direct parent, while the identifier
-                    // comes from the ObjectType ancestor.
-                    NodeId objectId = new NodeId(objectNode.ReferenceDescription.NodeId.Identifier, ((EventFilterDisplayItem)item.Parent).ReferenceDescription.NodeId.NamespaceIndex);
+                    // The select clause names the ObjectType ancestor that owns the property.
+                    NodeId objectId = new NodeId(objectNode.ReferenceDescription.NodeId.Identifier, objectNode.ReferenceDescription.NodeId.NamespaceIndex);
                     createdFilter.AddSelectClause(objectId, browsePathName);                   
                 }                
             }

@@ -672,7 +672,7 @@ namespace Calrito.Opc.Client.Model.Project
             OnPropertyChanged("SelectedAttributeId");
             OnPropertyChanged("SelectedDataChangeTrigger");
             OnPropertyChanged("SelectedDeadBand");
-            OnPropertyChanged("ReadOnlyDeadbandValue");
+            OnPropertyChanged("IsEnabledDeadbandValue");
             OnPropertyChanged("DeadBandValue");
             OnPropertyChanged("MonitoredItemTargetState");
             OnPropertyChanged("DiscardOldest");
