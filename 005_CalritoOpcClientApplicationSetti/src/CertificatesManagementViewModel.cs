@@ -120,7 +120,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
         {
             // Only an explicit YES proceeds. Closing the box or answering anything else cancels
             // the whole clear.
-            if (DialogResult.YES != this.DialogService.ShowMessageBoxConfirmYesNo(ResSettings.ConfirmRestoreCertifMsg, ResSettings.CertificatesTitleTxt))
+            if (DialogResult.Yes != this.DialogService.ShowMessageBoxConfirmYesNo(ResSettings.ConfirmRestoreCertifMsg, ResSettings.CertificatesTitleTxt))
             {
                 return;
             }
@@ -522,7 +522,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                     {
                         if (rejected.Thumbprint.Equals(certificate.Thumbprint))
                         {
-                            if (DialogResult.YES == this.DialogService.ShowMessageBoxConfirmYesNo(ResSettings.WarningCertifcateIsRejectedTxt, 
+                            if (DialogResult.Yes == this.DialogService.ShowMessageBoxConfirmYesNo(ResSettings.WarningCertifcateIsRejectedTxt, 
                                                                                             ResSettings.CertificatesTitleTxt))
                             {
                                 // The trusted store is written before the rejected entry is

@@ -67,11 +67,12 @@ namespace Calrito.Opc.Client.Services
         }
 
         /// <summary>
-        /// XOR toggles the bit rather than clearing it, so calling this for a flag that is not set
-        /// will set it; check HasMask first.
+        /// Clears the bit named by accessLevels in mask; a flag that is not set leaves the mask
+        /// unchanged.
         /// </summary>
         public static uint RemoveMask(byte accessLevels, uint mask)
         {
+            if (!HasMask(accessLevels, mask)) return mask;
             switch (accessLevels)
             {
                 case AccessLevels.CurrentRead:
@@ -94,8 +95,7 @@ namespace Calrito.Opc.Client.Services
         }
 
         /// <summary>
-        /// Tests only read, write, history and semantic-change bits; StatusWrite and TimestampWrite
-        /// fall to default and always report false, so GetAccessLevels never lists them.
+        /// Tests the single flags that AddMask and RemoveMask know; any other value reports false.
         /// </summary>
         public static bool HasMask(byte accessLevels, uint mask)
         {
@@ -111,6 +111,10 @@ namespace Calrito.Opc.Client.Services
                     return (mask & AccessLevels.HistoryWrite) != 0;
                 case AccessLevels.SemanticChange:
                     return (mask & AccessLevels.SemanticChange) != 0;
+                case AccessLevels.StatusWrite:
+                    return (mask & AccessLevels.StatusWrite) != 0;
+                case AccessLevels.TimestampWrite:
+                    return (mask & AccessLevels.TimestampWrite) != 0;
                 default:
                     return false;
             }

@@ -76,16 +76,16 @@ namespace Calrito.Opc.Client.Services
                 switch (_busyMessage)
                 {
                     // Any type not listed here falls to the generic processing text.
-                    case BusyIndicatorMessageType.BrowesingServerNodes:
+                    case BusyIndicatorMessageType.LoadBrowseResultMessage:
                         return "Browsing...";
 
-                    case BusyIndicatorMessageType.CreatingMonitoredItems:
+                    case BusyIndicatorMessageType.CreateMonitoredItemsMessage:
                         return "Creating Monitored Items...";
 
-                    case BusyIndicatorMessageType.AddingMonitoredItems:
+                    case BusyIndicatorMessageType.MonitorChildrenMessage:
                         return "Adding Monitored Items...";
 
-                    case BusyIndicatorMessageType.QueryingSearchNodes:
+                    case BusyIndicatorMessageType.SeachNodeIdMessage:
                         return "Search Node by NodeId...";
                     default:
                         return "Processing. Please wait...";

@@ -48,10 +48,11 @@ namespace Calrito.Opc.Client.Services
         }
 
         /// <summary>
-        /// XOR toggles, so removing an unset flag sets it.
+        /// Clears the flag; removing an unset flag leaves the mask unchanged.
         /// </summary>
         public static uint RemoveMask(byte eventNotifiers, uint mask)
         {
+            if (!HasMask(eventNotifiers, mask)) return mask;
             switch (eventNotifiers)
             {
                 case EventNotifiers.HistoryRead:

@@ -1,6 +1,7 @@
 using Microsoft.Practices.Prism.Modularity;
 using Calrito.Opc.Client.Interfaces.Services;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Microsoft.Practices.Prism.Regions;
 using Calrito.Opc.Client.Interfaces.Services.DialogService;
 

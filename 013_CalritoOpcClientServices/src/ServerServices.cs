@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Ua.Client;
+using Calrito.Opc.Ua.Client.Nodes;
 using Opc.Ua;
 
 namespace Calrito.Opc.Client.Services
@@ -80,6 +81,17 @@ namespace Calrito.Opc.Client.Services
                 ApplicationManagement.Log(TraceMasks.Error, "ServerServices.Browse", "Browse error: " + ex.Message, ex);
             }
             return new List<ReferenceDescriptionEx>();
+        }
+
+        /// <summary>
+        /// ReadNode
+        /// </summary>
+        /// <param name="session">ClientSession</param>
+        /// <param name="nodeId">NodeId</param>
+        /// <returns>the node read, or null when it is of another class than T</returns>
+        public T ReadNode<T>(ClientSession session, NodeId nodeId) where T : BaseNode
+        {
+            return session.ReadNode(nodeId) as T;
         }
 
         /// <summary>

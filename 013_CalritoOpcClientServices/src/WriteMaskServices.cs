@@ -294,11 +294,11 @@ namespace Calrito.Opc.Client.Services
         }
 
         /// <summary>
-        /// Uses exclusive or, so the bit is toggled rather than cleared: calling this when the flag
-        /// is not set turns it on. Test with IsWriteable first if the state is unknown.
+        /// Clears the flag of the attribute; a flag that is not set leaves the mask unchanged.
         /// </summary>
         public static uint RemoveMask(uint attributeId, uint writeMask)
         {
+            if (!IsWriteable(attributeId, writeMask)) return writeMask;
             // Like AddMask, returns a new value and never changes the caller's variable.
             switch (attributeId)
             {
@@ -312,7 +312,7 @@ namespace Calrito.Opc.Client.Services
                     }
                 case Attributes.Value:
                     {
-                        // Toggles the ValueForVariableType bit for the Value attribute.
+                        // Clears the ValueForVariableType bit for the Value attribute.
                         return writeMask ^= (uint)AttributeWriteMask.ValueForVariableType;
                     }
                 case Attributes.Executable:

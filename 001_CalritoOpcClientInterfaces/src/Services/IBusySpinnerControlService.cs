@@ -13,11 +13,11 @@ namespace Calrito.Opc.Client.Interfaces.Services
     /// </summary>
     public enum BusyIndicatorMessageType
     {
-        Default,
-        Browse,
-        CreateMI,
-        AddMI,
-        SearchNodeId
+        UpdateUIMessage,
+        LoadBrowseResultMessage,
+        CreateMonitoredItemsMessage,
+        MonitorChildrenMessage,
+        SeachNodeIdMessage
     }
 
     /// <summary>
