@@ -16,8 +16,6 @@ using System.Timers;
 using System.Threading;
 using System.Windows.Threading;
 using Calrito.Opc.Client.Model;
-using Calrito.Opc.Client.Model.Config;
-using Calrito.Opc.Client.Model.Messaging;
 using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.UIModel.MVVM;
 using Microsoft.Practices.Prism.Commands;
@@ -194,6 +192,7 @@ namespace Calrito.Opc.Client.MessageLog
                             // the same entries again.
                             Queue<IMessageLogEntryDisplay> newQueue = MessageLogEntries.AddAtBegining(this.MessageLogEntriesQueue.AsEnumerable()) as Queue<IMessageLogEntryDisplay>;
                             this.MessageLogEntriesQueue = newQueue;
+                            DeleteCommand.RaiseCanExecuteChanged();
                         }
                     }
                 }));
@@ -311,6 +310,7 @@ namespace Calrito.Opc.Client.MessageLog
                         this.ProjectStructure.SelectedItemActiveWindow = String.Empty;
                     }
                     OnPropertyChanged("SelectedMessageLogEntryDisplay");
+                    CopyCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -422,7 +422,7 @@ namespace Calrito.Opc.Client.MessageLog
                 {
                     _dateOfEntryLowerRangeLimit = value;
                     OnPropertyChanged("DateOfEntryLowerRangeLimit");
-                    if (DateTimeOfEntryFiltered && (_filteredMessageLogEntries != null))
+                    if ((DateOfEntryFiltered || DateTimeOfEntryFiltered) && (_filteredMessageLogEntries != null))
                     {
                         _filteredMessageLogEntries.Refresh();
                     }
@@ -442,7 +442,7 @@ namespace Calrito.Opc.Client.MessageLog
                 {
                     _dateOfEntryUpperRangeLimit = value;
                     OnPropertyChanged("DateOfEntryUpperRangeLimit");
-                    if (DateOfEntryFiltered && (_filteredMessageLogEntries != null))
+                    if ((DateOfEntryFiltered || DateTimeOfEntryFiltered) && (_filteredMessageLogEntries != null))
                     {
                         _filteredMessageLogEntries.Refresh();
                     }
@@ -679,14 +679,14 @@ namespace Calrito.Opc.Client.MessageLog
 
         /// <summary>
         /// Copies only SelectedMessageLogEntryDisplay, even though the command is enabled by the
-        /// IsSelected flags of the filtered entries. The milliseconds are added separately, for
-        /// example 2 ms gives ".2", not ".002".
+        /// IsSelected flags of the filtered entries. The milliseconds are added separately, in three
+        /// digits.
         /// </summary>
         private void ExecuteCopyCommand(object argument)
         {
             Clipboard.Clear();
             Clipboard.SetData(DataFormats.Text,
-                ((String.Format(@"{0:yyyy-MM-dd HH:mm:ss}.{1} [{2}], TraceMask:{3}, Message: {4}", SelectedMessageLogEntryDisplay.DateOfEntry, SelectedMessageLogEntryDisplay.DateOfEntry.Millisecond, SelectedMessageLogEntryDisplay.ThreadId, SelectedMessageLogEntryDisplay.TraceMasks, SelectedMessageLogEntryDisplay.MessageText))));
+                ((String.Format(@"{0:yyyy-MM-dd HH:mm:ss}.{1:000} [{2}], TraceMask:{3}, Message: {4}", SelectedMessageLogEntryDisplay.DateOfEntry, SelectedMessageLogEntryDisplay.DateOfEntry.Millisecond, SelectedMessageLogEntryDisplay.ThreadId, SelectedMessageLogEntryDisplay.TraceMasks, SelectedMessageLogEntryDisplay.MessageText))));
         }
 
         /// <summary>
