@@ -1,7 +1,7 @@
 namespace Calrito.Opc.Client.ApplicationSettingsManagement
 {
 	using Microsoft.Practices.Prism.Modularity;
-	using Microsoft.Practices.Unity;
+	using Unity;
 	using Calrito.Opc.Client.Interfaces.ViewModel;
 	using Calrito.Opc.Client.UIModel.MVVM;
 

@@ -214,7 +214,6 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
         /// <param name="argument">parameters</param>
         private void ExecuteCancelCommand(object argument)
         {
-            this.ApplicationSettings.PropertyChanged -= new PropertyChangedEventHandler(AppSettingsChangedEventHandler);
             // close view
             RequestCloseViews();
         }

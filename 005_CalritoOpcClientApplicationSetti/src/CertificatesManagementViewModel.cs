@@ -395,15 +395,15 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                     // The change is logged by subject because the subject is also what gets saved
                     // to the settings.
                     string log = string.Format("Certificate with SubjectName \"{0}\" set as the Application Instance certificate", source.Subject);
-                    Application.Log(TraceMasks.Information, "ExecuteImportOwnCertificateCommand", log);
+                    ApplicationManagement.Log(TraceMasks.Information, "ExecuteImportOwnCertificateCommand", log);
 
                     CertificateInfo selectedCertificateInfo = new CertificateInfo(source, securityConfiguration.ApplicationCertificate.StorePath);
 
                     // update settings
-                    ApplicationSettings.ApplicationCertificateSubject = source.Subject;
+                    ApplicationManagement.ApplicationSettings.ApplicationCertificateSubject = source.Subject;
                     // Settings are saved immediately so the new subject is used to locate the
                     // certificate on the next start.
-                    Application.SaveSettings();
+                    ApplicationManagement.SaveSettings();
 
                     // update OwnCertificate list
                     OwnCertificate.Clear();
@@ -415,7 +415,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                 {
                     // Any failure (unreadable file, wrong password, store error) is only logged.
                     // Steps already done before the failure are not undone.
-                    Application.Log(TraceMasks.Error, "ExecuteImportOwnCertificateCommand", "Could not import certificate", exception);
+                    ApplicationManagement.Log(TraceMasks.Error, "ExecuteImportOwnCertificateCommand", "Could not import certificate", exception);
                 }
             }
 
@@ -461,7 +461,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
             }
             catch (Exception exception)
             {
-                Application.Log(TraceMasks.Error, "ExecuteExportOwnCertificateCommand", "Could not export certificate", exception);
+                ApplicationManagement.Log(TraceMasks.Error, "ExecuteExportOwnCertificateCommand", "Could not export certificate", exception);
             }
         }
         #endregion Export own certificate
@@ -549,7 +549,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                 }
                 catch (Exception exception)
                 {
-                    Application.Log(TraceMasks.Error, "ExecuteImportTrustedCertificateCommand", "Could not import certificate", exception);
+                    ApplicationManagement.Log(TraceMasks.Error, "ExecuteImportTrustedCertificateCommand", "Could not import certificate", exception);
                 }
             }
         }
@@ -735,12 +735,12 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                             // Add certificate
                             store.Add(certificate, null).Wait();
                             string log = string.Format("Certificate with SubjectName \"{0}\" added to Store", certificate.Subject);
-                            Application.Log(TraceMasks.Information, "AddCertificateToStore", log);
+                            ApplicationManagement.Log(TraceMasks.Information, "AddCertificateToStore", log);
                         }
                         else
                         {
                             string log = string.Format("Certificate with SubjectName \"{0}\" already exists in Store", certificate.Subject);
-                            Application.Log(TraceMasks.Information, "AddCertificateToStore", log);
+                            ApplicationManagement.Log(TraceMasks.Information, "AddCertificateToStore", log);
                         }
                     }
                 }
@@ -748,7 +748,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                 {
                     // Errors are logged and swallowed. Callers update their lists regardless, so
                     // the list and the store can differ after a failure.
-                    Application.Log(TraceMasks.Error, "AddCertificateToStore", exception.Message, exception);
+                    ApplicationManagement.Log(TraceMasks.Error, "AddCertificateToStore", exception.Message, exception);
                 }
             }
         }
@@ -774,7 +774,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                         result = store.Delete(thumbprint).Result;
                     }
                     string log = string.Format("Certificate with thumbprint \"{0}\" removed from Store", thumbprint);
-                    Application.Log(TraceMasks.Information, "RemoveCertificateFromTrustStore", log);
+                    ApplicationManagement.Log(TraceMasks.Information, "RemoveCertificateFromTrustStore", log);
 
                     // The validator is reloaded after every removal so a removed certificate stops
                     // being trusted or rejected immediately. Adds do not reload it here.
@@ -784,7 +784,7 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
                 }
                 catch (Exception exception)
                 {
-                    Application.Log(TraceMasks.Error, "RemoveCertificateFromStore", exception.Message, exception);
+                    ApplicationManagement.Log(TraceMasks.Error, "RemoveCertificateFromStore", exception.Message, exception);
                 }
             }
             // Also reached when the identifier is null or an exception was logged.
