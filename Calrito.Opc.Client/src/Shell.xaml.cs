@@ -1,0 +1,111 @@
+namespace Calrito.Opc.Client
+{
+    using System;
+    using System.ComponentModel;
+    using System.Linq;
+    using System.Windows;
+    using System.Windows.Controls;
+    using Calrito.Opc.Client.Interfaces.ViewModel;
+    using Calrito.Opc.Client.UIModel.MVVM;
+
+    /// <summary>
+    /// The main window: menu, toolbar, status bar and busy spinner around four panes of tabs (left,
+    /// middle for the documents, bottom, right) in which it hosts the views the shell's view model opens.
+    /// </summary>
+    public partial class Shell : Window, IShell
+    {
+        private readonly ShellViewModel _shellViewModel;
+
+        public Shell(ShellViewModel shellViewModel)
+        {
+            InitializeComponent();
+            _shellViewModel = shellViewModel;
+            DataContext = shellViewModel;
+            shellViewModel.Shell = this;
+        }
+
+        private TabControl Pane(ViewsPaneLocation location)
+        {
+            switch (location)
+            {
+                case ViewsPaneLocation.Left: return LeftPane;
+                case ViewsPaneLocation.Right: return RightPane;
+                case ViewsPaneLocation.Bottom: return BottomPane;
+                default: return MiddlePane;
+            }
+        }
+
+        private TabItem TabOf(IViewModel viewModel)
+        {
+            return new[] { LeftPane, MiddlePane, BottomPane, RightPane }.SelectMany(pane => pane.Items.Cast<TabItem>()).FirstOrDefault(tab => tab.Header == viewModel);
+        }
+
+        public void Open(IViewModel viewModel, ViewsPaneLocation paneLocation, bool isActive)
+        {
+            TabItem tab = TabOf(viewModel);
+            if (tab == null)
+            {
+                var view = (FrameworkElement)_shellViewModel.ResolveView(viewModel);
+                view.IsKeyboardFocusWithinChanged += (sender, e) =>
+                {
+                    if ((bool)e.NewValue)
+                    {
+                        viewModel.WindowActivated();
+                    }
+                };
+                tab = new TabItem { Header = viewModel, HeaderTemplate = (DataTemplate)FindResource("PaneHeader"), Content = view };
+                Pane(paneLocation).Items.Add(tab);
+                viewModel.CloseViewRequested += ViewModel_CloseViewRequested;
+                viewModel.WindowOpened();
+            }
+
+            if (isActive)
+            {
+                tab.IsSelected = true;
+                viewModel.WindowActivated();
+            }
+        }
+
+        public void Close(IViewModel viewModel)
+        {
+            TabItem tab = TabOf(viewModel);
+            if (tab != null)
+            {
+                // The view is let go, so that a view the container keeps can be hosted again.
+                tab.Content = null;
+                ((TabControl)tab.Parent).Items.Remove(tab);
+                viewModel.CloseViewRequested -= ViewModel_CloseViewRequested;
+                _shellViewModel.NotifyCloseViewFor(viewModel);
+            }
+        }
+
+        public void ActivateFirstDocument()
+        {
+            TabItem first = MiddlePane.Items.Cast<TabItem>().FirstOrDefault();
+            if (first != null)
+            {
+                first.IsSelected = true;
+                ((IViewModel)first.Header).WindowActivated();
+            }
+        }
+
+        public INodeIdPickerViewModel ShowNodeIdPickerForDataType()
+        {
+            throw new NotSupportedException("The node picker of part 006 is not joined yet.");
+        }
+
+        private void ViewModel_CloseViewRequested(object sender, EventArgs e)
+        {
+            Close((IViewModel)sender);
+        }
+
+        /// <summary>
+        /// The window closes only when the project does.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            e.Cancel = !_shellViewModel.CloseProject();
+            base.OnClosing(e);
+        }
+    }
+}

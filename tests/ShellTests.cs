@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using HelpNavigator = System.Windows.Forms.HelpNavigator;
+using Calrito.Opc.Client.Interfaces.Services.DialogService;
+using Calrito.Opc.Client.Model;
+using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Ua.Client;
+using Opc.Ua;
+using Unity;
+using Xunit;
+
+// The program holds one project per process (ProjectStructure's current project and ProjectCommands are
+// static), so the test classes, each of which starts its own, run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Calrito.Opc.Client.Tests
+{
+    /// <summary>A dialog service that gives one answer to every confirmation and chooses no file.</summary>
+    public class AnsweringDialogService : IDialogService
+    {
+        public DialogResult Answer;
+        public int Asked;
+
+        public DialogResult ShowMessageBoxConfirmYesNoCancel(string message, string caption) { Asked++; return Answer; }
+        public DialogResult ShowMessageBoxConfirmYesNo(string message, string caption) { Asked++; return Answer; }
+        public DialogResult ShowMessageBoxConfirmYesNo(string message) { Asked++; return Answer; }
+        public DialogResult ShowMessageBoxInfo(string message, string caption) { return DialogResult.OK; }
+        public DialogResult ShowMessageBoxInfo(string message) { return DialogResult.OK; }
+        public DialogResult ShowMessageBoxWarning(string message, string caption) { return DialogResult.OK; }
+        public DialogResult ShowMessageBoxWarning(string message) { return DialogResult.OK; }
+        public DialogResult ShowMessageBoxError(string message, string caption) { return DialogResult.OK; }
+        public DialogResult ShowMessageBoxError(string message) { return DialogResult.OK; }
+        public bool ShowOpenFileDialog(FileDialogDescriptor fileDialogDescriptor) { return false; }
+        public bool ShowSaveFileDialog(FileDialogDescriptor fileDialogDescriptor) { return false; }
+        public bool ShowView(IView view, bool isModal) { return false; }
+        public void ShowHelp(string url, HelpNavigator helpNavigator) { }
+        public void ShowHelp(string url, HelpNavigator helpNavigator, string topicIdKey) { }
+    }
+
+    /// <summary>The start: the shell's view model over the container the bootstrapper fills.</summary>
+    public class ShellTests
+    {
+        private static SessionDisplayItem NewSession(ProjectStructure project, string name)
+        {
+            var session = project.CreateSession(ApplicationManagement.Application.CreateSession("opc.tcp://localhost:48440/shell", MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
+            session.Name = name;
+            return session;
+        }
+
+        [Fact]
+        public void SavedProjectOpensIntoTheProjectAndClosingEmptiesIt()
+        {
+            ShellViewModel shell = new Bootstrapper().ShellViewModel;
+            ProjectStructure project = shell.ProjectStructure;
+            NewSession(project, "Line 1");
+            string file = Path.GetTempFileName();
+            project.SaveProject(file);
+            Assert.True(shell.CloseProject());
+            Assert.Empty(project.Sessions);
+
+            shell.OpenProject(file);
+
+            SessionDisplayItem loaded = Assert.Single(project.Sessions);
+            Assert.Equal("Line 1", loaded.Name);
+            Assert.Same(loaded, project.SelectedSession);
+            Assert.Equal(file, shell.ProjectFilePath);
+            Assert.True(shell.CloseProject());
+            Assert.Empty(project.Sessions);
+            Assert.Null(project.SelectedSession);
+            Assert.Null(shell.ProjectFilePath);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void ModifiedProjectClosesOnlyWhenTheUserLetsIt()
+        {
+            var bootstrapper = new Bootstrapper();
+            var dialogs = new AnsweringDialogService { Answer = DialogResult.Cancel };
+            var shell = new ShellViewModel(bootstrapper.Container, bootstrapper.Container.Resolve<ProjectStructure>(), bootstrapper.ShellViewModel.BusySpinnerControlService, dialogs);
+            NewSession(shell.ProjectStructure, "Line 2");
+
+            Assert.False(shell.CloseProject());
+            Assert.Single(shell.ProjectStructure.Sessions);
+
+            // Yes saves first: a new project with no file chosen stays open.
+            dialogs.Answer = DialogResult.Yes;
+            Assert.False(shell.CloseProject());
+            Assert.Single(shell.ProjectStructure.Sessions);
+
+            dialogs.Answer = DialogResult.No;
+            Assert.True(shell.CloseProject());
+            Assert.Empty(shell.ProjectStructure.Sessions);
+            Assert.Equal(3, dialogs.Asked);
+        }
+    }
+}
