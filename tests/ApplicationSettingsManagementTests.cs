@@ -167,27 +167,30 @@ namespace Calrito.Opc.Client.Tests
             Assert.NotEqual(viewModel.ApplicationSettings.DisplayPicoSeconds, ApplicationManagement.ApplicationSettings.DisplayPicoSeconds);
         }
 
-        /// <summary>Two self-signed certificates (DER, base64) made for these tests.</summary>
+        /// <summary>Two self-signed certificates made for these tests (base64): DER files, and Peer with its key, no password.</summary>
         private static readonly Dictionary<string, string> Certificates = new Dictionary<string, string>
         {
-            { "Peer", "MIIBdzCCASGgAwIBAgIUAPZoXcvvTeq+MOW4/JXPpHU6QIYwDQYJKoZIhvcNAQELBQAwDzENMAsGA1UEAwwEUGVlcjAgFw0yNjEyMTQxMzI2MjJaGA8yMTI2MTEyMDEzMjYyMlowDzENMAsGA1UEAwwEUGVlcjBcMA0GCSqGSIb3DQEBAQUAA0sAMEgCQQDHdkANgvSVYGV9y8O4ybfE17X8OM7TgnMPR0dCLQQHhdfSalzAxRCobZ/CVPBJi/PedubACs+O3Jkp8/F7Y8hlAgMBAAGjUzBRMB0GA1UdDgQWBBRC4RXPoAbRXG082HFjaNOBYG5mSDAfBgNVHSMEGDAWgBRC4RXPoAbRXG082HFjaNOBYG5mSDAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA0EAeuIBvoee1wm50KDuV5Kx4iqgC4fzMzOmnSrWB8/353wtiJ0hroyExy4fw6JXdQkPqNhePJzQ87TWtkxRY6jAFQ==" },
-            { "Other", "MIIBeTCCASOgAwIBAgIUd+c2lassgXzcVPSeg1br7sOLFugwDQYJKoZIhvcNAQELBQAwEDEOMAwGA1UEAwwFT3RoZXIwIBcNMjYxMjE0MTMyNjIyWhgPMjEyNjExMjAxMzI2MjJaMBAxDjAMBgNVBAMMBU90aGVyMFwwDQYJKoZIhvcNAQEBBQADSwAwSAJBAL8LsOYQuK7/IhRzWQEK5I1XfjlET8VWMh+VTc/cvGzaervpv0gHLSdJ/ZEgbu1QBdyk4X9kcgPUcI9tHRZ17rECAwEAAaNTMFEwHQYDVR0OBBYEFPLzeoLvq++TA3Fc+Sxo2p1bCf/UMB8GA1UdIwQYMBaAFPLzeoLvq++TA3Fc+Sxo2p1bCf/UMA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADQQCY9Ln0napH0WbDDu78JNz4xbqd3To5nZYxxR+5WwBLP8XR7asKxPnFX7peuysNaEtyjtuJIzlnuGC16Hlxj81v" }
+            { "Peer.der", "MIIBdzCCASGgAwIBAgIUAPZoXcvvTeq+MOW4/JXPpHU6QIYwDQYJKoZIhvcNAQELBQAwDzENMAsGA1UEAwwEUGVlcjAgFw0yNjEyMTQxMzI2MjJaGA8yMTI2MTEyMDEzMjYyMlowDzENMAsGA1UEAwwEUGVlcjBcMA0GCSqGSIb3DQEBAQUAA0sAMEgCQQDHdkANgvSVYGV9y8O4ybfE17X8OM7TgnMPR0dCLQQHhdfSalzAxRCobZ/CVPBJi/PedubACs+O3Jkp8/F7Y8hlAgMBAAGjUzBRMB0GA1UdDgQWBBRC4RXPoAbRXG082HFjaNOBYG5mSDAfBgNVHSMEGDAWgBRC4RXPoAbRXG082HFjaNOBYG5mSDAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA0EAeuIBvoee1wm50KDuV5Kx4iqgC4fzMzOmnSrWB8/353wtiJ0hroyExy4fw6JXdQkPqNhePJzQ87TWtkxRY6jAFQ==" },
+            { "Peer.pfx", "MIIEUQIBAzCCBBcGCSqGSIb3DQEHAaCCBAgEggQEMIIEADCCAh8GCSqGSIb3DQEHBqCCAhAwggIMAgEAMIICBQYJKoZIhvcNAQcBMBwGCiqGSIb3DQEMAQMwDgQIufAEql3OEYoCAggAgIIB2HJz1WI0g/Gr7X/I9xXJeBHOHDyzJtjzFfT7lTQpydNLe60xbsIgcCW/JWf906GcZ/eydYniKjOwjZxnAjYfXhwRT4yL6ZCIxS7t4DzJayN0EJ6TVGk6rPNkG4ha3+XBbovINlFP7pyaJ7In7g5wulAL54I0CGCptoqkjDDglSatTnmXtDNTgg9FnummMPeITR65QDcRhqYFSo6bSMfsSBvvVnpEFTaxwOD66IthEpbXhBmlFCwiw4U1cs55uKeoc0/sd4VGciapq1zb9oWvT0FO3T1bOtCkKIKLouVAyOPMpftIVgdMErfhQilygfVKq8Hv/cle4Et5bfg1mecgxhzKescYb0byCOFfcqhcZNCp6Mdogb88dEcqwM+L0+qiVsWC7nNxrOHn3c0Q/zfw29LHHgCnKWZj4FT5BpbaH9ZdcVnpOOPs6TGnrA9fu4+/GiTKhbL3V2WRET2CjmIAtGieuKpqgQkBwwdaCaOZR4GVHIskT+cX/rL48fl1/b9L73YTblYaA+fjOLY9HFSWoyExvajLloh9DFXTfbcQxFplnFcg9/kSkyRgAWz3bedipcz/XCIs5+27rAaBR7ermyZIWIcxjaqfXYFIu/sIOw9TWzf0zkZjya0wggHZBgkqhkiG9w0BBwGgggHKBIIBxjCCAcIwggG+BgsqhkiG9w0BDAoBAqCCAYYwggGCMBwGCiqGSIb3DQEMAQMwDgQIB+BXhCFm5HECAggABIIBYIdOsH0WAlydKnmVmUQURI8BR6kIFb+9KvNiNEsMg2JUrmX/l1dfZ2gs3nGIh2rspEU1XqWywgSQGPf/tjZEB9+95XFL/j/kxFPWxRcOJhkUqOLuEsVE361OVbPt1dIYgjmEKVY1/T+VXZwOcvyeqZDV063vj1wkezeu5dhjp+qErar93a4gly3A+FFs9/d1beay9rSzjM/LwHMoUbvdDNri1jjcMeC8tN/Jc/SDIzoxsDtyHgvrKY39tkLeL+AuN9uJAPmtoLcC3RCrO0bVJykqxshNUuWxeUIxLYxTr/YqZJFszHBK2tmzNVIr33zLjNMXHq5DWNGPvgTIqBmiodqLWbeqmXVIsLVDgvLRP03mVt269qPAheaNDPSfuQ6rjehhXaIaC+ticJySuE5Epd6V55QMSaX5nlOZxF+YEOIDIWgXdcMEaoMBLcPgot/mGy+xALiqV72tYg5+gP8njIkxJTAjBgkqhkiG9w0BCRUxFgQUilGuO/4alrnqlXktyVq6w1WsegMwMTAhMAkGBSsOAwIaBQAEFCG0yTr1YyDEQLdGEqLaBrdOTv7HBAgynAUTgBy0hgICCAA=" },
+            { "Other.der", "MIIBeTCCASOgAwIBAgIUd+c2lassgXzcVPSeg1br7sOLFugwDQYJKoZIhvcNAQELBQAwEDEOMAwGA1UEAwwFT3RoZXIwIBcNMjYxMjE0MTMyNjIyWhgPMjEyNjExMjAxMzI2MjJaMBAxDjAMBgNVBAMMBU90aGVyMFwwDQYJKoZIhvcNAQEBBQADSwAwSAJBAL8LsOYQuK7/IhRzWQEK5I1XfjlET8VWMh+VTc/cvGzaervpv0gHLSdJ/ZEgbu1QBdyk4X9kcgPUcI9tHRZ17rECAwEAAaNTMFEwHQYDVR0OBBYEFPLzeoLvq++TA3Fc+Sxo2p1bCf/UMB8GA1UdIwQYMBaAFPLzeoLvq++TA3Fc+Sxo2p1bCf/UMA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADQQCY9Ln0napH0WbDDu78JNz4xbqd3To5nZYxxR+5WwBLP8XR7asKxPnFX7peuysNaEtyjtuJIzlnuGC16Hlxj81v" }
         };
 
         private static string CertificateFile(string folder, string name)
         {
-            string file = Path.Combine(folder, name + ".der");
+            string file = Path.Combine(folder, name);
             File.WriteAllBytes(file, Convert.FromBase64String(Certificates[name]));
             return file;
         }
 
-        /// <summary>Runs the test with the application's trusted and rejected stores in a new folder.</summary>
+        /// <summary>Runs the test with the application's own, trusted and rejected stores in a new folder.</summary>
         private static void WithStores(Action<string, SecurityConfiguration> test)
         {
             var security = ApplicationManagement.Application.Configuration.SecurityConfiguration;
-            string trusted = security.TrustedPeerCertificates.StorePath, rejected = security.RejectedCertificateStore.StorePath;
+            string own = security.ApplicationCertificate.StorePath, trusted = security.TrustedPeerCertificates.StorePath, rejected = security.RejectedCertificateStore.StorePath;
+            X509Certificate2 certificate = security.ApplicationCertificate.Certificate;
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            security.ApplicationCertificate.StorePath = Path.Combine(folder, "own");
             security.TrustedPeerCertificates.StorePath = Path.Combine(folder, "trusted");
             security.RejectedCertificateStore.StorePath = Path.Combine(folder, "rejected");
             try
@@ -196,6 +199,8 @@ namespace Calrito.Opc.Client.Tests
             }
             finally
             {
+                security.ApplicationCertificate.StorePath = own;
+                security.ApplicationCertificate.Certificate = certificate;
                 security.TrustedPeerCertificates.StorePath = trusted;
                 security.RejectedCertificateStore.StorePath = rejected;
                 Directory.Delete(folder, true);
@@ -218,7 +223,7 @@ namespace Calrito.Opc.Client.Tests
             WithStores((folder, security) =>
             {
                 var viewModel = NewCertificatesDialog();
-                m_dialogs.FileName = CertificateFile(folder, "Peer");
+                m_dialogs.FileName = CertificateFile(folder, "Peer.der");
                 string thumbprint = new X509Certificate2(m_dialogs.FileName).Thumbprint;
 
                 viewModel.ImportTrustedCertificateCommand.Execute(null);
@@ -245,7 +250,7 @@ namespace Calrito.Opc.Client.Tests
         {
             WithStores((folder, security) =>
             {
-                string file = CertificateFile(folder, "Peer");
+                string file = CertificateFile(folder, "Peer.der");
                 var certificate = new X509Certificate2(file);
                 security.RejectedCertificateStore.OpenStore().Add(certificate).Wait();
                 var viewModel = NewCertificatesDialog();
@@ -262,12 +267,30 @@ namespace Calrito.Opc.Client.Tests
                 Assert.Equal(2, m_dialogs.Messages.Count);
                 Assert.Single(viewModel.TrustedList);
 
-                security.RejectedCertificateStore.OpenStore().Add(new X509Certificate2(CertificateFile(folder, "Other"))).Wait();
+                security.RejectedCertificateStore.OpenStore().Add(new X509Certificate2(CertificateFile(folder, "Other.der"))).Wait();
                 viewModel.RestoreCommand.Execute(null);
                 Assert.Empty(security.TrustedPeerCertificates.OpenStore().Enumerate().Result);
                 Assert.Empty(security.RejectedCertificateStore.OpenStore().Enumerate().Result);
                 Assert.Empty(viewModel.TrustedList);
             });
+        }
+
+        [Fact]
+        public void AnImportedOwnCertificateIsStoredBecomesTheApplicationsAndItsSubjectIsSaved()
+        {
+            KeepingLiveSettings(() => WithStores((folder, security) =>
+            {
+                var viewModel = NewCertificatesDialog();
+                m_dialogs.FileName = CertificateFile(folder, "Peer.pfx");
+
+                viewModel.ImportOwnCertificateCommand.Execute(null);
+                X509Certificate2 own = security.ApplicationCertificate.Certificate;
+                Assert.Equal("CN=Peer", own.Subject);
+                Assert.True(own.HasPrivateKey);
+                Assert.True(Holds(security.ApplicationCertificate, own.Thumbprint));
+                Assert.Same(own, viewModel.OwnCertificate.Single().Certificate);
+                Assert.Contains("<ApplicationCertificateSubject>CN=Peer<", File.ReadAllText(ApplicationManagement.FilePathSettings));
+            }));
         }
     }
 }
