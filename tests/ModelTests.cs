@@ -76,7 +76,7 @@ namespace Calrito.Opc.Client.Tests
             return m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
         }
 
-        private static void WaitUntil(Func<bool> condition)
+        internal static void WaitUntil(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
             {

@@ -300,6 +300,16 @@ namespace Calrito.Opc.Client.SessionConnect
         }
 
         /// <summary>
+        /// Handle password changed event: the password box cannot be bound, so its password is copied to the view model.
+        /// </summary>
+        /// <param name="sender">Event sender (PasswordBox instance).</param>
+        /// <param name="e">Event arguments.</param>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            (this.ViewModel as SessionConnectViewModel).Password = this.PasswordBox.Password;
+        }
+
+        /// <summary>
         /// Handle security mode combo box got focus event.
         /// Set flag to check if the message security mode combo box was clicked - manual connection.
         /// </summary>

@@ -251,13 +251,12 @@ namespace Calrito.Opc.Client.SessionConnect {
                 Enum.TryParse<SecurityPolicy>(this.SelectedSecurityPolicy, true, out securityPolicy);
                 if (UseReverseConnect)
                 {
-                    // Reverse connect uses ClientUrl and ApplicationUri instead of Url. Binary
-                    // encoding is passed in both branches whatever SelectedMessageEncoding holds.
-                    sessionApi = ApplicationManagement.Application.CreateReverseConnectSession(ClientUrl, ApplicationUri, SelectedSecurityMode, securityPolicy, MessageEncoding.Binary, userIdentity, null);
+                    // Reverse connect uses ClientUrl and ApplicationUri instead of Url.
+                    sessionApi = ApplicationManagement.Application.CreateReverseConnectSession(ClientUrl, ApplicationUri, SelectedSecurityMode, securityPolicy, SelectedMessageEncoding, userIdentity, null);
                 }
                 else
                 {
-                    sessionApi = ApplicationManagement.Application.CreateSession(this.Url, this.SelectedSecurityMode, securityPolicy, MessageEncoding.Binary, userIdentity, null);
+                    sessionApi = ApplicationManagement.Application.CreateSession(this.Url, this.SelectedSecurityMode, securityPolicy, this.SelectedMessageEncoding, userIdentity, null);
                 }
                 
             }
@@ -1350,7 +1349,7 @@ namespace Calrito.Opc.Client.SessionConnect {
                     UaServerDisplayItem parentAdd = this.SelectedItem as UaServerDisplayItem;
                     // For a server added by hand, the host of its first endpoint must match the
                     // host of the discovery URL; a mismatch is a warning only.
-                    if (parentAdd != null && parentAdd.ParentNode is AddUaServerDisplayItem && parentAdd.EndPointDisplayItems != null) {
+                    if (parentAdd != null && parentAdd.ParentNode is AddUaServerDisplayItem && parentAdd.EndPointDisplayItems != null && parentAdd.EndPointDisplayItems.FirstOrDefault()?.EndpointDescription != null) {
                         _enteredUri = new Uri(parentAdd.EndPointDisplayItems[0].EndpointDescription.EndpointUrl);
                         _returnedUri = new Uri(parentAdd.DiscoveryUrl);
                         if (_enteredUri.Host != _returnedUri.Host) {

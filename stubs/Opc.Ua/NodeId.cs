@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace Opc.Ua
 {
@@ -335,6 +336,7 @@ namespace Opc.Ua
     }
 
     /// <summary>A text with its locale.</summary>
+    [DataContract]
     public class LocalizedText : IEquatable<LocalizedText>
     {
         public static readonly LocalizedText Null = new LocalizedText(null, null);
@@ -342,7 +344,9 @@ namespace Opc.Ua
         public LocalizedText(string text) : this(null, text) { }
         public LocalizedText(string locale, string text) { Locale = locale; Text = text; }
 
+        [DataMember]
         public string Locale { get; private set; }
+        [DataMember]
         public string Text { get; private set; }
 
         public static bool IsNullOrEmpty(LocalizedText value) { return value == null || string.IsNullOrEmpty(value.Text); }

@@ -11,8 +11,8 @@ namespace Calrito.Opc.Client.Model.Interfaces
         Lock,
         Unlock,
         Invalid,
-        New_Error,
-        Old_Secure,
-        Old_Unsecure
+        New_Error = Invalid,
+        Old_Secure = Lock,
+        Old_Unsecure = Unlock
     }
 }

@@ -17,9 +17,9 @@ namespace Calrito.Opc.Client.Model.Interfaces
         /// Not valid, error
         /// </summary>
         Error,
-        NotValidated,
-        Validated,
-        ErrorValidation,
+        NotValidated = Unexamined,
+        Validated = Valid,
+        ErrorValidation = Error,
         Applicable,
         NotApplicable
     }

@@ -156,7 +156,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                     }
 
                     uaServer.DiscoveryUrl = serverOnNetwork.DiscoveryUrl;
-                    uaServer.ServerCapabilities = serverOnNetwork.ServerCapabilities.ToString();
+                    uaServer.ServerCapabilities = string.Join(", ", serverOnNetwork.ServerCapabilities);
 
                     // Servers found on the network cannot be removed by the user.
                     uaServer.IsVisibleRemove = false;
