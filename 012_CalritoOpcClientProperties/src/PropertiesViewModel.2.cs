@@ -658,7 +658,7 @@ namespace Calrito.Opc.Client.Properties
             // the command cannot run twice at the same time.
             _updateUserWorkComplete = true;
             RaiseCanExecuteChangedCommand(UpdateUserCommand);
-            _backgroundWorker.RunWorkerAsync();
+            _backgroundWorkerSession.RunWorkerAsync();
         }
 
         /// <summary>

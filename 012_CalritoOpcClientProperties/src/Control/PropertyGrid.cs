@@ -206,8 +206,8 @@ namespace Calrito.Opc.Client.Properties.Control
             FrameworkElement source = e.OriginalSource as FrameworkElement;
             if (source.DataContext != null)
             {
-                object name = Template.FindName("Part_PropertyName", this);
-                object description = Template.FindName("Part_PropertyDescription", this);
+                object name = Template.FindName("PART_PropertyName", this);
+                object description = Template.FindName("PART_PropertyDescription", this);
 
                 // Restores the border remembered from the previous click before anything else
                 // changes.
@@ -315,8 +315,8 @@ namespace Calrito.Opc.Client.Properties.Control
                 }
 
                 // Clears text left over from a selection made on the previous instance.
-                var name = Template.FindName("Part_PropertyName", this);
-                var description = Template.FindName("Part_PropertyDescription", this);
+                var name = Template.FindName("PART_PropertyName", this);
+                var description = Template.FindName("PART_PropertyDescription", this);
                 if (name != null && name is TextBlock)
                 {
                     ((TextBlock) name).Text = "";

@@ -13,6 +13,12 @@ namespace Calrito.Opc.Client.ControlLibrary.Validation
 		Modified				= 2,
 		InvalidNonAplicable		= 3,
 		ModifiedInvalidApplicable = 4,
-		InvalidApplicable		= 5
+		InvalidApplicable		= 5,
+		/// <summary>
+		/// Names the properties panel uses for the states above.
+		/// </summary>
+		NoAction				= None,
+		Error					= InvalidNonAplicable,
+		Warning					= InvalidApplicable
     }
 }
