@@ -276,11 +276,13 @@ namespace Calrito.Opc.Client.Tests
         }
 
         [Fact]
-        public void AnImportedOwnCertificateIsStoredBecomesTheApplicationsAndItsSubjectIsSaved()
+        public void AnImportedOwnCertificateIsStoredBecomesTheApplicationsAndIsExported()
         {
             KeepingLiveSettings(() => WithStores((folder, security) =>
             {
                 var viewModel = NewCertificatesDialog();
+                viewModel.ShellViewModel = new Bootstrapper().ShellViewModel;
+                string lastExport = viewModel.ShellViewModel.LastExportCertificateDirectory;
                 m_dialogs.FileName = CertificateFile(folder, "Peer.pfx");
 
                 viewModel.ImportOwnCertificateCommand.Execute(null);
@@ -290,6 +292,14 @@ namespace Calrito.Opc.Client.Tests
                 Assert.True(Holds(security.ApplicationCertificate, own.Thumbprint));
                 Assert.Same(own, viewModel.OwnCertificate.Single().Certificate);
                 Assert.Contains("<ApplicationCertificateSubject>CN=Peer<", File.ReadAllText(ApplicationManagement.FilePathSettings));
+
+                // Export writes the certificate without its key and remembers the folder in the shell's settings.
+                m_dialogs.FileName = Path.Combine(folder, "exported.der");
+                viewModel.ExportOwnCertificateCommand.Execute(null);
+                Assert.Equal(new X509Certificate2(CertificateFile(folder, "Peer.der")).RawData, File.ReadAllBytes(m_dialogs.FileName));
+                Assert.Equal(folder, viewModel.ShellViewModel.LastExportCertificateDirectory);
+                viewModel.ShellViewModel.LastExportCertificateDirectory = lastExport;
+                viewModel.ShellViewModel.SaveClientSettings();
             }));
         }
     }

@@ -18,7 +18,14 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
         /// The view model is created here and handed to the base window, so each opening of the
         /// dialog edits its own copy of the settings.
         /// </summary>
-        public ApplicationSettingsManagementView() : base(new ApplicationSettingsManagementViewModel())
+        public ApplicationSettingsManagementView() : this(new ApplicationSettingsManagementViewModel())
+        {
+        }
+
+        /// <summary>
+        /// The view around the view model the container made, so that its OK and Cancel close this window.
+        /// </summary>
+        public ApplicationSettingsManagementView(IApplicationSettingsManagementViewModel viewModel) : base(viewModel)
         {
             InitializeComponent();
 

@@ -16,7 +16,14 @@ namespace Calrito.Opc.Client.ApplicationSettingsManagement
     /// </summary>
     public partial class CertificatesManagementView : BaseWindowView, IView<ICertificatesManagementViewModel>
     {
-        public CertificatesManagementView() : base(new CertificatesManagementViewModel())
+        public CertificatesManagementView() : this(new CertificatesManagementViewModel())
+        {
+        }
+
+        /// <summary>
+        /// The view around the view model the container made (with what the shell handed it).
+        /// </summary>
+        public CertificatesManagementView(ICertificatesManagementViewModel viewModel) : base(viewModel)
         {
             InitializeComponent();
 
