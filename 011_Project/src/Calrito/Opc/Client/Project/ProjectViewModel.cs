@@ -778,9 +778,10 @@ namespace Calrito.Opc.Client.Project
         /// </returns>
         private bool CanExecuteAddCommand(object argument)
         {
+            // With nothing selected, Add creates a session.
             if (SelectedItems.Count == 0)
             {
-                return false;
+                return true;
             }
 
             // for methods nothing can be added
@@ -1063,10 +1064,8 @@ namespace Calrito.Opc.Client.Project
                 ShellViewModel.OpenValuesLogViewCommand.Execute(null);
             }
 
-            // The foreach cast throws for any entry that is not a MonitoredItemDisplayItem.
-            // CanExecuteStartLogValuesCommand only checks that the first entry is one and that
-            // none are methods.
-            foreach (MonitoredItemDisplayItem selectedItem in SelectedItems)
+            // Event items in the selection are skipped.
+            foreach (MonitoredItemDisplayItem selectedItem in SelectedItems.OfType<MonitoredItemDisplayItem>())
             {
                 selectedItem.IsCollectingValues = true;
             }
@@ -1103,7 +1102,7 @@ namespace Calrito.Opc.Client.Project
 
         private void ExecuteStopLogValuesCommand(object argument)
         {
-            foreach (MonitoredItemDisplayItem selectedItem in SelectedItems)
+            foreach (MonitoredItemDisplayItem selectedItem in SelectedItems.OfType<MonitoredItemDisplayItem>())
             {
                 selectedItem.IsCollectingValues = false;
             }

@@ -6,7 +6,7 @@ namespace Calrito.Opc.Client.Project.Converters
     using Calrito.Opc.Client.Converters;
     using Calrito.Opc.Client.Model.Project;
     using Calrito.Opc.Ua.Client;
-    using Opc.Ua;
+    using global::Opc.Ua;
     /// <summary>
     ///     Combine multiple items into one string.
     ///     First item should be Session Name; Second item should be Url.

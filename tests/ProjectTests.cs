@@ -1,0 +1,145 @@
+using Calrito.Opc.Client.Model;
+using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.Project;
+using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Ua.Client;
+using Opc.Ua;
+using Xunit;
+
+namespace Calrito.Opc.Client.Tests
+{
+    /// <summary>Part 011: the project tree's commands through ProjectViewModel, against the model's in-process server.</summary>
+    public class ProjectTests : IClassFixture<ModelServer>
+    {
+        private readonly ModelServer m_server;
+        private readonly ProjectStructure m_project;
+        private readonly ProjectViewModel m_viewModel;
+
+        public ProjectTests(ModelServer server)
+        {
+            m_server = server;
+            m_project = server.Project;
+            // ProjectModule.Initialize also registers the WPF view, which does not load here: the view model
+            // is made as it registers it, and handed the project as the start hands it.
+            m_viewModel = new ProjectViewModel { ProjectStructure = m_project };
+            m_viewModel.Initialize();
+        }
+
+        private SessionDisplayItem NewSession()
+        {
+            return m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
+        }
+
+        /// <summary>A session with a subscription holding a monitored item of Pressure.</summary>
+        private MonitoredItemDisplayItem NewItem()
+        {
+            SubscriptionDisplayItem subscription = m_project.CreateSubscription(NewSession());
+            return m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
+        }
+
+        /// <summary>Selects the items, as clicks in the tree do.</summary>
+        private void Select(params BaseDisplayItem[] items)
+        {
+            foreach (var item in items)
+            {
+                item.IsSelected = true;
+            }
+
+            m_viewModel.SelectedItems.ReplaceAllWithRange(items);
+        }
+
+        [Fact]
+        public void SubscriptionAndMonitoredItemAreCreatedUnderAConnectedSession()
+        {
+            SessionDisplayItem session = NewSession();
+            session.Connect(false, true);
+            Select(session);
+
+            m_viewModel.CreateSubscriptionCommand.Execute(null);
+            SubscriptionDisplayItem subscription = Assert.Single(session.Subscriptions);
+            Assert.Same(subscription, Assert.Single(m_viewModel.SelectedItems));
+            Assert.Same(subscription, m_project.SelectedSubscription);
+            Assert.True(m_viewModel.CreateMonitoredItemCommand.CanExecute(null));
+            m_viewModel.CreateMonitoredItemCommand.Execute(null);
+
+            var item = Assert.IsType<MonitoredItemDisplayItem>(Assert.Single(subscription.ChildrenItems));
+            Assert.Equal("NewItem", item.Name);
+            Assert.Same(item, Assert.Single(m_viewModel.SelectedItems));
+            Assert.Contains(item, m_project.MonitoredItemDisplayItems);
+            m_project.DeleteSession(session);
+        }
+
+        [Fact]
+        public void AddWithASessionSelectedAddsASubscription()
+        {
+            // With nothing selected Add offers a new session (through the connect dialog, a WPF window).
+            Assert.True(m_viewModel.AddCommand.CanExecute(null));
+            SessionDisplayItem session = NewSession();
+            Select(session);
+
+            Assert.True(m_viewModel.AddCommand.CanExecute(null));
+            m_viewModel.AddCommand.Execute(null);
+            Assert.Same(Assert.Single(session.Subscriptions), Assert.Single(m_viewModel.SelectedItems));
+            m_project.DeleteSession(session);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheItemThenTheSubscriptionThenTheSession()
+        {
+            MonitoredItemDisplayItem item = NewItem();
+            SubscriptionDisplayItem subscription = item.Subscription;
+            SessionDisplayItem session = subscription.Session;
+            session.Connect(true, true);
+            Select(item);
+
+            m_viewModel.DeleteCommand.Execute(null);
+            ModelTests.WaitUntil(() => m_viewModel.SelectedItems.Contains(subscription));
+            Assert.Empty(subscription.ChildrenItems);
+            Assert.Empty(subscription.Subscription.MonitoredItems);
+            Assert.DoesNotContain(item, m_project.MonitoredItemDisplayItems);
+
+            // The session is selected in the subscription's place.
+            m_viewModel.DeleteCommand.Execute(null);
+            Assert.Empty(session.Subscriptions);
+            Assert.Same(session, Assert.Single(m_viewModel.SelectedItems));
+
+            m_viewModel.DeleteCommand.Execute(null);
+            Assert.DoesNotContain(session, m_project.Sessions);
+            Assert.Equal(State.Closed, session.Session.CurrentState);
+            Assert.Empty(m_viewModel.SelectedItems);
+        }
+
+        [Fact]
+        public void DeleteWithNothingSelectedIsRefused()
+        {
+            SessionDisplayItem session = NewSession();
+
+            Assert.False(m_viewModel.DeleteCommand.CanExecute(null));
+            m_viewModel.DeleteCommand.Execute(null);
+            Assert.Contains(session, m_project.Sessions);
+            m_project.DeleteSession(session);
+        }
+
+        [Fact]
+        public void ConnectStartAndStopChangeTheSelectedSessionsState()
+        {
+            MonitoredItemDisplayItem item = NewItem();
+            SessionDisplayItem session = item.Subscription.Session;
+            Select(session);
+
+            // A bound menu entry asks the command, which enables Delete.
+            Assert.True(ProjectCommands.ChangeStateToConnectedCommand.CanExecute(null));
+            Assert.True(m_viewModel.DeleteCommand.CanExecute(null));
+            ProjectCommands.ChangeStateToConnectedCommand.Execute(null);
+            ModelTests.WaitUntil(() => session.Session.CurrentState == State.Connected && !session.IsBusy);
+            Assert.Equal(State.Disconnected, item.Subscription.Subscription.CurrentState);
+            ProjectCommands.ChangeStateToStartedCommand.Execute("Deep");
+            ModelTests.WaitUntil(() => item.OwnMonitoredItem.CurrentState == State.Reporting && !session.IsBusy);
+            Assert.Equal(State.Operational, session.Session.CurrentState);
+            ProjectCommands.ChangeStateToStopedCommand.Execute("Deep");
+            ModelTests.WaitUntil(() => session.Session.CurrentState == State.Disconnected && !session.IsBusy);
+            Assert.Equal(State.Disconnected, item.OwnMonitoredItem.CurrentState);
+            m_project.DeleteSession(session);
+        }
+    }
+}
