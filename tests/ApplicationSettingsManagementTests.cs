@@ -20,7 +20,7 @@ namespace Calrito.Opc.Client.Tests
     public class ApplicationSettingsManagementTests
     {
         /// <summary>Answers confirmations with Answer, picks FileName in file dialogs and records each message shown.</summary>
-        private class UserDialogs : IDialogService
+        internal class UserDialogs : IDialogService
         {
             public DialogResult Answer = DialogResult.Yes;
             public string FileName;

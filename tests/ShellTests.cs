@@ -1,10 +1,10 @@
 using System.IO;
 using System.Linq;
-using HelpNavigator = System.Windows.Forms.HelpNavigator;
+using Calrito.Opc.Client.ApplicationSettingsManagement;
 using Calrito.Opc.Client.Interfaces.Services.DialogService;
+using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
-using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Ua.Client;
 using Opc.Ua;
 using Unity;
@@ -16,28 +16,6 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>A dialog service that gives one answer to every confirmation and chooses no file.</summary>
-    public class AnsweringDialogService : IDialogService
-    {
-        public DialogResult Answer;
-        public int Asked;
-
-        public DialogResult ShowMessageBoxConfirmYesNoCancel(string message, string caption) { Asked++; return Answer; }
-        public DialogResult ShowMessageBoxConfirmYesNo(string message, string caption) { Asked++; return Answer; }
-        public DialogResult ShowMessageBoxConfirmYesNo(string message) { Asked++; return Answer; }
-        public DialogResult ShowMessageBoxInfo(string message, string caption) { return DialogResult.OK; }
-        public DialogResult ShowMessageBoxInfo(string message) { return DialogResult.OK; }
-        public DialogResult ShowMessageBoxWarning(string message, string caption) { return DialogResult.OK; }
-        public DialogResult ShowMessageBoxWarning(string message) { return DialogResult.OK; }
-        public DialogResult ShowMessageBoxError(string message, string caption) { return DialogResult.OK; }
-        public DialogResult ShowMessageBoxError(string message) { return DialogResult.OK; }
-        public bool ShowOpenFileDialog(FileDialogDescriptor fileDialogDescriptor) { return false; }
-        public bool ShowSaveFileDialog(FileDialogDescriptor fileDialogDescriptor) { return false; }
-        public bool ShowView(IView view, bool isModal) { return false; }
-        public void ShowHelp(string url, HelpNavigator helpNavigator) { }
-        public void ShowHelp(string url, HelpNavigator helpNavigator, string topicIdKey) { }
-    }
-
     /// <summary>The start: the shell's view model over the container the bootstrapper fills.</summary>
     public class ShellTests
     {
@@ -76,7 +54,7 @@ namespace Calrito.Opc.Client.Tests
         public void ModifiedProjectClosesOnlyWhenTheUserLetsIt()
         {
             var bootstrapper = new Bootstrapper();
-            var dialogs = new AnsweringDialogService { Answer = DialogResult.Cancel };
+            var dialogs = new ApplicationSettingsManagementTests.UserDialogs { Answer = DialogResult.Cancel };
             var shell = new ShellViewModel(bootstrapper.Container, bootstrapper.Container.Resolve<ProjectStructure>(), bootstrapper.ShellViewModel.BusySpinnerControlService, dialogs);
             NewSession(shell.ProjectStructure, "Line 2");
 
@@ -91,7 +69,20 @@ namespace Calrito.Opc.Client.Tests
             dialogs.Answer = DialogResult.No;
             Assert.True(shell.CloseProject());
             Assert.Empty(shell.ProjectStructure.Sessions);
-            Assert.Equal(3, dialogs.Asked);
+            Assert.Equal(3, dialogs.Messages.Count);
+        }
+
+        [Fact]
+        public void ViewModelsGetWhatTheStartHandsThem()
+        {
+            var bootstrapper = new Bootstrapper();
+            // As 005's module registers it (beside its WPF views, which do not load here).
+            bootstrapper.Container.RegisterType<ICertificatesManagementViewModel, CertificatesManagementViewModel>();
+
+            var certificates = (CertificatesManagementViewModel)bootstrapper.ShellViewModel.Prepared(typeof(ICertificatesManagementViewModel));
+
+            Assert.Same(bootstrapper.ShellViewModel, certificates.ShellViewModel);
+            Assert.Same(bootstrapper.Container.Resolve<IDialogService>(), certificates.DialogService);
         }
     }
 }

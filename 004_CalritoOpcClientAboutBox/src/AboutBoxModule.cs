@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.UIModel.MVVM;
 

@@ -11,6 +11,7 @@ namespace Calrito.Opc.Client
         {
             base.OnStartup(e);
             var bootstrapper = new Bootstrapper();
+            bootstrapper.Run();
             MainWindow = new Shell(bootstrapper.ShellViewModel);
             MainWindow.Show();
             bootstrapper.ShellViewModel.RestoreDocumentsAndTools();

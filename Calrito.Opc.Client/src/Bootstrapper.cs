@@ -1,7 +1,11 @@
 namespace Calrito.Opc.Client
 {
     using System;
+    using Calrito.Opc.Client.AboutBox;
+    using Calrito.Opc.Client.ApplicationSettingsManagement;
+    using Calrito.Opc.Client.DataAccessDocument;
     using Calrito.Opc.Client.Interfaces.ViewModel;
+    using Calrito.Opc.Client.MessageLog;
     using Calrito.Opc.Client.Model;
     using Calrito.Opc.Client.Services;
     using Microsoft.Practices.Prism.Modularity;
@@ -9,36 +13,49 @@ namespace Calrito.Opc.Client
     using Unity.Lifetime;
 
     /// <summary>
-    /// The program's start without its window: the container with the model, the services and every
-    /// module initialized, and the shell's view model made from it.
+    /// The program's start without its window: the container with the model and the services, the
+    /// shell's view model made from it, then (Run) every module initialized.
     /// </summary>
     public class Bootstrapper
     {
         /// <summary>
-        /// The modules in the order they are initialized: the model and the services first, as the
-        /// modules' view models use them.
+        /// The modules Run initializes; each registers its view models and its WPF views.
         /// </summary>
         private static readonly Type[] Modules =
         {
-            typeof(ModelModule),
-            typeof(ModuleServices),
+            typeof(AboutBoxModule),
+            typeof(ApplicationSettingsManagementModule),
+            typeof(DataAccessDocumentModule),
+            typeof(MessageLogModule),
         };
 
+        /// <summary>
+        /// Makes what runs without WPF: the container, the model, the services and the shell's view model.
+        /// </summary>
         public Bootstrapper()
         {
             Container = new UnityContainer();
-            foreach (Type module in Modules)
-            {
-                ((IModule)Container.Resolve(module)).Initialize();
-            }
-
+            new ModelModule(Container).Initialize();
+            new ModuleServices(Container).Initialize();
             Container.RegisterType<IShellViewModel, ShellViewModel>(new ContainerControlledLifetimeManager());
             ShellViewModel = (ShellViewModel)Container.Resolve<IShellViewModel>();
-            ShellViewModel.Initialize();
         }
 
         public IUnityContainer Container { get; private set; }
 
         public ShellViewModel ShellViewModel { get; private set; }
+
+        /// <summary>
+        /// Initializes every module, then the shell's view model, which reaches their view models.
+        /// </summary>
+        public void Run()
+        {
+            foreach (Type module in Modules)
+            {
+                ((IModule)Container.Resolve(module)).Initialize();
+            }
+
+            ShellViewModel.Initialize();
+        }
     }
 }

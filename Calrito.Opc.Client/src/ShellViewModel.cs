@@ -39,9 +39,14 @@ namespace Calrito.Opc.Client
         };
 
         /// <summary>
-        /// The views RestoreDocumentsAndTools opens: those of the modules the start has joined.
+        /// The views RestoreDocumentsAndTools opens. The message log is made with them: from then on it
+        /// collects the stack's trace.
         /// </summary>
-        private static readonly Type[] DefaultViews = { };
+        private static readonly Type[] DefaultViews =
+        {
+            typeof(IDataAccessDocumentViewModel),
+            typeof(IMessageLogViewModel),
+        };
 
         private readonly IUnityContainer _container;
         private readonly HashSet<IViewModel> _initialized = new HashSet<IViewModel>();
