@@ -1,5 +1,6 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.UIModel.MVVM;
 
