@@ -1,28 +1,39 @@
+using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.Project;
 using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Ua.Client;
 using Opc.Ua;
+using Unity;
+using Unity.Lifetime;
 using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
+    /// <summary>The Values Log pane, as the shell holds it while it is open.</summary>
+    public class OpenValuesLog : BaseViewModel, IValuesLogViewModel
+    {
+    }
+
     /// <summary>Part 011: the project tree's commands through ProjectViewModel, against the model's in-process server.</summary>
     public class ProjectTests : IClassFixture<ModelServer>
     {
         private readonly ModelServer m_server;
         private readonly ProjectStructure m_project;
         private readonly ProjectViewModel m_viewModel;
+        private readonly ShellViewModel m_shell;
 
         public ProjectTests(ModelServer server)
         {
             m_server = server;
-            m_project = server.Project;
-            // ProjectModule.Initialize also registers the WPF view, which does not load here: the view model
-            // is made as it registers it, and handed the project as the start hands it.
-            m_viewModel = new ProjectViewModel { ProjectStructure = m_project };
-            m_viewModel.Initialize();
+            var start = new Bootstrapper();
+            m_shell = start.ShellViewModel;
+            m_project = m_shell.ProjectStructure;
+            // As ProjectModule.Initialize registers it (its view's registration needs WPF, which does not load
+            // here); the shell hands the view model the project and itself.
+            start.Container.RegisterType<IProjectViewModel, ProjectViewModel>(new ContainerControlledLifetimeManager());
+            m_viewModel = (ProjectViewModel)m_shell.Prepared(typeof(IProjectViewModel));
         }
 
         private SessionDisplayItem NewSession()
@@ -140,6 +151,24 @@ namespace Calrito.Opc.Client.Tests
             ModelTests.WaitUntil(() => session.Session.CurrentState == State.Disconnected && !session.IsBusy);
             Assert.Equal(State.Disconnected, item.OwnMonitoredItem.CurrentState);
             m_project.DeleteSession(session);
+        }
+
+        [Fact]
+        public void StartLoggingMarksTheSelectedMonitoredItemsAndSkipsEventItems()
+        {
+            MonitoredItemDisplayItem item = NewItem();
+            m_project.CreateProcessingEventItem(item.Subscription, "Boiler", new ExpandedNodeId(m_server.Boiler.NodeId), null);
+            var eventItem = (EventItemDisplayItem)item.Subscription.ChildrenItems[1];
+            m_shell.Tools.Add(new OpenValuesLog());
+            Select(item, eventItem);
+
+            Assert.True(m_viewModel.StartLogValuesCommand.CanExecute(null));
+            m_viewModel.StartLogValuesCommand.Execute(null);
+            Assert.True(item.IsCollectingValues);
+            Assert.False(m_viewModel.StartLogValuesCommand.CanExecute(null));
+            m_viewModel.StopLogValuesCommand.Execute(null);
+            Assert.False(item.IsCollectingValues);
+            m_project.DeleteSession(item.Subscription.Session);
         }
     }
 }
