@@ -7,6 +7,8 @@ namespace Calrito.Opc.Client
     using Calrito.Opc.Client.Interfaces.ViewModel;
     using Calrito.Opc.Client.MessageLog;
     using Calrito.Opc.Client.Model;
+    using Calrito.Opc.Client.Project;
+    using Calrito.Opc.Client.Properties;
     using Calrito.Opc.Client.Services;
     using Microsoft.Practices.Prism.Modularity;
     using Unity;
@@ -27,6 +29,8 @@ namespace Calrito.Opc.Client
             typeof(ApplicationSettingsManagementModule),
             typeof(DataAccessDocumentModule),
             typeof(MessageLogModule),
+            typeof(ProjectModule),
+            typeof(PropertiesModule),
         };
 
         /// <summary>

@@ -44,7 +44,9 @@ namespace Calrito.Opc.Client
         /// </summary>
         private static readonly Type[] DefaultViews =
         {
+            typeof(IProjectViewModel),
             typeof(IDataAccessDocumentViewModel),
+            typeof(IPropertiesViewModel),
             typeof(IMessageLogViewModel),
         };
 
@@ -171,6 +173,7 @@ namespace Calrito.Opc.Client
         /// </summary>
         public override void Initialize()
         {
+            PropertiesViewModel = (IPropertiesViewModel)Prepared(typeof(IPropertiesViewModel));
         }
 
         /// <summary>
