@@ -448,9 +448,9 @@ namespace Calrito.Opc.Client.Properties
         /// </summary>
         private void SetKnownAttributesSource(BaseNode node)
         {
-            KnownAttributesSource = CreatePropertiesModel(node);
+            PropertiesModelBase model = CreatePropertiesModel(node);
             _knownAttributesSourceCopy = CreatePropertiesModel(node);
-            _creator = new PropertiesPropertyCreator(KnownAttributesSource);
+            _creator = new PropertiesPropertyCreator(model);
 
             _commonAttributes = Rows(_creator.CreateNodeId(), _creator.CreateNodeClass(), _creator.CreateBrowseName(), _creator.CreateDisplayName(),
                 _creator.CreateDescription(), _creator.CreateWriteMask(), _creator.CreateUserWriteMask());
@@ -466,6 +466,7 @@ namespace Calrito.Opc.Client.Properties
             _viewAttributes = Rows(_creator.CreateContainsNoLoops());
             OnPropertyChanged("CommonAttributes");
             OnPropertyChanged("NodeAttributes");
+            KnownAttributesSource = model;
         }
 
         /// <summary>
@@ -530,8 +531,8 @@ namespace Calrito.Opc.Client.Properties
             model.NodeId = node.NodeId;
             model.NodeClass = node.NodeClass;
             model.BrowseName = node.BrowseName;
-            model.DisplayName = node.DisplayName;
-            model.Description = node.Description;
+            model.DisplayName = node.DisplayName ?? LocalizedText.Null;
+            model.Description = node.Description ?? LocalizedText.Null;
             model.WriteMask = node.WriteMask;
             model.UserWriteMask = node.UserWriteMask;
             return model;

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Calrito.Opc.Client.ControlLibrary.Validation;
+using Calrito.Opc.Client.Interfaces.ViewModel;
+using Calrito.Opc.Client.Model;
+using Calrito.Opc.Client.Model.Interfaces;
+using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.Model.PropertyView;
+using Calrito.Opc.Client.Model.PropertyView.ConfigurationItems;
+using Calrito.Opc.Client.Properties;
+using Calrito.Opc.Client.Services;
+using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Ua.Client;
+using Opc.Ua;
+using Opc.Ua.Server;
+using Unity;
+using Unity.Lifetime;
+using Xunit;
+
+namespace Calrito.Opc.Client.Tests
+{
+    /// <summary>
+    /// An in-process server for the properties panel: a Tank object with a Level variable (negative
+    /// levels refused, its display name writable) and a Fill method that doubles its input; the model,
+    /// the properties module and the shell that hands the panel its project.
+    /// </summary>
+    public class PropertiesServer : IDisposable
+    {
+        public const string Url = "opc.tcp://localhost:48450/properties";
+
+        public PropertiesServer()
+        {
+            Server = new StandardServer();
+            Server.Start(new ApplicationConfiguration { ApplicationName = "Properties test server", ApplicationType = ApplicationType.Server, ServerConfiguration = new ServerConfiguration { BaseAddresses = { Url } } });
+            ushort ns = Server.NamespaceUris.Append("urn:properties-test");
+            var tank = new BaseObjectState(null) { NodeId = new NodeId("Tank", ns), BrowseName = new QualifiedName("Tank", ns) };
+            tank.AddReference(ReferenceTypeIds.Organizes, true, ObjectIds.ObjectsFolder);
+            Level = new BaseDataVariableState(tank) { NodeId = new NodeId("Level", ns), BrowseName = new QualifiedName("Level", ns), DataType = DataTypeIds.Double, ValueRank = ValueRanks.Scalar, Value = 1.5,
+                AccessLevel = AccessLevels.CurrentReadOrWrite, UserAccessLevel = AccessLevels.CurrentReadOrWrite, WriteMask = AttributeWriteMask.DisplayName };
+            Level.OnSimpleWriteValue = (ISystemContext context, NodeState node, ref object value) => (double)value < 0 ? new ServiceResult(StatusCodes.BadOutOfRange) : ServiceResult.Good;
+            tank.AddChild(Level);
+            var fill = new MethodState(tank) { NodeId = new NodeId("Fill", ns), BrowseName = new QualifiedName("Fill", ns) };
+            fill.InputArguments = new PropertyState<Argument[]>(fill) { Value = new[] { new Argument("litres", DataTypeIds.Double, ValueRanks.Scalar, null) } };
+            fill.OutputArguments = new PropertyState<Argument[]>(fill) { Value = new[] { new Argument("total", DataTypeIds.Double, ValueRanks.Scalar, null) } };
+            fill.OnCallMethod = (context, method, inputs, outputs) => { outputs[0] = 2 * (double)inputs[0]; return ServiceResult.Good; };
+            tank.AddChild(fill);
+            Server.AddNode(tank);
+
+            // As the start joins the panel: the model's module, the panel's view model as PropertiesModule
+            // registers it (its view needs WPF), and the shell preparing it (handing it the project and
+            // itself, then initializing it).
+            var container = new UnityContainer();
+            new ModelModule(container).Initialize();
+            container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
+            Project = container.Resolve<ProjectStructure>();
+            Panel = (PropertiesViewModel)new ShellViewModel(container, Project, null, null).Prepared(typeof(IPropertiesViewModel));
+            Session = Project.CreateSession(ApplicationManagement.Application.CreateSession(Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
+            Session.Connect(false, true);
+
+            // The address-space tree's item of the Tank, with its children browsed.
+            Tank = new ReferenceDescriptionDisplayItem(null, ServerServices.Instance.Browse(Session.Session, ObjectIds.ObjectsFolder).First(r => r.BrowseName.Name == "Tank"), Session);
+            Tank.LoadChildrenSynchronously();
+        }
+
+        public StandardServer Server { get; private set; }
+        public BaseDataVariableState Level { get; private set; }
+        public ProjectStructure Project { get; private set; }
+        public PropertiesViewModel Panel { get; private set; }
+        public SessionDisplayItem Session { get; private set; }
+        public ReferenceDescriptionDisplayItem Tank { get; private set; }
+
+        public ReferenceDescriptionDisplayItem Child(string name)
+        {
+            return Tank.Children.OfType<ReferenceDescriptionDisplayItem>().First(c => c.BrowseName.EndsWith(name));
+        }
+
+        public void Dispose()
+        {
+            foreach (var session in Project.Sessions.ToList())
+            {
+                Project.DeleteSession(session);
+            }
+
+            Server.Stop();
+        }
+    }
+
+    /// <summary>Part 012: the properties panel's view model following the project's selection.</summary>
+    public class PropertiesTests : IClassFixture<PropertiesServer>
+    {
+        private readonly PropertiesServer m_server;
+        private readonly PropertiesViewModel m_panel;
+
+        public PropertiesTests(PropertiesServer server)
+        {
+            m_server = server;
+            m_panel = server.Panel;
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(50);
+            }
+
+            Assert.True(condition());
+        }
+
+        /// <summary>Selects a node of the address space and waits until the panel has read it.</summary>
+        private void SelectNode(string name)
+        {
+            var known = m_panel.KnownAttributesSource;
+            m_server.Project.Select(this, m_server.Child(name));
+            WaitUntil(() => m_panel.KnownAttributesSource != known);
+        }
+
+        private NodeDisplayValue Row(IEnumerable<NodeDisplayValue> rows, string name)
+        {
+            return rows.First(r => r.Name == name);
+        }
+
+        [Fact]
+        public void SelectedVariableShowsItsAttributesAndValue()
+        {
+            SelectNode("Level");
+
+            Assert.Equal(ShowProperties.Node, m_panel.ShowPropertiesVisible);
+            Assert.Equal(NodeClass.Variable, m_panel.NodeType);
+            Assert.IsType<VariableNodeDisplayItem>(m_panel.Source);
+            Assert.Equal(m_server.Level.NodeId.ToString(), Row(m_panel.CommonAttributes, "Node Id").Value);
+            Assert.Equal("\"\":Level", Row(m_panel.CommonAttributes, "Display Name").Value);
+            Assert.Equal("Double", Row(m_panel.NodeAttributes, "Data Type").Value);
+            Assert.Equal(1.5.ToString(), m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value);
+        }
+
+        [Fact]
+        public void ReadShowsTheServersCurrentValue()
+        {
+            SelectNode("Level");
+            m_server.Level.Value = 3.25;
+
+            m_panel.ReadCommand.Execute(null);
+
+            WaitUntil(() => m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value == 3.25.ToString());
+            Assert.Equal("Read succeeded.", m_server.Project.StatusBarActionResult);
+        }
+
+        [Fact]
+        public void NodeThatCannotBeReadShowsTheError()
+        {
+            var missing = new ReferenceDescriptionEx(new ReferenceDescription { NodeId = new ExpandedNodeId(new NodeId("Missing", 2)), BrowseName = new QualifiedName("Missing"), NodeClass = NodeClass.Variable });
+            m_server.Project.Select(this, new ReferenceDescriptionDisplayItem(m_server.Tank, missing, m_server.Session));
+
+            WaitUntil(() => m_panel.ShowPropertiesVisible == ShowProperties.Error);
+            Assert.Contains("BadNodeIdUnknown", m_panel.ErrorMessage);
+        }
+
+        [Fact]
+        public void WrittenValueReachesTheServerAndARefusedOneShowsItsReason()
+        {
+            SelectNode("Level");
+            NodeDisplayValue result = m_panel.NodeDisplayValueModel.Root.Children[0];
+            NodeDisplayValue value = result.Children[0];
+
+            value.Value = 2.5.ToString();
+            Assert.True(m_panel.WriteCommand.CanExecute(null));
+            m_panel.WriteCommand.Execute(null);
+            WaitUntil(() => Equals(2.5, m_server.Level.Value) && result.Result == Status.Good);
+
+            // Text that is no number is kept from the write; a number the server refuses comes back with its reason.
+            value.Value = "much";
+            Assert.False(m_panel.WriteCommand.CanExecute(null));
+            value.Value = "-1";
+            m_panel.WriteCommand.Execute(null);
+            WaitUntil(() => result.Result == Status.Bad);
+            Assert.Equal("BadOutOfRange", result.ResultToolTip);
+            Assert.Equal("Write failed. Reason: BadOutOfRange", m_server.Project.StatusBarActionResult);
+            Assert.Equal(2.5, m_server.Level.Value);
+        }
+
+        [Fact]
+        public void EditedAttributeIsWrittenAndARefusedOneReported()
+        {
+            SelectNode("Level");
+            var notices = new List<Tuple<string, ValidationResultType, string>>();
+            m_panel.ReadWritePropertyNotificationCallback = (name, result, message) => notices.Add(Tuple.Create(name, result, message));
+
+            NodeDisplayValue displayName = Row(m_panel.CommonAttributes, "Display Name");
+            displayName.Value = "en:Tank level";
+            m_panel.ExecuteWritePropertyCommand(displayName.Children.First(c => c.Name == "Text"));
+            Assert.Equal(new LocalizedText("en", "Tank level"), m_server.Level.DisplayName);
+
+            NodeDisplayValue description = Row(m_panel.CommonAttributes, "Description");
+            description.Value = "en:how full";
+            m_panel.ExecuteWritePropertyCommand(description);
+            Assert.Equal(new[] { Tuple.Create("Display Name", ValidationResultType.None, ""), Tuple.Create("Description", ValidationResultType.Error, "Description: BadNotWritable") }, notices);
+            m_server.Level.DisplayName = new LocalizedText("Level");
+        }
+
+        [Fact]
+        public void MethodCalledWithItsInputShowsItsOutput()
+        {
+            SelectNode("Fill");
+            Assert.Equal(NodeClass.Method, m_panel.NodeType);
+
+            m_panel.InputArgumentsModel.Root.Children.Single().Value = "4";
+            m_panel.CallCommand.Execute(null);
+
+            WaitUntil(() => m_panel.ResultCode != null);
+            Assert.Equal("Good", m_panel.ResultCode.DisplayName);
+            Assert.Equal("8", m_panel.OutputArgumentsModel.Root.Children.Single().Value);
+        }
+
+        private List<MonitoredItemDisplayItem> SelectTwoItems()
+        {
+            SubscriptionDisplayItem subscription = m_server.Project.CreateSubscription(m_server.Session);
+            var items = Enumerable.Range(0, 2).Select(i => m_server.Project.CreateMonitoredItem(subscription, "Level " + i, new ExpandedNodeId(m_server.Level.NodeId), NodeClass.Variable, true)).ToList();
+            subscription.Connect(true, true);
+            m_server.Project.Select(this, items.Cast<BaseDisplayItem>().ToList());
+            return items;
+        }
+
+        [Fact]
+        public void SeveralSelectedItemsShowTheirCommonSettings()
+        {
+            List<MonitoredItemDisplayItem> items = SelectTwoItems();
+            items[1].QueueSize = 5;
+            m_server.Project.Select(this, items.Cast<BaseDisplayItem>().ToList());
+
+            Assert.Equal(ShowProperties.MonitoredItemList, m_panel.ShowPropertiesVisible);
+            Assert.Equal(items[0].SamplingInterval, m_panel.MultipleSamplingInterval);
+            Assert.Null(m_panel.MultipleQueueSize);
+            Assert.Equal(2, m_panel.NodeDisplayValueModel.Root.Children.Count);
+        }
+
+        [Fact]
+        public void SamplingIntervalSetOnTheListAppliesToEachItem()
+        {
+            List<MonitoredItemDisplayItem> items = SelectTwoItems();
+
+            m_panel.MultipleSamplingInterval = 750;
+
+            WaitUntil(() => items.All(i => i.OwnMonitoredItem.SamplingInterval == 750 && i.SamplingInterval == 750));
+        }
+    }
+}
