@@ -1,7 +1,8 @@
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Calrito.Opc.Client.ConfigurationBrowse.BrowseOptions;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.UIModel.MVVM;
@@ -37,6 +38,9 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
             // no state carries over between requests.
             _container.RegisterType<IBrowseOptionsViewModel, BrowseOptionsViewModel>();
             _container.RegisterType<IView<IBrowseOptionsViewModel>, BrowseOptionsView>();
+            // The node id picker that the shell shows for the properties view, a new one each time.
+            _container.RegisterType<INodeIdPickerViewModel, NodeIdPickerViewModel>();
+            _container.RegisterType<IView<INodeIdPickerViewModel>, NodeIdPickerView>();
         }
     }
 }

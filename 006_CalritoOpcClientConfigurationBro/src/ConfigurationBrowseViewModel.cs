@@ -996,7 +996,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                 {
                     // The property is typed as ConfigurationBrowseToolbar, but
                     // ConfigurationToolbar is what gets created on first access.
-                    _toolbar = new ConfigurationToolbar();
+                    _toolbar = new ConfigurationToolbar { Parent = this };
                 }
                 return _toolbar;
             }

@@ -18,7 +18,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
     /// Dialog that shows the session's address space from StartNodeId down. It returns the chosen
     /// node's id as text, along with its display name and node class.
     /// </summary>
-    public class NodeIdPickerViewModel : BaseViewModel, INodeIdPickerViewModel
+    public class NodeIdPickerViewModel : BaseViewModel, INodeIdPickerViewModel, IDataErrorInfo
     {
         private AddressSpaceViewModel _addressSpaceViewModel;
         private string _nodeIdText;

@@ -228,6 +228,11 @@ namespace Opc.Ua
         public static readonly NodeId BaseEventType_Severity = new NodeId(Variables.BaseEventType_Severity);
     }
 
+    /// <summary>The namespace-0 method ids; this address space holds no namespace-0 methods, so none is named.</summary>
+    public static class MethodIds
+    {
+    }
+
     public static class DataTypeIds
     {
         public static readonly NodeId Boolean = new NodeId(DataTypes.Boolean);
