@@ -226,7 +226,7 @@ namespace Calrito.Opc.Client.Properties
                 worker.Initialize(false, false);
                 worker.DoWork = a =>
                 {
-                    a.Result = _projectStructure.SelectedSession.Session.Write(writeValue);
+                    a.Result = ownerSession.Write(writeValue);
                 };
 
                 worker.WorkerCompleted = c =>

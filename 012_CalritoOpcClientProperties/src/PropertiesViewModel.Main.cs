@@ -669,8 +669,13 @@ namespace Calrito.Opc.Client.Properties
             var worker = new BackgroundWorker();
             ReadWriteArguments arguments;
             var node = Source as BaseNodeDisplayItem;
-            if (ShowPropertiesVisible == ShowProperties.Node && node != null)
+            if (ShowPropertiesVisible == ShowProperties.Node)
             {
+                if (node == null || !(node.Type is BaseVariableNodeEx))
+                {
+                    return;
+                }
+
                 worker.DoWork += ExecuteWriteCommand_WriteValue;
                 worker.RunWorkerCompleted += ExecuteWriteCommand_WriteValueCompleted;
                 arguments = new ReadWriteArguments(new WriteValue { NodeId = node.Type.NodeId, AttributeId = Attributes.Value,

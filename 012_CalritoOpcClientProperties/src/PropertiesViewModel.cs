@@ -376,9 +376,8 @@ namespace Calrito.Opc.Client.Properties
                 else if (ProjectStructure.SelectedItems.FirstOrDefault(t => t is EventItemDisplayItem) != null)
                 {
                     ShowPropertiesVisible = ShowProperties.EventMultipleMonitoredItemList;
-                    // Every selected item must be a monitored item or an event item here, or the
-                    // cast throws.
-                    BaseMonitoredItems.ReplaceAllWithRange(ProjectStructure.SelectedItems.Cast<BaseMonitoredItemDisplayItem>());
+                    // Only the monitored and event items of the selection are shown.
+                    BaseMonitoredItems.ReplaceAllWithRange(ProjectStructure.SelectedItems.OfType<BaseMonitoredItemDisplayItem>());
                 }
                 else if (ProjectStructure.SelectedItems[0] is MonitoredItemDisplayItem)
                 {

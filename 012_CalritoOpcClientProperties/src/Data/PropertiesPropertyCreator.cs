@@ -388,8 +388,8 @@ namespace Calrito.Opc.Client.Properties.Data
                         NodeDisplayValue name = browseNamePropertyView.Children.FirstOrDefault(x => x.Name == Name);
                         if (nsidx != null && name != null)
                         {
-                            nsidx.PropertyChanged -= DescriptionPropertyChanged;
-                            name.PropertyChanged -= DescriptionPropertyChanged;
+                            nsidx.PropertyChanged -= BrowseNamePropertyChanged;
+                            name.PropertyChanged -= BrowseNamePropertyChanged;
 
                             nsidx.Value = result[0];
                             name.Value = result[1];
@@ -397,8 +397,8 @@ namespace Calrito.Opc.Client.Properties.Data
                             // here after the two child rows were already rewritten.
                             this._propertiesModelBase.BrowseName = new QualifiedName(name.Value, ushort.Parse(nsidx.Value));
 
-                            nsidx.PropertyChanged += DescriptionPropertyChanged;
-                            name.PropertyChanged += DescriptionPropertyChanged;
+                            nsidx.PropertyChanged += BrowseNamePropertyChanged;
+                            name.PropertyChanged += BrowseNamePropertyChanged;
                         }
                     }
                     else
