@@ -8,9 +8,9 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using Opc.Ua;
-using Calrito.Opc.Ua.Sdk.Client;
-using Calrito.Opc.Ua.Sdk.Client.Controls;
-using Calrito.Opc.Ua.Sdk.Configuration;
+using Opc.Ua.Client;
+using Opc.Ua.Client.Controls;
+using Opc.Ua.Configuration;
 
 using System.Xml.Serialization;
 using System.ComponentModel;

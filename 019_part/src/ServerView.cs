@@ -9,10 +9,9 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Calrito.Opc.Ua;
-using Calrito.Opc.Ua.Sdk;
-using Calrito.Opc.Ua.Sdk.Sample;
-using Calrito.Opc.Ua.Sdk.Server;
+using Opc.Ua;
+using Opc.Ua.Sample;
+using Opc.Ua.Server;
 
 /// <summary>
 /// Shows the endpoint URLs, client sessions and subscriptions of one server. Nothing refreshes

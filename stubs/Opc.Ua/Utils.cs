@@ -9,7 +9,7 @@ using System.Xml;
 
 namespace Opc.Ua
 {
-    public static class Utils
+    public static partial class Utils
     {
         public const string UriSchemeOpcTcp = "opc.tcp";
         public const string UriSchemeHttps = "https";

@@ -1,4 +1,4 @@
-using Calrito.Opc.Ua.Sdk;
+using Opc.Ua;
 
 namespace Refrigerator
 {

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 
 
-using Calrito.Opc.Ua.Sdk;
+using Opc.Ua;
 #endregion
 
 namespace Refrigerator

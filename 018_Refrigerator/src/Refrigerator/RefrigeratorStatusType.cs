@@ -1,8 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Runtime.Serialization;
-using Calrito.Opc.Ua;
-using Calrito.Opc.Ua.Sdk;
+using Opc.Ua;
 
 namespace Refrigerator
 {
@@ -13,7 +12,7 @@ namespace Refrigerator
     /// <remarks>This is a structure.</remarks>
 	[DataContract(Namespace="http://industrial.calrito.com/UA/Refrigerator")]
     [GeneratedCodeAttribute("Opc.Ua.ModelCompiler", "1.0.0.0")]
-	public class RefrigeratorStatusType : Calrito.Opc.Ua.Sdk.IEncodeable, System.ICloneable
+	public class RefrigeratorStatusType : Opc.Ua.IEncodeable, System.ICloneable
 	{
 		#region Constructors
 		/// <summary>
@@ -108,7 +107,7 @@ namespace Refrigerator
 		/// <remarks>
 		/// Encodes the properties of the object.
 		/// </remarks>
-		public virtual void Encode(Calrito.Opc.Ua.Sdk.IEncoder encoder)
+		public virtual void Encode(Opc.Ua.IEncoder encoder)
 		{
 			encoder.PushNamespace("http://industrial.calrito.com/UA/Refrigerator");
 
@@ -123,7 +122,7 @@ namespace Refrigerator
 		/// Decodes the object using the specified encoder.
 		/// </summary>
 		/// <remarks>Decodes the properties of the object</remarks>
-		public virtual void Decode(Calrito.Opc.Ua.Sdk.IDecoder decoder)
+		public virtual void Decode(Opc.Ua.IDecoder decoder)
 		{
 			decoder.PushNamespace("http://industrial.calrito.com/UA/Refrigerator");
 

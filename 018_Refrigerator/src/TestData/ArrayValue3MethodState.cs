@@ -7,7 +7,7 @@ namespace TestData
     using System.CodeDom.Compiler;
     using System.ServiceModel;
     
-    using Calrito.Opc.Ua.Sdk;
+    using Opc.Ua;
     #endregion
     
     #region ArrayValue3MethodState Class

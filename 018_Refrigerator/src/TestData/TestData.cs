@@ -2,7 +2,7 @@ namespace TestData
 {
 	#region System Namespace
 	using System.CodeDom.Compiler;
-	using Calrito.Opc.Ua.Sdk;
+	using Opc.Ua;
 	
 	#endregion
 	

@@ -1,7 +1,7 @@
 namespace TestData
 {
     #pragma warning disable 1591
-    using Calrito.Opc.Ua.Sdk;
+    using Opc.Ua;
 
     #region ModelCompiler
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Calrito.Opc.Ua.Sdk.ModelCompiler", "1.0.0.0")]

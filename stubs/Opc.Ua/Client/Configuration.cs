@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace Opc.Ua
 {
-    public class ApplicationConfiguration
+    public partial class ApplicationConfiguration
     {
         public ApplicationConfiguration()
         {

@@ -75,7 +75,7 @@ namespace Opc.Ua
     public delegate void NodeStateChangedHandler(ISystemContext context, NodeState node, NodeStateChangeMasks changes);
 
     /// <summary>A node of the address space with its attributes, children and references.</summary>
-    public abstract class NodeState
+    public abstract partial class NodeState
     {
         private readonly List<BaseInstanceState> m_children = new List<BaseInstanceState>();
         private readonly List<NodeStateReference> m_references = new List<NodeStateReference>();

@@ -5,7 +5,7 @@ namespace Sample.Archive.UnderlyingSystem
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using Calrito.Opc.Ua.Sdk;
+    using Opc.Ua;
 
     #endregion
 
@@ -19,7 +19,7 @@ namespace Sample.Archive.UnderlyingSystem
         /// <summary>
         /// A single generator is shared by all random values, status draws and timestamp steps.
         /// </summary>
-        private static Calrito.Opc.Ua.Sdk.Test.DataGenerator m_generator = new Calrito.Opc.Ua.Sdk.Test.DataGenerator(null);
+        private static Opc.Ua.Test.DataGenerator m_generator = new Opc.Ua.Test.DataGenerator(null);
 
         #region Custom Data for History Reading
         /// <summary>
@@ -84,8 +84,8 @@ namespace Sample.Archive.UnderlyingSystem
                 SourceTimestamp = m_baseline.AddMilliseconds(40000),
                 ServerTimestamp = m_baseline.AddMilliseconds(40000),
                 StatusCode = StatusCodes.Good,
-                Value = new Calrito.Opc.Ua.Sdk.ExtensionObject(
-                                new Calrito.Opc.Ua.Sdk.Annotation
+                Value = new Opc.Ua.ExtensionObject(
+                                new Opc.Ua.Annotation
                                  { AnnotationTime = new DateTime(2012, 1, 2, 8, 0, 0, DateTimeKind.Utc),
                                   UserName = "Operator1",
                                    Message =  "Scan failed, Bad Data entered."} ) },
@@ -93,16 +93,16 @@ namespace Sample.Archive.UnderlyingSystem
                 SourceTimestamp = m_baseline.AddMilliseconds(40000),
                 ServerTimestamp = m_baseline.AddMilliseconds(40000),
                 StatusCode = StatusCodes.Good,
-                 Value = new Calrito.Opc.Ua.Sdk.ExtensionObject(
-                                new Calrito.Opc.Ua.Sdk.Annotation 
+                 Value = new Opc.Ua.ExtensionObject(
+                                new Opc.Ua.Annotation 
                                  { AnnotationTime = new DateTime(2012, 1, 4, 7, 10, 0, DateTimeKind.Utc),
                                    Message =  "Value cannot be verified." } ) },
              new DataValue {
                 SourceTimestamp = m_baseline.AddMilliseconds(50000),
                 ServerTimestamp = m_baseline.AddMilliseconds(50000),
                 StatusCode = StatusCodes.Good,
-                Value = new Calrito.Opc.Ua.Sdk.ExtensionObject(
-                                new Calrito.Opc.Ua.Sdk.Annotation
+                Value = new Opc.Ua.ExtensionObject(
+                                new Opc.Ua.Annotation
                                  { AnnotationTime = new DateTime(2012, 1, 4, 7, 0, 0, DateTimeKind.Utc),
                                    UserName = "Engineer1",
                                    Message =  "Scanner fixed."} ) },
@@ -110,8 +110,8 @@ namespace Sample.Archive.UnderlyingSystem
                 SourceTimestamp = m_baseline.AddMilliseconds(70000),
                 ServerTimestamp = m_baseline.AddMilliseconds(70000),
                 StatusCode = StatusCodes.Good,
-                Value = new Calrito.Opc.Ua.Sdk.ExtensionObject(
-                                new Calrito.Opc.Ua.Sdk.Annotation
+                Value = new Opc.Ua.ExtensionObject(
+                                new Opc.Ua.Annotation
                                  { AnnotationTime = new DateTime(2012, 1, 2, 8, 0, 0, DateTimeKind.Utc),
                                    UserName = "Tehnician_1",
                                     Message = "Value flagged as questionable."} ) }
@@ -719,7 +719,7 @@ namespace Sample.Archive.UnderlyingSystem
             // initializer normally sets it already.
             if (m_generator == null)
             {
-                m_generator = new Calrito.Opc.Ua.Sdk.Test.DataGenerator(null);
+                m_generator = new Opc.Ua.Test.DataGenerator(null);
             }
 
             object item = null;

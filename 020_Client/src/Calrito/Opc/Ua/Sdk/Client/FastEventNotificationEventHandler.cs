@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Calrito.Opc.Ua.Sdk.Client;
+using Opc.Ua;
+using Opc.Ua.Client;
 
 namespace Calrito.Opc.Ua.Sdk.Client
 {

@@ -1,3 +1,4 @@
+using Opc.Ua.Client;
 namespace Calrito.Opc.Ua.Sdk.Client
 {
     /// <summary>
