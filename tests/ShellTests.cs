@@ -5,9 +5,12 @@ using Calrito.Opc.Client.Interfaces.Services.DialogService;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.Properties;
+using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Ua.Client;
 using Opc.Ua;
 using Unity;
+using Unity.Lifetime;
 using Xunit;
 
 // The program holds one project per process (ProjectStructure's current project and ProjectCommands are
@@ -19,6 +22,16 @@ namespace Calrito.Opc.Client.Tests
     /// <summary>The start: the shell's view model over the container the bootstrapper fills.</summary>
     public class ShellTests
     {
+        /// <summary>Hosts no view: a closed pane is reported back to the shell's view model, as the Shell window does.</summary>
+        private class PanesShell : IShell
+        {
+            public ShellViewModel ShellViewModel;
+            public void Open(IViewModel viewModel, ViewsPaneLocation paneLocation, bool isActive) { }
+            public void Close(IViewModel viewModel) { ShellViewModel.NotifyCloseViewFor(viewModel); }
+            public void ActivateFirstDocument() { }
+            public INodeIdPickerViewModel ShowNodeIdPickerForDataType() { return null; }
+        }
+
         private static SessionDisplayItem NewSession(ProjectStructure project, string name)
         {
             var session = project.CreateSession(ApplicationManagement.Application.CreateSession("opc.tcp://localhost:48440/shell", MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
@@ -83,6 +96,27 @@ namespace Calrito.Opc.Client.Tests
 
             Assert.Same(bootstrapper.ShellViewModel, certificates.ShellViewModel);
             Assert.Same(bootstrapper.Container.Resolve<IDialogService>(), certificates.DialogService);
+        }
+
+        [Fact]
+        public void ViewOpenFlagsFollowTheOpenAndCloseCommands()
+        {
+            var bootstrapper = new Bootstrapper();
+            // As 012's module registers it (beside its WPF view, which does not load here).
+            bootstrapper.Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
+            ShellViewModel shell = bootstrapper.ShellViewModel;
+            shell.Shell = new PanesShell { ShellViewModel = shell };
+            shell.Initialize();
+            Assert.Same(shell, ((PropertiesViewModel)shell.PropertiesViewModel).ShellViewModel);
+
+            shell.OpenPropertiesViewCommand.Execute(null);
+
+            Assert.True(shell.IsPropertiesViewOpen);
+            Assert.Contains(shell.PropertiesViewModel, shell.Tools);
+            Assert.False(shell.OpenPropertiesViewCommand.CanExecute(null));
+            shell.ClosePaneCommand.Execute(shell.PropertiesViewModel);
+            Assert.False(shell.IsPropertiesViewOpen);
+            Assert.True(shell.OpenPropertiesViewCommand.CanExecute(null));
         }
     }
 }

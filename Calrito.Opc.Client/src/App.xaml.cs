@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client
             base.OnStartup(e);
             var bootstrapper = new Bootstrapper();
             bootstrapper.Run();
-            MainWindow = new Shell(bootstrapper.ShellViewModel);
+            MainWindow = new Shell(bootstrapper.Container);
             MainWindow.Show();
             bootstrapper.ShellViewModel.RestoreDocumentsAndTools();
         }

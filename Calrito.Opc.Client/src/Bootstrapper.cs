@@ -3,6 +3,7 @@ namespace Calrito.Opc.Client
     using System;
     using Calrito.Opc.Client.AboutBox;
     using Calrito.Opc.Client.ApplicationSettingsManagement;
+    using Calrito.Opc.Client.ConfigurationBrowse;
     using Calrito.Opc.Client.DataAccessDocument;
     using Calrito.Opc.Client.Interfaces.ViewModel;
     using Calrito.Opc.Client.MessageLog;
@@ -27,6 +28,7 @@ namespace Calrito.Opc.Client
         {
             typeof(AboutBoxModule),
             typeof(ApplicationSettingsManagementModule),
+            typeof(ConfigurationBrowseModule),
             typeof(DataAccessDocumentModule),
             typeof(MessageLogModule),
             typeof(ProjectModule),

@@ -5,8 +5,11 @@ namespace Calrito.Opc.Client
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
+    using Calrito.Opc.Client.ConfigurationBrowse;
     using Calrito.Opc.Client.Interfaces.ViewModel;
     using Calrito.Opc.Client.UIModel.MVVM;
+    using global::Opc.Ua;
+    using Unity;
 
     /// <summary>
     /// The main window: menu, toolbar, status bar and busy spinner around four panes of tabs (left,
@@ -14,14 +17,16 @@ namespace Calrito.Opc.Client
     /// </summary>
     public partial class Shell : Window, IShell
     {
+        private readonly IUnityContainer _container;
         private readonly ShellViewModel _shellViewModel;
 
-        public Shell(ShellViewModel shellViewModel)
+        public Shell(IUnityContainer container)
         {
             InitializeComponent();
-            _shellViewModel = shellViewModel;
-            DataContext = shellViewModel;
-            shellViewModel.Shell = this;
+            _container = container;
+            _shellViewModel = (ShellViewModel)container.Resolve<IShellViewModel>();
+            DataContext = _shellViewModel;
+            _shellViewModel.Shell = this;
         }
 
         private TabControl Pane(ViewsPaneLocation location)
@@ -89,9 +94,19 @@ namespace Calrito.Opc.Client
             }
         }
 
+        /// <summary>
+        /// Shows the node picker modally over the selected session's data types; its view model tells
+        /// whether and what was picked.
+        /// </summary>
         public INodeIdPickerViewModel ShowNodeIdPickerForDataType()
         {
-            throw new NotSupportedException("The node picker of part 006 is not joined yet.");
+            var picker = (NodeIdPickerViewModel)_container.Resolve<INodeIdPickerViewModel>();
+            picker.StartNodeId = DataTypeIds.BaseDataType;
+            picker.Initialize(_shellViewModel);
+            var view = (Window)_shellViewModel.ResolveView(picker);
+            picker.CloseViewRequested += (sender, e) => view.Close();
+            view.ShowDialog();
+            return picker;
         }
 
         private void ViewModel_CloseViewRequested(object sender, EventArgs e)

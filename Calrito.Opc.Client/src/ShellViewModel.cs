@@ -45,6 +45,7 @@ namespace Calrito.Opc.Client
         private static readonly Type[] DefaultViews =
         {
             typeof(IProjectViewModel),
+            typeof(IConfigurationBrowseViewModel),
             typeof(IDataAccessDocumentViewModel),
             typeof(IPropertiesViewModel),
             typeof(IMessageLogViewModel),
