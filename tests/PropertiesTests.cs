@@ -144,8 +144,7 @@ namespace Calrito.Opc.Client.Tests
 
             m_panel.ReadCommand.Execute(null);
 
-            WaitUntil(() => m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value == 3.25.ToString());
-            Assert.Equal("Read succeeded.", m_server.Project.StatusBarActionResult);
+            WaitUntil(() => m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value == 3.25.ToString() && m_server.Project.StatusBarActionResult == "Read succeeded.");
         }
 
         [Fact]
@@ -175,9 +174,8 @@ namespace Calrito.Opc.Client.Tests
             Assert.False(m_panel.WriteCommand.CanExecute(null));
             value.Value = "-1";
             m_panel.WriteCommand.Execute(null);
-            WaitUntil(() => result.Result == Status.Bad);
+            WaitUntil(() => result.Result == Status.Bad && m_server.Project.StatusBarActionResult == "Write failed. Reason: BadOutOfRange");
             Assert.Equal("BadOutOfRange", result.ResultToolTip);
-            Assert.Equal("Write failed. Reason: BadOutOfRange", m_server.Project.StatusBarActionResult);
             Assert.Equal(2.5, m_server.Level.Value);
         }
 
