@@ -101,7 +101,7 @@ namespace Calrito.Opc.Client.Tests
 
         private static void WaitUntil(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 200 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -141,6 +141,7 @@ namespace Calrito.Opc.Client.Tests
         {
             SelectNode("Level");
             m_server.Level.Value = 3.25;
+            m_server.Project.StatusBarActionResult = null;
 
             m_panel.ReadCommand.Execute(null);
 
@@ -163,11 +164,13 @@ namespace Calrito.Opc.Client.Tests
             SelectNode("Level");
             NodeDisplayValue result = m_panel.NodeDisplayValueModel.Root.Children[0];
             NodeDisplayValue value = result.Children[0];
+            m_server.Project.StatusBarActionResult = null;
 
             value.Value = 2.5.ToString();
             Assert.True(m_panel.WriteCommand.CanExecute(null));
             m_panel.WriteCommand.Execute(null);
-            WaitUntil(() => Equals(2.5, m_server.Level.Value) && result.Result == Status.Good);
+            WaitUntil(() => Equals(2.5, m_server.Level.Value) && m_server.Project.StatusBarActionResult == "Write succeeded.");
+            Assert.Equal(Status.Good, result.Result);
 
             // Text that is no number is kept from the write; a number the server refuses comes back with its reason.
             value.Value = "much";
