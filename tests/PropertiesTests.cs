@@ -162,6 +162,8 @@ namespace Calrito.Opc.Client.Tests
         public void WrittenValueReachesTheServerAndARefusedOneShowsItsReason()
         {
             SelectNode("Level");
+            // The browse view names the mode its own way when it is activated.
+            m_panel.ShowPropertiesVisible = ShowProperties.BrowseItemSelected;
             NodeDisplayValue result = m_panel.NodeDisplayValueModel.Root.Children[0];
             NodeDisplayValue value = result.Children[0];
             m_server.Project.StatusBarActionResult = null;

@@ -598,6 +598,15 @@ namespace Calrito.Opc.Client.Properties
 
         #region Commands
 
+        /// <summary>
+        /// A node of the address space is shown (the browse view names that mode its own way when
+        /// it is activated).
+        /// </summary>
+        private bool IsNodeShown
+        {
+            get { return ShowPropertiesVisible == ShowProperties.Node || ShowPropertiesVisible == ShowProperties.BrowseItemSelected; }
+        }
+
         public DelegateCommand<object> ReadCommand
         {
             get { return _readCommand ?? (_readCommand = new DelegateCommand<object>(ExecuteReadCommand)); }
@@ -618,7 +627,7 @@ namespace Calrito.Opc.Client.Properties
         /// </summary>
         private void ExecuteReadCommand(object argument)
         {
-            if (BaseMonitoredItems.Count > 0 && ShowPropertiesVisible != ShowProperties.Node)
+            if (BaseMonitoredItems.Count > 0 && !IsNodeShown)
             {
                 InitializeMonitoredValueFromDADysplayItems(true);
                 return;
@@ -669,7 +678,7 @@ namespace Calrito.Opc.Client.Properties
             var worker = new BackgroundWorker();
             ReadWriteArguments arguments;
             var node = Source as BaseNodeDisplayItem;
-            if (ShowPropertiesVisible == ShowProperties.Node)
+            if (IsNodeShown)
             {
                 if (node == null || !(node.Type is BaseVariableNodeEx))
                 {
