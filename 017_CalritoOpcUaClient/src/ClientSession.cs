@@ -211,11 +211,12 @@ namespace Calrito.Opc.Ua.Client
 
         #region Services
         /// <summary>
-        /// The references of a node that the session's browse options select.
+        /// The references of a node that the session's browse options select; no node (the browse tree's
+        /// root item) is the root folder.
         /// </summary>
         public IList<ReferenceDescriptionEx> Browse(NodeId nodeId)
         {
-            return Browse(nodeId, BrowseDescription);
+            return Browse(nodeId ?? ObjectIds.RootFolder, BrowseDescription);
         }
 
         /// <summary>
