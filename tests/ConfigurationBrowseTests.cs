@@ -54,6 +54,7 @@ namespace Calrito.Opc.Client.Tests
                 }
                 finally
                 {
+                    SetSynchronizationContext(null);
                     Interlocked.Decrement(ref m_running);
                 }
             });
