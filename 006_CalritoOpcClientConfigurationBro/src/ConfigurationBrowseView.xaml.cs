@@ -106,6 +106,16 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
             }
         }
 
+        private void BroseTree_MouseMove(object sender, MouseEventArgs e)
+        {
+            // Dragging the selected node hands it to the drop targets of the project tree and the
+            // data access document.
+            if (e.LeftButton == MouseButtonState.Pressed && this.BroseTree.SelectedItem is ReferenceDescriptionDisplayItem item && !item.IsProcessing)
+            {
+                DragDrop.DoDragDrop(this.BroseTree, item, DragDropEffects.Copy);
+            }
+        }
+
         private void refDesc_MouseDown(object sender, MouseButtonEventArgs e)
         {
             // Single clicks return early and keep normal selection behaviour; only a double click
