@@ -5,8 +5,10 @@ using Calrito.Opc.Client.Interfaces.Services.DialogService;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.EventsLog;
 using Calrito.Opc.Client.Properties;
 using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Client.ValuesLog;
 using Calrito.Opc.Ua.Client;
 using Opc.Ua;
 using Unity;
@@ -102,20 +104,31 @@ namespace Calrito.Opc.Client.Tests
         public void ViewOpenFlagsFollowTheOpenAndCloseCommands()
         {
             var bootstrapper = new Bootstrapper();
-            // As 012's module registers it (beside its WPF view, which does not load here).
+            // As 012's, 016's and 008's modules register them (beside their WPF views, which do not load here).
             bootstrapper.Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
+            bootstrapper.Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
+            bootstrapper.Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
             ShellViewModel shell = bootstrapper.ShellViewModel;
             shell.Shell = new PanesShell { ShellViewModel = shell };
             shell.Initialize();
             Assert.Same(shell, ((PropertiesViewModel)shell.PropertiesViewModel).ShellViewModel);
 
             shell.OpenPropertiesViewCommand.Execute(null);
+            shell.OpenValuesLogViewCommand.Execute(null);
 
             Assert.True(shell.IsPropertiesViewOpen);
+            Assert.True(shell.IsDataChangesViewOpen);
+            Assert.False(shell.IsEventsViewOpen);
             Assert.Contains(shell.PropertiesViewModel, shell.Tools);
             Assert.False(shell.OpenPropertiesViewCommand.CanExecute(null));
+            Assert.False(shell.OpenValuesLogViewCommand.CanExecute(null));
+            Assert.True(shell.OpenEventsLogViewCommand.CanExecute(null));
+            shell.OpenEventsLogViewCommand.Execute(null);
+            Assert.True(shell.IsEventsViewOpen);
+            Assert.Same(shell, ((EventsLogViewModel)bootstrapper.Container.Resolve<IEventsLogViewModel>()).ShellViewModel);
             shell.ClosePaneCommand.Execute(shell.PropertiesViewModel);
             Assert.False(shell.IsPropertiesViewOpen);
+            Assert.True(shell.IsDataChangesViewOpen);
             Assert.True(shell.OpenPropertiesViewCommand.CanExecute(null));
         }
     }

@@ -5,12 +5,14 @@ namespace Calrito.Opc.Client
     using Calrito.Opc.Client.ApplicationSettingsManagement;
     using Calrito.Opc.Client.ConfigurationBrowse;
     using Calrito.Opc.Client.DataAccessDocument;
+    using Calrito.Opc.Client.EventsLog;
     using Calrito.Opc.Client.Interfaces.ViewModel;
     using Calrito.Opc.Client.MessageLog;
     using Calrito.Opc.Client.Model;
     using Calrito.Opc.Client.Project;
     using Calrito.Opc.Client.Properties;
     using Calrito.Opc.Client.Services;
+    using Calrito.Opc.Client.ValuesLog;
     using Microsoft.Practices.Prism.Modularity;
     using Unity;
     using Unity.Lifetime;
@@ -30,9 +32,11 @@ namespace Calrito.Opc.Client
             typeof(ApplicationSettingsManagementModule),
             typeof(ConfigurationBrowseModule),
             typeof(DataAccessDocumentModule),
+            typeof(EventsLogModule),
             typeof(MessageLogModule),
             typeof(ProjectModule),
             typeof(PropertiesModule),
+            typeof(ValuesLogModule),
         };
 
         /// <summary>

@@ -27,6 +27,22 @@ namespace Calrito.Opc.Client
             _shellViewModel = (ShellViewModel)container.Resolve<IShellViewModel>();
             DataContext = _shellViewModel;
             _shellViewModel.Shell = this;
+            foreach (var pane in new[] { LeftPane, MiddlePane, BottomPane, RightPane })
+            {
+                pane.SelectionChanged += Pane_SelectionChanged;
+            }
+        }
+
+        /// <summary>
+        /// The view model of a tab brought forward is told that its window is active.
+        /// </summary>
+        private void Pane_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var tab = e.OriginalSource == sender ? ((TabControl)sender).SelectedItem as TabItem : null;
+            if (tab != null)
+            {
+                ((IViewModel)tab.Header).WindowActivated();
+            }
         }
 
         private TabControl Pane(ViewsPaneLocation location)
