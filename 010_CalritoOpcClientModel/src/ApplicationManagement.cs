@@ -76,6 +76,7 @@ namespace Calrito.Opc.Client.Model
                             RejectedCertificateStore = new CertificateStoreIdentifier { StorePath = Path.Combine(pki, "rejected") }
                         }
                     });
+                    _application.Configuration.Validate(ApplicationType.Client).Wait();
                 }
 
                 return _application;

@@ -30,13 +30,15 @@ namespace Opc.Ua
         public ClientConfiguration ClientConfiguration { get; set; }
         public CertificateValidator CertificateValidator { get; set; }
 
-        /// <summary>Checks that the configuration names the application and fits its type; loads the trust lists.</summary>
+        /// <summary>Checks that the configuration names the application and fits its type; loads the trust lists and the own certificate.</summary>
         public async Task Validate(ApplicationType applicationType)
         {
             if (string.IsNullOrEmpty(ApplicationName)) throw ServiceResultException.Create(StatusCodes.BadConfigurationError, "ApplicationName must be specified.");
             if (applicationType != ApplicationType.Client && ServerConfiguration == null) throw ServiceResultException.Create(StatusCodes.BadConfigurationError, "ServerConfiguration must be specified.");
             if (applicationType == ApplicationType.Client && ClientConfiguration == null) ClientConfiguration = new ClientConfiguration();
             await CertificateValidator.Update(SecurityConfiguration);
+            CertificateIdentifier own = SecurityConfiguration == null ? null : SecurityConfiguration.ApplicationCertificate;
+            if (own != null) own.Certificate = await own.Find(true);
         }
 
         public ServiceMessageContext CreateMessageContext() { return new ServiceMessageContext(); }
