@@ -68,11 +68,6 @@ namespace Calrito.Opc.Client.Properties
             get { return _projectStructure == null ? null : _projectStructure.ActiveWindowTitle; }
         }
 
-        public string HeaderText
-        {
-            get { return _projectStructure == null ? null : _projectStructure.SelectedItemActiveWindow; }
-        }
-
         /// <summary>
         /// A single selected item of the project or a log. Its kind picks the panel and fills the
         /// matching slot below.
@@ -399,32 +394,6 @@ namespace Calrito.Opc.Client.Properties
                     case NodeClass.View: return _viewAttributes;
                     default: return null;
                 }
-            }
-        }
-
-        /// <summary>
-        /// The references of the shown node, browsed when first asked for.
-        /// </summary>
-        public ObservableCollection<ReferenceInfo> AllReferences
-        {
-            get
-            {
-                BaseNodeDisplayItem node = Source as BaseNodeDisplayItem;
-                if (_allReferences == null && node != null && ProjectStructure.SelectedSession != null)
-                {
-                    var session = ProjectStructure.SelectedSession.Session;
-                    _allReferences = new ObservableCollection<ReferenceInfo>(ServerServices.Instance.Browse(session, node.Type.NodeId).Select(r => new ReferenceInfo
-                    {
-                        DisplayName = r.DisplayName == null ? null : r.DisplayName.Text,
-                        Value = r.ReferenceTypeName,
-                        ReferenceTypeId = r.ReferenceTypeId,
-                        SourceId = node.Type.NodeId,
-                        TargetNodeId = ExpandedNodeId.ToNodeId(r.NodeId, session.CoreSession.NamespaceUris),
-                        Session = session,
-                        ReferenceDescription = r
-                    }));
-                }
-                return _allReferences;
             }
         }
 
