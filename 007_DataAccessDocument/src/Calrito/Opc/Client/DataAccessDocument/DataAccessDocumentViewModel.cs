@@ -767,7 +767,7 @@ namespace Calrito.Opc.Client.DataAccessDocument
             }
             else if(SelectedMonitoredItems.Count > 1)
             {
-                ShellViewModel.PropertiesViewModel.ShowPropertiesVisible = ShowProperties.MonitoredItemList;
+                ShellViewModel.PropertiesViewModel.ShowPropertiesVisible = ShowProperties.Union;
             }
             else
             {
