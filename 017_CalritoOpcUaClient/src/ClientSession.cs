@@ -460,6 +460,11 @@ namespace Calrito.Opc.Ua.Client
             IEncodeableFactory factory = CoreSession.Factory;
             DataValue definitionValue = Read(new ReadValueId { NodeId = typeId, AttributeId = Attributes.DataTypeDefinition }).Wrapped;
             DataTypeDefinition definition = (definitionValue.Value as ExtensionObject)?.Body as DataTypeDefinition;
+            if (definition is StructureDefinition && typeId.NamespaceIndex == 0)
+            {
+                return;
+            }
+
             Dictionary<string, object> properties = Browse(typeId, new BrowseDescriptionEx { ReferenceTypeId = ReferenceTypeIds.HasProperty })
                 .ToDictionary(p => p.BrowseName.Name, p => Connected.ReadValue(ExpandedNodeId.ToNodeId(p.NodeId, CoreSession.NamespaceUris)).Value);
 
@@ -470,11 +475,6 @@ namespace Calrito.Opc.Ua.Client
             string[] optionSetNames = (optionSetValues as LocalizedText[])?.Select(text => text.Text).ToArray();
             if (definition is StructureDefinition structure)
             {
-                if (typeId.NamespaceIndex == 0)
-                {
-                    return;
-                }
-
                 info = new StructuredTypeInfo(structure) { OptionSetNames = optionSetNames };
                 systemType = optionSetNames != null ? typeof(OptionSetValue) : structure.StructureType == StructureType.Union ? typeof(UnionStructuredValue) : typeof(StructuredValue);
                 foreach (ReferenceDescription encoding in Browse(typeId, new BrowseDescriptionEx { ReferenceTypeId = ReferenceTypeIds.HasEncoding }))
