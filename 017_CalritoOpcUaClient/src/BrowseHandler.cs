@@ -71,15 +71,7 @@ namespace Calrito.Opc.Ua.Client
 
         private global::Opc.Ua.Client.NodeCache NodeCache
         {
-            get
-            {
-                if (m_session.CoreSession == null)
-                {
-                    throw new ServiceResultException(StatusCodes.BadSessionNotActivated, "The session is not connected.");
-                }
-
-                return m_session.CoreSession.NodeCache;
-            }
+            get { return m_session.Connected.NodeCache; }
         }
     }
 }

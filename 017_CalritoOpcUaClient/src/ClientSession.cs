@@ -371,7 +371,7 @@ namespace Calrito.Opc.Ua.Client
         /// <summary>
         /// The stack's session; fails with BadSessionNotActivated when not connected.
         /// </summary>
-        private Session Connected
+        internal Session Connected
         {
             get
             {
