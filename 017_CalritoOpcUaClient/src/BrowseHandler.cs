@@ -48,17 +48,12 @@ namespace Calrito.Opc.Ua.Client
         {
             try
             {
-                return GetNodeName(NodeId.Parse(nodeId));
+                return NodeCache.GetDisplayText(NodeId.Parse(nodeId));
             }
             catch (ServiceResultException)
             {
                 return nodeId;
             }
-        }
-
-        public string GetNodeName(NodeId nodeId)
-        {
-            return NodeCache.GetDisplayText(nodeId);
         }
 
         /// <summary>
