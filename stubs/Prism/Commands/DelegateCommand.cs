@@ -1,4 +1,4 @@
-// Stand-in for Prism 4's Microsoft.Practices.Prism.Commands.DelegateCommand and DelegateCommand<T> (not served by any registry).
+// Stand-in for Prism 4's Microsoft.Practices.Prism.Commands.DelegateCommand<T> (not served by any registry).
 using System;
 
 namespace Microsoft.Practices.Prism.Commands
@@ -26,32 +26,6 @@ namespace Microsoft.Practices.Prism.Commands
         public void Execute(T parameter)
         {
             base.Execute(parameter);
-        }
-    }
-
-    /// <summary>
-    /// A command without a parameter.
-    /// </summary>
-    public class DelegateCommand : DelegateCommandBase
-    {
-        public DelegateCommand(Action executeMethod)
-            : this(executeMethod, null)
-        {
-        }
-
-        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
-            : base(o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod())
-        {
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
-        public void Execute()
-        {
-            Execute(null);
         }
     }
 }
