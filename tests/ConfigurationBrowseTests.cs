@@ -22,9 +22,9 @@ using Xunit;
 namespace Calrito.Opc.Client.Tests
 {
     /// <summary>
-    /// Runs what background workers hand back to the UI thread, and counts the workers still running; the
-    /// browse tree's last step there, the WPF dispatcher that moves a node's loaded children into its
-    /// Children, does not load here and is left out.
+    /// Runs what background workers hand back to the UI thread, and counts the workers still running; a step
+    /// there that reaches WPF (the dispatcher that moves a browse node's loaded children into its Children,
+    /// the endpoint browse's MessageBox) does not load here and is left out.
     /// </summary>
     public class WithoutDispatcher : SynchronizationContext
     {

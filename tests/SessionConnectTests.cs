@@ -49,27 +49,6 @@ namespace Calrito.Opc.Client.Tests
     /// </summary>
     public class SessionConnectTests : IClassFixture<SessionConnectServer>
     {
-        /// <summary>
-        /// Runs the tree items' worker completions on the thread pool, as no WPF dispatcher is here; a completion
-        /// that reaches WPF (the endpoint browse's MessageBox) cannot be compiled here and is dropped.
-        /// </summary>
-        private sealed class WithoutWpfContext : SynchronizationContext
-        {
-            public override void Post(SendOrPostCallback callback, object state)
-            {
-                ThreadPool.QueueUserWorkItem(_ =>
-                {
-                    try
-                    {
-                        callback(state);
-                    }
-                    catch (FileNotFoundException)
-                    {
-                    }
-                });
-            }
-        }
-
         private static void DeleteDialogFiles()
         {
             File.Delete(ApplicationManagement.FilePathCustomServerDiscovery);
@@ -82,7 +61,7 @@ namespace Calrito.Opc.Client.Tests
         public void CustomServerUrlsAreSavedOnCancelAndComeBackInTheNextDialog()
         {
             SynchronizationContext context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WithoutWpfContext());
+            SynchronizationContext.SetSynchronizationContext(new WithoutDispatcher());
             try
             {
                 var dialog = new SessionConnectViewModel();
