@@ -72,27 +72,6 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>The main window, as far as the shell's view model uses it to open a pane.</summary>
-    public class HostingShell : IShell
-    {
-        public void ActivateFirstDocument()
-        {
-        }
-
-        public void Open(IViewModel viewModel, ViewsPaneLocation paneLocation, bool isActive)
-        {
-        }
-
-        public void Close(IViewModel viewModel)
-        {
-        }
-
-        public INodeIdPickerViewModel ShowNodeIdPickerForDataType()
-        {
-            return null;
-        }
-    }
-
     /// <summary>Part 006: the address-space browse through its view models, against the model's in-process server.</summary>
     public class ConfigurationBrowseTests : IClassFixture<ModelServer>
     {
@@ -109,7 +88,7 @@ namespace Calrito.Opc.Client.Tests
             var start = new Bootstrapper();
             m_shell = start.ShellViewModel;
             m_project = m_shell.ProjectStructure;
-            m_shell.Shell = new HostingShell();
+            m_shell.Shell = new HostingShell { ShellViewModel = m_shell };
             // As ConfigurationBrowseModule.Initialize registers it (its views need WPF, which does not load
             // here); the shell hands the view model the project, itself and the busy spinner. The events log
             // as its module registers it: an object with an event notifier opens it.

@@ -21,18 +21,22 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
+    /// <summary>
+    /// The main window, as far as the shell's view model uses it: hosts no view; a closed pane is reported back
+    /// to the shell's view model, as the Shell window does.
+    /// </summary>
+    public class HostingShell : IShell
+    {
+        public ShellViewModel ShellViewModel;
+        public void Open(IViewModel viewModel, ViewsPaneLocation paneLocation, bool isActive) { }
+        public void Close(IViewModel viewModel) { ShellViewModel.NotifyCloseViewFor(viewModel); }
+        public void ActivateFirstDocument() { }
+        public INodeIdPickerViewModel ShowNodeIdPickerForDataType() { return null; }
+    }
+
     /// <summary>The start: the shell's view model over the container the bootstrapper fills.</summary>
     public class ShellTests
     {
-        /// <summary>Hosts no view: a closed pane is reported back to the shell's view model, as the Shell window does.</summary>
-        private class PanesShell : IShell
-        {
-            public ShellViewModel ShellViewModel;
-            public void Open(IViewModel viewModel, ViewsPaneLocation paneLocation, bool isActive) { }
-            public void Close(IViewModel viewModel) { ShellViewModel.NotifyCloseViewFor(viewModel); }
-            public void ActivateFirstDocument() { }
-            public INodeIdPickerViewModel ShowNodeIdPickerForDataType() { return null; }
-        }
 
         private static SessionDisplayItem NewSession(ProjectStructure project, string name)
         {
@@ -109,7 +113,7 @@ namespace Calrito.Opc.Client.Tests
             bootstrapper.Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
             bootstrapper.Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
             ShellViewModel shell = bootstrapper.ShellViewModel;
-            shell.Shell = new PanesShell { ShellViewModel = shell };
+            shell.Shell = new HostingShell { ShellViewModel = shell };
             shell.Initialize();
             Assert.Same(shell, ((PropertiesViewModel)shell.PropertiesViewModel).ShellViewModel);
 
