@@ -3,6 +3,7 @@ using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.Project;
 using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Client.ValuesLog;
 using Calrito.Opc.Ua.Client;
 using Opc.Ua;
 using Unity;
@@ -11,11 +12,6 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>The Values Log pane, as the shell holds it while it is open.</summary>
-    public class OpenValuesLog : BaseViewModel, IValuesLogViewModel
-    {
-    }
-
     /// <summary>Part 011: the project tree's commands through ProjectViewModel, against the model's in-process server.</summary>
     public class ProjectTests : IClassFixture<ModelServer>
     {
@@ -159,7 +155,8 @@ namespace Calrito.Opc.Client.Tests
             MonitoredItemDisplayItem item = NewItem();
             m_project.CreateProcessingEventItem(item.Subscription, "Boiler", new ExpandedNodeId(m_server.Boiler.NodeId), null);
             var eventItem = (EventItemDisplayItem)item.Subscription.ChildrenItems[1];
-            m_shell.Tools.Add(new OpenValuesLog());
+            // The Values Log pane open in the shell.
+            m_shell.Tools.Add(new ValuesLogViewModel());
             Select(item, eventItem);
 
             Assert.True(m_viewModel.StartLogValuesCommand.CanExecute(null));
