@@ -10,33 +10,23 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>The model tests' server and project under a URL of their own.</summary>
-    public class LogsServer : ModelServer
-    {
-        public const string LogsUrl = "opc.tcp://localhost:48440/logs";
-
-        public LogsServer() : base(LogsUrl)
-        {
-        }
-    }
-
     /// <summary>
     /// Parts 016 and 008: the values and events logs through their view models, fed by items of the project.
     /// The items' notification handlers hand their log entries to WPF's dispatcher, which does not run here:
     /// the tests put the entry that the handler builds into the project's log, as the dispatcher would.
     /// The message log (009) holds a WPF collection view, so Mono does not load it.
     /// </summary>
-    public class LogsTests : IClassFixture<LogsServer>
+    public class LogsTests : IClassFixture<ModelServer>
     {
-        private readonly LogsServer m_server;
+        private readonly ModelServer m_server;
         private readonly ProjectStructure m_project;
         private readonly SubscriptionDisplayItem m_subscription;
 
-        public LogsTests(LogsServer server)
+        public LogsTests(ModelServer server)
         {
             m_server = server;
             m_project = server.Project;
-            m_subscription = m_project.CreateSubscription(m_project.CreateSession(ApplicationManagement.Application.CreateSession(LogsServer.LogsUrl, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true));
+            m_subscription = m_project.CreateSubscription(m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true));
         }
 
         [Fact]

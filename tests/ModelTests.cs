@@ -22,15 +22,10 @@ namespace Calrito.Opc.Client.Tests
     {
         public const string Url = "opc.tcp://localhost:48420/model";
 
-        public ModelServer() : this(Url)
-        {
-        }
-
-        /// <summary>The same server under another URL, for tests that run beside the model tests.</summary>
-        protected ModelServer(string url)
+        public ModelServer()
         {
             Server = new StandardServer();
-            Server.Start(new ApplicationConfiguration { ApplicationName = "Model test server", ApplicationType = ApplicationType.Server, ServerConfiguration = new ServerConfiguration { BaseAddresses = { url } } });
+            Server.Start(new ApplicationConfiguration { ApplicationName = "Model test server", ApplicationType = ApplicationType.Server, ServerConfiguration = new ServerConfiguration { BaseAddresses = { Url } } });
             ushort ns = Server.NamespaceUris.Append("urn:model-test");
             Boiler = new BaseObjectState(null) { NodeId = new NodeId("Boiler", ns), BrowseName = new QualifiedName("Boiler", ns), EventNotifier = EventNotifiers.SubscribeToEvents };
             Boiler.AddReference(ReferenceTypeIds.Organizes, true, ObjectIds.ObjectsFolder);
