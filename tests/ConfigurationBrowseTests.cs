@@ -101,7 +101,7 @@ namespace Calrito.Opc.Client.Tests
         private SessionDisplayItem ConnectedSession()
         {
             SynchronizationContext.SetSynchronizationContext(m_ui);
-            SessionDisplayItem session = m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
+            SessionDisplayItem session = m_server.NewSession(m_project);
             m_project.Select(m_shell, session);
             session.Connect(false, true);
             ModelTests.WaitUntil(() => m_ui.Idle);

@@ -4,7 +4,6 @@ using Calrito.Opc.Client.EventsLog;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.ValuesLog;
-using Calrito.Opc.Ua.Client;
 using Opc.Ua;
 using Xunit;
 
@@ -26,7 +25,7 @@ namespace Calrito.Opc.Client.Tests
         {
             m_server = server;
             m_project = server.Project;
-            m_subscription = m_project.CreateSubscription(m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true));
+            m_subscription = m_project.CreateSubscription(m_server.NewSession(m_project));
         }
 
         [Fact]

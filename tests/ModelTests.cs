@@ -48,6 +48,12 @@ namespace Calrito.Opc.Client.Tests
         public MethodState Vent { get; private set; }
         public ProjectStructure Project { get; private set; }
 
+        /// <summary>A new session of the project with this server, not connected.</summary>
+        public SessionDisplayItem NewSession(ProjectStructure project)
+        {
+            return project.CreateSession(ApplicationManagement.Application.CreateSession(Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
+        }
+
         public void Dispose()
         {
             foreach (var session in Project.Sessions.ToList())
@@ -71,11 +77,6 @@ namespace Calrito.Opc.Client.Tests
             m_project = server.Project;
         }
 
-        private SessionDisplayItem NewSession()
-        {
-            return m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
-        }
-
         internal static void WaitUntil(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
@@ -90,7 +91,7 @@ namespace Calrito.Opc.Client.Tests
         public void CreatedSessionConnects()
         {
             m_project.ProjectIsModified = false;
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             session.Connect(false, true);
 
             Assert.Contains(session, m_project.Sessions);
@@ -104,7 +105,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void MonitoredItemShowsTheServersValueChange()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             MonitoredItemDisplayItem item = m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             session.Connect(true, true);
@@ -125,7 +126,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void EventItemTakesThePlaceholdersPlace()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             session.Connect(true, true);
             MonitoredItemDisplayItem dummy = m_project.AddDummyMonitorItem(subscription, NodeClass.Object);
@@ -146,7 +147,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void DeletedItemAndSessionLeaveTheProjectAndTheServer()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             MonitoredItemDisplayItem item = m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             session.Connect(true, true);
@@ -169,7 +170,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void SelectionSetsSessionAndSubscriptionAndTellsTheViews()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             MonitoredItemDisplayItem item = m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             object sender = null;
@@ -193,7 +194,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void ProjectCommandsConnectStartAndStopTheSelection()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             m_project.Select(this, new List<BaseDisplayItem> { session, subscription });
             Assert.True(ProjectCommands.ChangeStateToConnectedCommand.CanExecute(null));
@@ -216,7 +217,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void SavedProjectOpensAgain()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             session.Name = "Boiler house";
             session.Session.BrowseDescription.BrowseDirection = BrowseDirection.Both;
             session.Session.BrowseDescription.MaxReferencesReturned = 7;

@@ -32,15 +32,10 @@ namespace Calrito.Opc.Client.Tests
             m_viewModel = (ProjectViewModel)m_shell.Prepared(typeof(IProjectViewModel));
         }
 
-        private SessionDisplayItem NewSession()
-        {
-            return m_project.CreateSession(ApplicationManagement.Application.CreateSession(ModelServer.Url, MessageSecurityMode.None, SecurityPolicy.None, MessageEncoding.Binary, null, null), true);
-        }
-
         /// <summary>A session with a subscription holding a monitored item of Pressure.</summary>
         private MonitoredItemDisplayItem NewItem()
         {
-            SubscriptionDisplayItem subscription = m_project.CreateSubscription(NewSession());
+            SubscriptionDisplayItem subscription = m_project.CreateSubscription(m_server.NewSession(m_project));
             return m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
         }
 
@@ -58,7 +53,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void SubscriptionAndMonitoredItemAreCreatedUnderAConnectedSession()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             session.Connect(false, true);
             Select(session);
 
@@ -81,7 +76,7 @@ namespace Calrito.Opc.Client.Tests
         {
             // With nothing selected Add offers a new session (through the connect dialog, a WPF window).
             Assert.True(m_viewModel.AddCommand.CanExecute(null));
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
             Select(session);
 
             Assert.True(m_viewModel.AddCommand.CanExecute(null));
@@ -119,7 +114,7 @@ namespace Calrito.Opc.Client.Tests
         [Fact]
         public void DeleteWithNothingSelectedIsRefused()
         {
-            SessionDisplayItem session = NewSession();
+            SessionDisplayItem session = m_server.NewSession(m_project);
 
             Assert.False(m_viewModel.DeleteCommand.CanExecute(null));
             m_viewModel.DeleteCommand.Execute(null);
