@@ -77,9 +77,10 @@ namespace Calrito.Opc.Client.Tests
             m_project = server.Project;
         }
 
+        /// <summary>Waits up to ten seconds for the condition, then asserts it.</summary>
         internal static void WaitUntil(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 200 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Calrito.Opc.Client.ControlLibrary.Validation;
 using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
@@ -99,22 +98,12 @@ namespace Calrito.Opc.Client.Tests
             m_panel = server.Panel;
         }
 
-        private static void WaitUntil(Func<bool> condition)
-        {
-            for (int i = 0; i < 200 && !condition(); i++)
-            {
-                Thread.Sleep(50);
-            }
-
-            Assert.True(condition());
-        }
-
         /// <summary>Selects a node of the address space and waits until the panel has read it.</summary>
         private void SelectNode(string name)
         {
             var known = m_panel.KnownAttributesSource;
             m_server.Project.Select(this, m_server.Child(name));
-            WaitUntil(() => m_panel.KnownAttributesSource != known);
+            ModelTests.WaitUntil(() => m_panel.KnownAttributesSource != known);
         }
 
         private NodeDisplayValue Row(IEnumerable<NodeDisplayValue> rows, string name)
@@ -145,7 +134,7 @@ namespace Calrito.Opc.Client.Tests
 
             m_panel.ReadCommand.Execute(null);
 
-            WaitUntil(() => m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value == 3.25.ToString() && m_server.Project.StatusBarActionResult == "Read succeeded.");
+            ModelTests.WaitUntil(() => m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value == 3.25.ToString() && m_server.Project.StatusBarActionResult == "Read succeeded.");
         }
 
         [Fact]
@@ -154,7 +143,7 @@ namespace Calrito.Opc.Client.Tests
             var missing = new ReferenceDescriptionEx(new ReferenceDescription { NodeId = new ExpandedNodeId(new NodeId("Missing", 2)), BrowseName = new QualifiedName("Missing"), NodeClass = NodeClass.Variable });
             m_server.Project.Select(this, new ReferenceDescriptionDisplayItem(m_server.Tank, missing, m_server.Session));
 
-            WaitUntil(() => m_panel.ShowPropertiesVisible == ShowProperties.Error);
+            ModelTests.WaitUntil(() => m_panel.ShowPropertiesVisible == ShowProperties.Error);
             Assert.Contains("BadNodeIdUnknown", m_panel.ErrorMessage);
         }
 
@@ -171,7 +160,7 @@ namespace Calrito.Opc.Client.Tests
             value.Value = 2.5.ToString();
             Assert.True(m_panel.WriteCommand.CanExecute(null));
             m_panel.WriteCommand.Execute(null);
-            WaitUntil(() => Equals(2.5, m_server.Level.Value) && m_server.Project.StatusBarActionResult == "Write succeeded.");
+            ModelTests.WaitUntil(() => Equals(2.5, m_server.Level.Value) && m_server.Project.StatusBarActionResult == "Write succeeded.");
             Assert.Equal(Status.Good, result.Result);
 
             // Text that is no number is kept from the write; a number the server refuses comes back with its reason.
@@ -179,7 +168,7 @@ namespace Calrito.Opc.Client.Tests
             Assert.False(m_panel.WriteCommand.CanExecute(null));
             value.Value = "-1";
             m_panel.WriteCommand.Execute(null);
-            WaitUntil(() => result.Result == Status.Bad && m_server.Project.StatusBarActionResult == "Write failed. Reason: BadOutOfRange");
+            ModelTests.WaitUntil(() => result.Result == Status.Bad && m_server.Project.StatusBarActionResult == "Write failed. Reason: BadOutOfRange");
             Assert.Equal("BadOutOfRange", result.ResultToolTip);
             Assert.Equal(2.5, m_server.Level.Value);
         }
@@ -212,7 +201,7 @@ namespace Calrito.Opc.Client.Tests
             m_panel.InputArgumentsModel.Root.Children.Single().Value = "4";
             m_panel.CallCommand.Execute(null);
 
-            WaitUntil(() => m_panel.ResultCode != null);
+            ModelTests.WaitUntil(() => m_panel.ResultCode != null);
             Assert.Equal("Good", m_panel.ResultCode.DisplayName);
             Assert.Equal("8", m_panel.OutputArgumentsModel.Root.Children.Single().Value);
         }
@@ -246,7 +235,7 @@ namespace Calrito.Opc.Client.Tests
 
             m_panel.MultipleSamplingInterval = 750;
 
-            WaitUntil(() => items.All(i => i.OwnMonitoredItem.SamplingInterval == 750 && i.SamplingInterval == 750));
+            ModelTests.WaitUntil(() => items.All(i => i.OwnMonitoredItem.SamplingInterval == 750 && i.SamplingInterval == 750));
         }
     }
 }
