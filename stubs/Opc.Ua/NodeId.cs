@@ -123,9 +123,7 @@ namespace Opc.Ua
         /// <summary>Creates a node id in the namespace with the given URI, adding the URI to the table if needed.</summary>
         public static NodeId Create(object identifier, string namespaceUri, NamespaceTable namespaceTable)
         {
-            int index = namespaceTable.GetIndex(namespaceUri);
-            if (index < 0) index = namespaceTable.Append(namespaceUri);
-            return new NodeId(identifier, (ushort)index);
+            return new NodeId(identifier, namespaceTable.GetIndexOrAppend(namespaceUri));
         }
 
         /// <summary>Converts to an expanded node id that carries the namespace URI instead of the index.</summary>
