@@ -13,11 +13,8 @@ namespace Opc.Ua
         public const uint DataTypesFolder = 90;
         public const uint ReferenceTypesFolder = 91;
         public const uint ModellingRule_Mandatory = 78;
-        public const uint ModellingRule_Optional = 80;
         public const uint Server = 2253;
-        public const uint Server_ServerCapabilities = 2268;
         public const uint Server_ServerCapabilities_AggregateFunctions = 2997;
-        public const uint Server_ServerDiagnostics = 2274;
         public const uint AggregateFunction_Interpolative = 2341;
         public const uint AggregateFunction_Average = 2342;
         public const uint AggregateFunction_TimeAverage = 2343;
@@ -88,31 +85,8 @@ namespace Opc.Ua
 
     public static class Variables
     {
-        public const uint Server_ServerArray = 2254;
         public const uint Server_NamespaceArray = 2255;
-        public const uint Server_ServerStatus = 2256;
-        public const uint Server_ServerStatus_StartTime = 2257;
-        public const uint Server_ServerStatus_CurrentTime = 2258;
         public const uint Server_ServerStatus_State = 2259;
-        public const uint Server_ServerStatus_BuildInfo = 2260;
-        public const uint Server_ServerStatus_BuildInfo_ProductName = 2261;
-        public const uint Server_ServerStatus_BuildInfo_ProductUri = 2262;
-        public const uint Server_ServerStatus_BuildInfo_ManufacturerName = 2263;
-        public const uint Server_ServerStatus_BuildInfo_SoftwareVersion = 2264;
-        public const uint Server_ServerStatus_BuildInfo_BuildNumber = 2265;
-        public const uint Server_ServerStatus_BuildInfo_BuildDate = 2266;
-        public const uint Server_ServiceLevel = 2267;
-        public const uint Server_ServerStatus_SecondsTillShutdown = 2992;
-        public const uint Server_ServerStatus_ShutdownReason = 2993;
-        public const uint Server_ServerCapabilities_LocaleIdArray = 2271;
-        public const uint BaseEventType_EventId = 2042;
-        public const uint BaseEventType_EventType = 2043;
-        public const uint BaseEventType_SourceNode = 2044;
-        public const uint BaseEventType_SourceName = 2045;
-        public const uint BaseEventType_Time = 2046;
-        public const uint BaseEventType_ReceiveTime = 2047;
-        public const uint BaseEventType_Message = 2050;
-        public const uint BaseEventType_Severity = 2051;
     }
 
     public static class ObjectIds
@@ -126,28 +100,15 @@ namespace Opc.Ua
         public static readonly NodeId DataTypesFolder = new NodeId(Objects.DataTypesFolder);
         public static readonly NodeId ReferenceTypesFolder = new NodeId(Objects.ReferenceTypesFolder);
         public static readonly NodeId ModellingRule_Mandatory = new NodeId(Objects.ModellingRule_Mandatory);
-        public static readonly NodeId ModellingRule_Optional = new NodeId(Objects.ModellingRule_Optional);
         public static readonly NodeId Server = new NodeId(Objects.Server);
-        public static readonly NodeId Server_ServerCapabilities = new NodeId(Objects.Server_ServerCapabilities);
         public static readonly NodeId Server_ServerCapabilities_AggregateFunctions = new NodeId(Objects.Server_ServerCapabilities_AggregateFunctions);
-        public static readonly NodeId Server_ServerDiagnostics = new NodeId(Objects.Server_ServerDiagnostics);
         public static readonly NodeId AggregateFunction_Interpolative = new NodeId(Objects.AggregateFunction_Interpolative);
         public static readonly NodeId AggregateFunction_Average = new NodeId(Objects.AggregateFunction_Average);
         public static readonly NodeId AggregateFunction_TimeAverage = new NodeId(Objects.AggregateFunction_TimeAverage);
         public static readonly NodeId AggregateFunction_Total = new NodeId(Objects.AggregateFunction_Total);
-        public static readonly NodeId AggregateFunction_Minimum = new NodeId(Objects.AggregateFunction_Minimum);
-        public static readonly NodeId AggregateFunction_Maximum = new NodeId(Objects.AggregateFunction_Maximum);
         public static readonly NodeId AggregateFunction_Count = new NodeId(Objects.AggregateFunction_Count);
         public static readonly NodeId Argument_Encoding_DefaultXml = new NodeId(Objects.Argument_Encoding_DefaultXml);
         public static readonly NodeId Argument_Encoding_DefaultBinary = new NodeId(Objects.Argument_Encoding_DefaultBinary);
-        public static readonly NodeId WellKnownRole_Anonymous = new NodeId(Objects.WellKnownRole_Anonymous);
-        public static readonly NodeId WellKnownRole_AuthenticatedUser = new NodeId(Objects.WellKnownRole_AuthenticatedUser);
-        public static readonly NodeId WellKnownRole_Observer = new NodeId(Objects.WellKnownRole_Observer);
-        public static readonly NodeId WellKnownRole_Operator = new NodeId(Objects.WellKnownRole_Operator);
-        public static readonly NodeId WellKnownRole_Supervisor = new NodeId(Objects.WellKnownRole_Supervisor);
-        public static readonly NodeId WellKnownRole_SecurityAdmin = new NodeId(Objects.WellKnownRole_SecurityAdmin);
-        public static readonly NodeId WellKnownRole_ConfigureAdmin = new NodeId(Objects.WellKnownRole_ConfigureAdmin);
-        public static readonly NodeId WellKnownRole_Engineer = new NodeId(Objects.WellKnownRole_Engineer);
     }
 
     public static class ObjectTypeIds
@@ -201,31 +162,8 @@ namespace Opc.Ua
 
     public static class VariableIds
     {
-        public static readonly NodeId Server_ServerArray = new NodeId(Variables.Server_ServerArray);
         public static readonly NodeId Server_NamespaceArray = new NodeId(Variables.Server_NamespaceArray);
-        public static readonly NodeId Server_ServerStatus = new NodeId(Variables.Server_ServerStatus);
-        public static readonly NodeId Server_ServerStatus_StartTime = new NodeId(Variables.Server_ServerStatus_StartTime);
-        public static readonly NodeId Server_ServerStatus_CurrentTime = new NodeId(Variables.Server_ServerStatus_CurrentTime);
         public static readonly NodeId Server_ServerStatus_State = new NodeId(Variables.Server_ServerStatus_State);
-        public static readonly NodeId Server_ServerStatus_BuildInfo = new NodeId(Variables.Server_ServerStatus_BuildInfo);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_ProductName = new NodeId(Variables.Server_ServerStatus_BuildInfo_ProductName);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_ProductUri = new NodeId(Variables.Server_ServerStatus_BuildInfo_ProductUri);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_ManufacturerName = new NodeId(Variables.Server_ServerStatus_BuildInfo_ManufacturerName);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_SoftwareVersion = new NodeId(Variables.Server_ServerStatus_BuildInfo_SoftwareVersion);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_BuildNumber = new NodeId(Variables.Server_ServerStatus_BuildInfo_BuildNumber);
-        public static readonly NodeId Server_ServerStatus_BuildInfo_BuildDate = new NodeId(Variables.Server_ServerStatus_BuildInfo_BuildDate);
-        public static readonly NodeId Server_ServiceLevel = new NodeId(Variables.Server_ServiceLevel);
-        public static readonly NodeId Server_ServerStatus_SecondsTillShutdown = new NodeId(Variables.Server_ServerStatus_SecondsTillShutdown);
-        public static readonly NodeId Server_ServerStatus_ShutdownReason = new NodeId(Variables.Server_ServerStatus_ShutdownReason);
-        public static readonly NodeId Server_ServerCapabilities_LocaleIdArray = new NodeId(Variables.Server_ServerCapabilities_LocaleIdArray);
-        public static readonly NodeId BaseEventType_EventId = new NodeId(Variables.BaseEventType_EventId);
-        public static readonly NodeId BaseEventType_EventType = new NodeId(Variables.BaseEventType_EventType);
-        public static readonly NodeId BaseEventType_SourceNode = new NodeId(Variables.BaseEventType_SourceNode);
-        public static readonly NodeId BaseEventType_SourceName = new NodeId(Variables.BaseEventType_SourceName);
-        public static readonly NodeId BaseEventType_Time = new NodeId(Variables.BaseEventType_Time);
-        public static readonly NodeId BaseEventType_ReceiveTime = new NodeId(Variables.BaseEventType_ReceiveTime);
-        public static readonly NodeId BaseEventType_Message = new NodeId(Variables.BaseEventType_Message);
-        public static readonly NodeId BaseEventType_Severity = new NodeId(Variables.BaseEventType_Severity);
     }
 
     /// <summary>The namespace-0 method ids; this address space holds no namespace-0 methods, so none is named.</summary>
