@@ -25,7 +25,6 @@ namespace Calrito.Opc.Client.Tests
             public ExpandedNodeId TypeId { get { return new ExpandedNodeId(5001u, TestNs); } }
             public ExpandedNodeId BinaryEncodingId { get { return new ExpandedNodeId(5002u, TestNs); } }
             public ExpandedNodeId XmlEncodingId { get { return new ExpandedNodeId(5003u, TestNs); } }
-            public void Encode(IEncoder encoder) { throw new NotSupportedException(); }
             public void Decode(IDecoder decoder)
             {
                 decoder.PushNamespace(TestNs);
@@ -44,7 +43,6 @@ namespace Calrito.Opc.Client.Tests
             public ExpandedNodeId TypeId { get { return new ExpandedNodeId(5011u, TestNs); } }
             public ExpandedNodeId BinaryEncodingId { get { return new ExpandedNodeId(5012u, TestNs); } }
             public ExpandedNodeId XmlEncodingId { get { return new ExpandedNodeId(5013u, TestNs); } }
-            public void Encode(IEncoder encoder) { throw new NotSupportedException(); }
             public void Decode(IDecoder decoder)
             {
                 decoder.PushNamespace(TestNs);

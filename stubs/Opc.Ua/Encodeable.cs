@@ -9,14 +9,13 @@ using System.Xml;
 
 namespace Opc.Ua
 {
-    /// <summary>A structure that encodes and decodes itself field by field.</summary>
+    /// <summary>A structure that decodes itself field by field.</summary>
     public interface IEncodeable
     {
         /// <summary>The data type id.</summary>
         ExpandedNodeId TypeId { get; }
         ExpandedNodeId BinaryEncodingId { get; }
         ExpandedNodeId XmlEncodingId { get; }
-        void Encode(IEncoder encoder);
         void Decode(IDecoder decoder);
         bool IsEqual(IEncodeable encodeable);
     }
@@ -39,12 +38,7 @@ namespace Opc.Ua
         void PushNamespace(string namespaceUri);
         void PopNamespace();
         void WriteBoolean(string fieldName, bool value);
-        void WriteInt32(string fieldName, int value);
         void WriteDouble(string fieldName, double value);
-        void WriteString(string fieldName, string value);
-        void WriteNodeId(string fieldName, NodeId value);
-        void WriteLocalizedText(string fieldName, LocalizedText value);
-        void WriteUInt32Array(string fieldName, IList<uint> values);
     }
 
     /// <summary>Reads the fields of a message in one of the OPC UA encodings.</summary>

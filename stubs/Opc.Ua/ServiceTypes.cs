@@ -84,17 +84,6 @@ namespace Opc.Ua
         public ExpandedNodeId BinaryEncodingId { get { return ObjectIds.Argument_Encoding_DefaultBinary; } }
         public ExpandedNodeId XmlEncodingId { get { return ObjectIds.Argument_Encoding_DefaultXml; } }
 
-        public void Encode(IEncoder encoder)
-        {
-            encoder.PushNamespace(Namespaces.OpcUaXsd);
-            encoder.WriteString("Name", Name);
-            encoder.WriteNodeId("DataType", DataType);
-            encoder.WriteInt32("ValueRank", ValueRank);
-            encoder.WriteUInt32Array("ArrayDimensions", ArrayDimensions);
-            encoder.WriteLocalizedText("Description", Description);
-            encoder.PopNamespace();
-        }
-
         public void Decode(IDecoder decoder)
         {
             decoder.PushNamespace(Namespaces.OpcUaXsd);

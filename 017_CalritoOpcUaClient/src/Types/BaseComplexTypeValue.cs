@@ -98,14 +98,6 @@ namespace Calrito.Opc.Ua.Client.Types
 
         protected abstract void OnDecode(IDecoder decoder);
 
-        /// <summary>
-        /// Not supported: the stand-in stack has no encoders, and values are written as they are.
-        /// </summary>
-        public void Encode(IEncoder encoder)
-        {
-            throw new ServiceResultException(StatusCodes.BadNotSupported, "Complex values are not encoded.");
-        }
-
         public bool IsEqual(IEncodeable encodeable)
         {
             BaseComplexTypeValue other = encodeable as BaseComplexTypeValue;
