@@ -65,12 +65,10 @@ namespace Opc.Ua
         public const int Scalar = -1;
         public const int OneOrMoreDimensions = 0;
         public const int OneDimension = 1;
-        public const int TwoDimensions = 2;
     }
 
     public static class AccessLevels
     {
-        public const byte None = 0;
         public const byte CurrentRead = 1;
         public const byte CurrentWrite = 2;
         public const byte CurrentReadOrWrite = 3;
@@ -84,7 +82,6 @@ namespace Opc.Ua
 
     public static class EventNotifiers
     {
-        public const byte None = 0;
         public const byte SubscribeToEvents = 1;
         public const byte HistoryRead = 4;
         public const byte HistoryWrite = 8;

@@ -73,13 +73,10 @@ namespace Opc.Ua
         DataValue ReadDataValue(string fieldName);
         ExtensionObject ReadExtensionObject(string fieldName);
         IEncodeable ReadEncodeable(string fieldName, Type systemType, ExpandedNodeId encodeableTypeId = null);
-        Enum ReadEnumerated(string fieldName, Type enumType);
         Int32Collection ReadInt32Array(string fieldName);
         UInt32Collection ReadUInt32Array(string fieldName);
         StringCollection ReadStringArray(string fieldName);
-        VariantCollection ReadVariantArray(string fieldName);
         ExtensionObjectCollection ReadExtensionObjectArray(string fieldName);
-        Array ReadEncodeableArray(string fieldName, Type systemType, ExpandedNodeId encodeableTypeId = null);
         /// <summary>Reads an array (or, for a value rank above one, a Matrix) of a built-in type or of encodeables.</summary>
         Array ReadArray(string fieldName, int valueRank, BuiltInType builtInType, Type systemType = null, ExpandedNodeId encodeableTypeId = null);
     }
@@ -131,8 +128,6 @@ namespace Opc.Ua
         public DataValue ReadDataValue(string fieldName) { return Read<DataValue>(fieldName, BuiltInType.DataValue); }
         public ExtensionObject ReadExtensionObject(string fieldName) { return Read<ExtensionObject>(fieldName, BuiltInType.ExtensionObject); }
 
-        public Enum ReadEnumerated(string fieldName, Type enumType) { return (Enum)Enum.ToObject(enumType, ReadInt32(fieldName)); }
-
         private TCollection ReadCollection<T, TCollection>(string fieldName, BuiltInType builtInType) where TCollection : List<T>, new()
         {
             Array array = ReadArray(fieldName, ValueRanks.OneDimension, builtInType);
@@ -145,13 +140,7 @@ namespace Opc.Ua
         public Int32Collection ReadInt32Array(string fieldName) { return ReadCollection<int, Int32Collection>(fieldName, BuiltInType.Int32); }
         public UInt32Collection ReadUInt32Array(string fieldName) { return ReadCollection<uint, UInt32Collection>(fieldName, BuiltInType.UInt32); }
         public StringCollection ReadStringArray(string fieldName) { return ReadCollection<string, StringCollection>(fieldName, BuiltInType.String); }
-        public VariantCollection ReadVariantArray(string fieldName) { return ReadCollection<Variant, VariantCollection>(fieldName, BuiltInType.Variant); }
         public ExtensionObjectCollection ReadExtensionObjectArray(string fieldName) { return ReadCollection<ExtensionObject, ExtensionObjectCollection>(fieldName, BuiltInType.ExtensionObject); }
-
-        public Array ReadEncodeableArray(string fieldName, Type systemType, ExpandedNodeId encodeableTypeId = null)
-        {
-            return ReadArray(fieldName, ValueRanks.OneDimension, BuiltInType.Null, systemType, encodeableTypeId);
-        }
 
         /// <summary>Reads the fields of a DataValue (XML and JSON name its status differently).</summary>
         protected DataValue ReadDataValueFields(string statusFieldName)
@@ -225,8 +214,6 @@ namespace Opc.Ua
 
         /// <summary>The factory that holds the stack's own encodeable types.</summary>
         public static readonly EncodeableFactory GlobalFactory = new EncodeableFactory(typeof(Argument));
-
-        public EncodeableFactory() { }
 
         public EncodeableFactory(IEncodeableFactory factory)
         {

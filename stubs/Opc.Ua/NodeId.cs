@@ -43,11 +43,6 @@ namespace Opc.Ua
             m_namespaceIndex = parsed.m_namespaceIndex; m_idType = parsed.m_idType; m_identifier = parsed.m_identifier;
         }
 
-        public NodeId(NodeId value)
-        {
-            m_namespaceIndex = value.m_namespaceIndex; m_idType = value.m_idType; m_identifier = value.m_identifier;
-        }
-
         /// <summary>An identifier of type uint, string, Guid or byte[] (other integers count as numeric).</summary>
         public NodeId(object value, ushort namespaceIndex)
         {
@@ -195,25 +190,15 @@ namespace Opc.Ua
 
         public static readonly ExpandedNodeId Null = new ExpandedNodeId(NodeId.Null);
 
-        public ExpandedNodeId() : this(NodeId.Null) { }
         public ExpandedNodeId(NodeId nodeId) { m_nodeId = nodeId ?? NodeId.Null; }
-        public ExpandedNodeId(uint value) : this(new NodeId(value)) { }
         public ExpandedNodeId(uint value, ushort namespaceIndex) : this(new NodeId(value, namespaceIndex)) { }
         public ExpandedNodeId(uint value, string namespaceUri) : this(value, 0, namespaceUri, 0) { }
-        public ExpandedNodeId(string value, string namespaceUri) : this(value, 0, namespaceUri, 0) { }
 
         public ExpandedNodeId(object identifier, ushort namespaceIndex, string namespaceUri, uint serverIndex)
         {
             m_nodeId = new NodeId(identifier, namespaceIndex);
             m_namespaceUri = string.IsNullOrEmpty(namespaceUri) ? null : namespaceUri;
             m_serverIndex = serverIndex;
-        }
-
-        /// <summary>Parses the text form ("svr=1;nsu=uri;i=5", "ns=1;s=Name", ...).</summary>
-        public ExpandedNodeId(string text)
-        {
-            ExpandedNodeId parsed = Parse(text);
-            m_nodeId = parsed.m_nodeId; m_namespaceUri = parsed.m_namespaceUri; m_serverIndex = parsed.m_serverIndex;
         }
 
         public object Identifier { get { return m_nodeId.Identifier; } }
@@ -373,10 +358,8 @@ namespace Opc.Ua
         public static bool IsBad(StatusCode code) { return (code.Code & 0x80000000) != 0; }
         public static bool IsUncertain(StatusCode code) { return (code.Code & 0xC0000000) == 0x40000000; }
         public static bool IsNotGood(StatusCode code) { return !IsGood(code); }
-        public static bool IsNotBad(StatusCode code) { return !IsBad(code); }
 
         public static implicit operator StatusCode(uint code) { return new StatusCode(code); }
-        public static explicit operator uint(StatusCode code) { return code.Code; }
         public static bool operator ==(StatusCode a, StatusCode b) { return a.Code == b.Code; }
         public static bool operator !=(StatusCode a, StatusCode b) { return a.Code != b.Code; }
         public bool Equals(StatusCode other) { return Code == other.Code; }
@@ -408,9 +391,6 @@ namespace Opc.Ua
         private readonly List<string> m_strings = new List<string>();
 
         public NamespaceTable() { m_strings.Add(Namespaces.OpcUa); }
-        public NamespaceTable(IEnumerable<string> namespaceUris) { Update(namespaceUris); }
-
-        public int Count { get { lock (m_strings) return m_strings.Count; } }
 
         /// <summary>Replaces the table's contents (the first entry must be the OPC UA namespace).</summary>
         public void Update(IEnumerable<string> namespaceUris)

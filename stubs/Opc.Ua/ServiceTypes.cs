@@ -183,7 +183,6 @@ namespace Opc.Ua
     {
         public StatusCode StatusCode { get; set; }
         public StatusCodeCollection InputArgumentResults { get; set; } = new StatusCodeCollection();
-        public DiagnosticInfoCollection InputArgumentDiagnosticInfos { get; set; } = new DiagnosticInfoCollection();
         public VariantCollection OutputArguments { get; set; } = new VariantCollection();
     }
 
@@ -212,7 +211,6 @@ namespace Opc.Ua
         public NodeId TypeDefinitionId { get; set; } = ObjectTypeIds.BaseEventType;
         public QualifiedNameCollection BrowsePath { get; set; } = new QualifiedNameCollection();
         public uint AttributeId { get; set; } = Attributes.Value;
-        public string IndexRange { get; set; }
     }
 
     public class LiteralOperand : FilterOperand
@@ -275,19 +273,9 @@ namespace Opc.Ua
         public bool UseSimpleBounds { get; set; }
     }
 
-    public class ReadEventDetails : HistoryReadDetails
-    {
-        public uint NumValuesPerNode { get; set; }
-        public DateTime StartTime { get; set; }
-        public DateTime EndTime { get; set; }
-        public EventFilter Filter { get; set; }
-    }
-
     public class HistoryReadValueId
     {
         public NodeId NodeId { get; set; } = NodeId.Null;
-        public string IndexRange { get; set; }
-        public QualifiedName DataEncoding { get; set; } = QualifiedName.Null;
         public byte[] ContinuationPoint { get; set; }
     }
 
@@ -344,7 +332,6 @@ namespace Opc.Ua
     {
         public StatusCode StatusCode { get; set; }
         public StatusCodeCollection OperationResults { get; set; } = new StatusCodeCollection();
-        public DiagnosticInfoCollection DiagnosticInfos { get; set; } = new DiagnosticInfoCollection();
     }
 
     public class BuildInfo
@@ -464,19 +451,9 @@ namespace Opc.Ua
         {
             return Array.IndexOf(s_uris, policyUri) >= 0 ? policyUri.Substring(BaseUri.Length) : null;
         }
-
-        /// <summary>The URI of a known policy's display name, or null.</summary>
-        public static string GetUri(string displayName)
-        {
-            string uri = BaseUri + displayName;
-            return Array.IndexOf(s_uris, uri) >= 0 ? uri : null;
-        }
     }
 
-    public class UserIdentityToken
-    {
-        public string PolicyId { get; set; }
-    }
+    public class UserIdentityToken { }
 
     public class AnonymousIdentityToken : UserIdentityToken { }
 
@@ -491,10 +468,7 @@ namespace Opc.Ua
         public X509Certificate2 Certificate { get; set; }
     }
 
-    public class IssuedIdentityToken : UserIdentityToken
-    {
-        public byte[] DecryptedTokenData { get; set; }
-    }
+    public class IssuedIdentityToken : UserIdentityToken { }
 
     /// <summary>The user a session is created for: anonymous, a user name and password, or a certificate.</summary>
     public class UserIdentity

@@ -17,21 +17,12 @@ namespace Opc.Ua
         /// <summary>The default discovery URLs of a host (format with the host name): OPC UA TCP first.</summary>
         public static readonly string[] DiscoveryUrls = { "opc.tcp://{0}:4840", "https://{0}:4843" };
 
-        /// <summary>The trace categories; the first ten bits match those of the client's own mask.</summary>
+        /// <summary>The trace categories the code names; their bits match those of the client's own mask.</summary>
         public static class TraceMasks
         {
-            public const int None = 0;
             public const int Error = 1;
             public const int Information = 2;
-            public const int StackTrace = 4;
-            public const int Service = 8;
-            public const int ServiceDetail = 16;
-            public const int Operation = 32;
-            public const int OperationDetail = 64;
-            public const int StartStop = 128;
             public const int ExternalSystem = 256;
-            public const int Security = 512;
-            public const int All = 0x3FF;
         }
 
         public static string Format(string text, params object[] args) { return string.Format(CultureInfo.InvariantCulture, text, args); }
@@ -132,12 +123,6 @@ namespace Opc.Ua
 
         public ServiceResult(StatusCode code) : this(code, null) { }
         public ServiceResult(StatusCode code, string localizedText) { StatusCode = code; LocalizedText = localizedText; }
-        public ServiceResult(Exception e)
-        {
-            ServiceResultException sre = e as ServiceResultException;
-            StatusCode = sre != null ? sre.StatusCode : StatusCodes.BadUnexpectedError;
-            LocalizedText = e.Message;
-        }
 
         public StatusCode StatusCode { get; private set; }
         public string LocalizedText { get; private set; }
@@ -145,15 +130,12 @@ namespace Opc.Ua
         public static bool IsGood(ServiceResult result) { return result == null || StatusCode.IsGood(result.StatusCode); }
         public static bool IsBad(ServiceResult result) { return result != null && StatusCode.IsBad(result.StatusCode); }
 
-        public static implicit operator ServiceResult(uint code) { return new ServiceResult(code); }
-
         public override string ToString() { return LocalizedText ?? StatusCode.ToString(); }
     }
 
     /// <summary>An exception that carries an OPC UA status code.</summary>
     public class ServiceResultException : Exception
     {
-        public ServiceResultException() : this(StatusCodes.Bad) { }
         public ServiceResultException(uint statusCode) : this(statusCode, null) { }
         public ServiceResultException(uint statusCode, string message) : this(statusCode, message, null) { }
         public ServiceResultException(uint statusCode, string message, Exception innerException)

@@ -20,7 +20,6 @@ namespace Opc.Ua
         public static class Scalars
         {
             public static readonly TypeInfo ExtensionObject = new TypeInfo(BuiltInType.ExtensionObject, ValueRanks.Scalar);
-            public static readonly TypeInfo Variant = new TypeInfo(BuiltInType.Variant, ValueRanks.Scalar);
         }
 
         public static class Arrays
@@ -216,8 +215,6 @@ namespace Opc.Ua
 
         public TypeInfo TypeInfo { get { return m_typeInfo; } }
 
-        public static bool operator ==(Variant a, Variant b) { return a.Equals(b); }
-        public static bool operator !=(Variant a, Variant b) { return !a.Equals(b); }
         public bool Equals(Variant other) { return Utils.IsEqual(m_value, other.m_value); }
         public override bool Equals(object obj) { return obj is Variant v ? Equals(v) : Utils.IsEqual(m_value, obj); }
         public override int GetHashCode() { return m_value == null ? 0 : m_value.GetHashCode(); }
@@ -282,19 +279,6 @@ namespace Opc.Ua
 
         public ExpandedNodeId TypeId { get; set; }
         public object Body { get; set; }
-
-        public ExtensionObjectEncoding Encoding
-        {
-            get
-            {
-                if (Body is byte[]) return ExtensionObjectEncoding.Binary;
-                if (Body is XmlElement) return ExtensionObjectEncoding.Xml;
-                if (Body is string) return ExtensionObjectEncoding.Json;
-                return Body is IEncodeable ? ExtensionObjectEncoding.EncodeableObject : ExtensionObjectEncoding.None;
-            }
-        }
-
-        public static bool IsNull(ExtensionObject value) { return value == null || (NodeId.IsNull(value.TypeId) && value.Body == null); }
 
         public override bool Equals(object obj)
         {
