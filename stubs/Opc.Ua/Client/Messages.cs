@@ -1,5 +1,5 @@
 // Stand-in for the OPC UA stack (Opc.Ua): the service structures that pass between the client session and the
-// in-process server (request and response headers, browse paths, notifications) and the client's node model.
+// in-process server (request and response headers, notifications) and the client's node model.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,39 +28,6 @@ namespace Opc.Ua
         public uint ViewVersion { get; set; }
     }
 
-    public class RelativePathElement
-    {
-        public NodeId ReferenceTypeId { get; set; } = ReferenceTypeIds.HierarchicalReferences;
-        public bool IsInverse { get; set; }
-        public bool IncludeSubtypes { get; set; } = true;
-        public QualifiedName TargetName { get; set; }
-    }
-
-    public class RelativePath
-    {
-        public List<RelativePathElement> Elements { get; set; } = new List<RelativePathElement>();
-    }
-
-    public class BrowsePath
-    {
-        public NodeId StartingNode { get; set; } = NodeId.Null;
-        public RelativePath RelativePath { get; set; } = new RelativePath();
-    }
-
-    public class BrowsePathTarget
-    {
-        public ExpandedNodeId TargetId { get; set; }
-        public uint RemainingPathIndex { get; set; }
-    }
-
-    public class BrowsePathResult
-    {
-        public StatusCode StatusCode { get; set; }
-        public List<BrowsePathTarget> Targets { get; set; } = new List<BrowsePathTarget>();
-    }
-
-    public class BrowsePathCollection : List<BrowsePath> { public BrowsePathCollection() { } public BrowsePathCollection(IEnumerable<BrowsePath> values) : base(values) { } }
-    public class BrowsePathResultCollection : List<BrowsePathResult> { public BrowsePathResultCollection() { } public BrowsePathResultCollection(IEnumerable<BrowsePathResult> values) : base(values) { } }
     public class MonitoredItemNotificationCollection : List<MonitoredItemNotification> { public MonitoredItemNotificationCollection() { } public MonitoredItemNotificationCollection(IEnumerable<MonitoredItemNotification> values) : base(values) { } }
     public class EventFieldListCollection : List<EventFieldList> { public EventFieldListCollection() { } public EventFieldListCollection(IEnumerable<EventFieldList> values) : base(values) { } }
 

@@ -1,6 +1,6 @@
 // Stand-in for the OPC UA stack (Opc.Ua.Client): the client session. It reaches a server started in the same
 // process by its endpoint URL (no network; a URL with no server fails with BadNotConnected) and calls its
-// services: browse, read, write, call, translate, history, subscriptions; a timer checks that the server lives.
+// services: browse, read, write, call, history, subscriptions; a timer checks that the server lives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -300,14 +300,6 @@ namespace Opc.Ua.Client
             ReferenceDescriptionCollection references;
             Browse(null, null, nodeId, 0, BrowseDirection.Both, ReferenceTypeIds.References, true, 0, out continuationPoint, out references);
             return references;
-        }
-
-        public ResponseHeader TranslateBrowsePathsToNodeIds(RequestHeader requestHeader, BrowsePathCollection browsePaths, out BrowsePathResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
-        {
-            ServerSession session = Channel();
-            results = new BrowsePathResultCollection(browsePaths.Select(p => m_server.TranslateBrowsePath(session, p)));
-            diagnosticInfos = new DiagnosticInfoCollection();
-            return Response();
         }
         #endregion
 

@@ -480,29 +480,6 @@ namespace Opc.Ua.Server
             if ((mask & (uint)BrowseResultMask.TypeDefinition) != 0 && instance != null && !NodeId.IsNull(instance.TypeDefinitionId)) description.TypeDefinition = instance.TypeDefinitionId;
             return description;
         }
-
-        internal BrowsePathResult TranslateBrowsePath(Session session, BrowsePath browsePath)
-        {
-            BrowsePathResult result = new BrowsePathResult();
-            lock (m_lock)
-            {
-                List<NodeState> current = new List<NodeState> { FindNode(browsePath.StartingNode) };
-                if (current[0] == null) { result.StatusCode = StatusCodes.BadNodeIdUnknown; return result; }
-                if (browsePath.RelativePath == null || browsePath.RelativePath.Elements.Count == 0) { result.StatusCode = StatusCodes.BadNothingToDo; return result; }
-                foreach (RelativePathElement element in browsePath.RelativePath.Elements)
-                {
-                    if (QualifiedName.IsNull(element.TargetName)) { result.StatusCode = StatusCodes.BadBrowseNameInvalid; return result; }
-                    current = current.SelectMany(node => GetReferences(node)
-                        .Where(r => r.IsInverse == element.IsInverse && (NodeId.IsNull(element.ReferenceTypeId) || r.ReferenceTypeId == element.ReferenceTypeId
-                            || element.IncludeSubtypes && IsTypeOf(r.ReferenceTypeId, element.ReferenceTypeId)))
-                        .Select(r => FindNode(ExpandedNodeId.ToNodeId(r.TargetId, NamespaceUris)))
-                        .Where(t => t != null && t.BrowseName == element.TargetName)).Distinct().ToList();
-                }
-                if (current.Count == 0) { result.StatusCode = StatusCodes.BadNoMatch; return result; }
-                foreach (NodeState target in current) result.Targets.Add(new BrowsePathTarget { TargetId = target.NodeId, RemainingPathIndex = uint.MaxValue });
-            }
-            return result;
-        }
         #endregion
 
         #region Discovery
