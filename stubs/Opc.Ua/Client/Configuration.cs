@@ -184,23 +184,11 @@ namespace Opc.Ua
         public void Dispose() { }
     }
 
-    public class CertificateValidationEventArgs : EventArgs
-    {
-        public CertificateValidationEventArgs(ServiceResult error, X509Certificate2 certificate) { Error = error; Certificate = certificate; }
-        public ServiceResult Error { get; private set; }
-        public X509Certificate2 Certificate { get; private set; }
-        public bool Accept { get; set; }
-    }
-
-    public delegate void CertificateValidationEventHandler(CertificateValidator sender, CertificateValidationEventArgs e);
-
-    /// <summary>Trusts the certificates of the trusted store; others are offered to CertificateValidation and, refused, kept in the rejected store.</summary>
+    /// <summary>Trusts the certificates of the trusted stores; others are refused and kept in the rejected store.</summary>
     public class CertificateValidator
     {
         private SecurityConfiguration m_configuration = new SecurityConfiguration();
         private HashSet<string> m_trusted = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-
-        public event CertificateValidationEventHandler CertificateValidation;
 
         public async Task Update(SecurityConfiguration configuration)
         {
@@ -217,9 +205,6 @@ namespace Opc.Ua
         public void Validate(X509Certificate2 certificate)
         {
             if (certificate == null || m_trusted.Contains(certificate.Thumbprint) || m_configuration.AutoAcceptUntrustedCertificates) return;
-            CertificateValidationEventArgs args = new CertificateValidationEventArgs(new ServiceResult(StatusCodes.BadCertificateUntrusted), certificate);
-            if (CertificateValidation != null) CertificateValidation(this, args);
-            if (args.Accept) return;
             CertificateStoreIdentifier rejected = m_configuration.RejectedCertificateStore;
             if (rejected != null && !string.IsNullOrEmpty(rejected.StorePath)) rejected.OpenStore().Add(new X509Certificate2(certificate.RawData)).Wait();
             throw ServiceResultException.Create(StatusCodes.BadCertificateUntrusted, "Certificate is not trusted: {0}", certificate.Subject);

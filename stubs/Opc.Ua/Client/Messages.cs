@@ -52,8 +52,6 @@ namespace Opc.Ua
         public DateTime PublishTime { get; set; }
         public ExtensionObjectCollection NotificationData { get; set; } = new ExtensionObjectCollection();
 
-        public bool IsEmpty { get { return NotificationData.Count == 0; } }
-
         public IList<MonitoredItemNotification> GetDataChanges()
         {
             return NotificationData.Select(e => e.Body).OfType<DataChangeNotification>().SelectMany(n => n.MonitoredItems).ToList();

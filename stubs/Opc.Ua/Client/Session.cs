@@ -24,24 +24,13 @@ namespace Opc.Ua.Client
         public bool CancelKeepAlive { get; set; }
     }
 
-    public class NotificationEventArgs : EventArgs
-    {
-        public NotificationEventArgs(Subscription subscription, NotificationMessage message) { Subscription = subscription; NotificationMessage = message; StringTable = new List<string>(); }
-        public Subscription Subscription { get; private set; }
-        public NotificationMessage NotificationMessage { get; private set; }
-        public IList<string> StringTable { get; private set; }
-    }
+    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    public class NotificationEventArgs : EventArgs { }
 
-    public class PublishErrorEventArgs : EventArgs
-    {
-        public PublishErrorEventArgs(ServiceResult status, uint subscriptionId) { Status = status; SubscriptionId = subscriptionId; }
-        public ServiceResult Status { get; private set; }
-        public uint SubscriptionId { get; private set; }
-    }
+    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    public class PublishErrorEventArgs : EventArgs { }
 
     public delegate void KeepAliveEventHandler(Session session, KeepAliveEventArgs e);
-    public delegate void NotificationEventHandler(Session session, NotificationEventArgs e);
-    public delegate void PublishErrorEventHandler(Session session, PublishErrorEventArgs e);
 
     public class Session : ClientBase, IDisposable
     {
@@ -123,9 +112,6 @@ namespace Opc.Ua.Client
         }
 
         public event KeepAliveEventHandler KeepAlive;
-        public event NotificationEventHandler Notification;
-        public event PublishErrorEventHandler PublishError;
-        public event EventHandler SessionClosing;
 
         /// <summary>Replaces the endpoint description with the server's own for the same URL and security.</summary>
         private void UpdateEndpoint()
@@ -202,7 +188,6 @@ namespace Opc.Ua.Client
         public StatusCode Close(int timeout)
         {
             if (m_session == null) return StatusCodes.Good;
-            if (SessionClosing != null) SessionClosing(this, EventArgs.Empty);
             if (m_keepAliveTimer != null) { m_keepAliveTimer.Dispose(); m_keepAliveTimer = null; }
             foreach (Subscription subscription in Subscriptions.Where(s => s.Created)) subscription.Delete(true);
             if (m_server != null) m_server.SessionManager.Close(m_session);
@@ -235,18 +220,6 @@ namespace Opc.Ua.Client
             bool removed = false;
             foreach (Subscription subscription in subscriptions.ToList()) removed |= RemoveSubscription(subscription);
             return removed;
-        }
-
-        internal void OnNotification(Subscription subscription, NotificationMessage message)
-        {
-            NotificationEventHandler handler = Notification;
-            if (handler != null) handler(this, new NotificationEventArgs(subscription, message));
-        }
-
-        internal void OnPublishError(ServiceResult status, uint subscriptionId)
-        {
-            PublishErrorEventHandler handler = PublishError;
-            if (handler != null) handler(this, new PublishErrorEventArgs(status, subscriptionId));
         }
         #endregion
 
@@ -468,7 +441,7 @@ namespace Opc.Ua.Client
         public void Dispose() { }
     }
 
-    /// <summary>Browses one node at a time with fixed options; MoreReferences lets the caller stop continued browses.</summary>
+    /// <summary>Browses one node at a time with fixed options; continued browses are followed when ContinueUntilDone is set.</summary>
     public class Browser
     {
         public Browser(Session session)
@@ -490,8 +463,6 @@ namespace Opc.Ua.Client
         public uint ResultMask { get; set; }
         public bool ContinueUntilDone { get; set; }
 
-        public event BrowserEventHandler MoreReferences;
-
         public ReferenceDescriptionCollection Browse(NodeId nodeId)
         {
             if (Session == null) throw new ServiceResultException(StatusCodes.BadServerNotConnected, "Cannot browse if not connected to a server.");
@@ -504,33 +475,20 @@ namespace Opc.Ua.Client
             byte[] continuationPoint = results[0].ContinuationPoint;
             while (continuationPoint != null)
             {
-                bool stop = false;
-                if (!ContinueUntilDone && MoreReferences != null)
-                {
-                    BrowserEventArgs args = new BrowserEventArgs(references);
-                    MoreReferences(this, args);
-                    stop = args.Cancel;
-                    ContinueUntilDone |= args.ContinueUntilDone;
-                }
-                else if (!ContinueUntilDone) stop = true;
                 ReferenceDescriptionCollection more;
-                Session.BrowseNext(null, stop, continuationPoint, out continuationPoint, out more);
-                if (stop) break;
+                Session.BrowseNext(null, !ContinueUntilDone, continuationPoint, out continuationPoint, out more);
+                if (!ContinueUntilDone) break;
                 references.AddRange(more);
             }
             return references;
         }
     }
 
+    /// <summary>Named by 020's delegates and 006's handler; nothing raises it here.</summary>
     public class BrowserEventArgs : EventArgs
     {
-        internal BrowserEventArgs(ReferenceDescriptionCollection references) { References = references; }
         public bool Cancel { get; set; }
-        public bool ContinueUntilDone { get; set; }
-        public ReferenceDescriptionCollection References { get; private set; }
     }
-
-    public delegate void BrowserEventHandler(Browser sender, BrowserEventArgs e);
 
     /// <summary>Asks a server at a discovery URL for its endpoints and for the servers it knows.</summary>
     public class DiscoveryClient : IDisposable

@@ -1,6 +1,6 @@
 // Stand-in for the OPC UA stack (Opc.Ua.Client): subscriptions and monitored items. A created subscription
 // publishes on a timer thread at its publishing interval; data changes and events reach each item's
-// Notification event and the subscription's fast callbacks.
+// Notification event.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,14 +11,8 @@ using ServerSubscription = Opc.Ua.Server.Subscription;
 
 namespace Opc.Ua.Client
 {
-    [Flags]
-    public enum SubscriptionChangeMask { None = 0, Created = 1, Deleted = 2, Modified = 4, ItemsAdded = 8, ItemsRemoved = 16, ItemsCreated = 32, ItemsDeleted = 64, ItemsModified = 128 }
-
-    public class SubscriptionStateChangedEventArgs : EventArgs
-    {
-        public SubscriptionStateChangedEventArgs(SubscriptionChangeMask status) { Status = status; }
-        public SubscriptionChangeMask Status { get; private set; }
-    }
+    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    public class SubscriptionStateChangedEventArgs : EventArgs { }
 
     public class MonitoredItemNotificationEventArgs : EventArgs
     {
@@ -27,9 +21,6 @@ namespace Opc.Ua.Client
         public object NotificationValue { get; private set; }
     }
 
-    public delegate void SubscriptionStateChangedEventHandler(Subscription subscription, SubscriptionStateChangedEventArgs e);
-    public delegate void FastDataChangeNotificationEventHandler(Subscription subscription, DataChangeNotification notification, IList<string> stringTable);
-    public delegate void FastEventNotificationEventHandler(Subscription subscription, EventNotificationList notification, IList<string> stringTable);
     public delegate void MonitoredItemNotificationEventHandler(MonitoredItem monitoredItem, MonitoredItemNotificationEventArgs e);
 
     public class Subscription
@@ -78,15 +69,9 @@ namespace Opc.Ua.Client
         public IEnumerable<MonitoredItem> MonitoredItems { get { lock (m_items) return m_items.ToList(); } }
         public uint MonitoredItemCount { get { lock (m_items) return (uint)m_items.Count; } }
 
-        public event SubscriptionStateChangedEventHandler StateChanged;
-        public event EventHandler PublishStatusChanged;
-        public FastDataChangeNotificationEventHandler FastDataChangeCallback;
-        public FastEventNotificationEventHandler FastEventCallback;
-
         public void AddItem(MonitoredItem item)
         {
             lock (m_items) { if (m_items.Contains(item)) return; m_items.Add(item); item.Subscription = this; }
-            Changed(SubscriptionChangeMask.ItemsAdded);
         }
 
         public void AddItems(IEnumerable<MonitoredItem> items) { foreach (MonitoredItem item in items) AddItem(item); }
@@ -97,7 +82,6 @@ namespace Opc.Ua.Client
         public void RemoveItems(IEnumerable<MonitoredItem> items)
         {
             lock (m_items) foreach (MonitoredItem item in items.ToList()) { m_items.Remove(item); if (item.Created) m_deleted.Add(item); }
-            Changed(SubscriptionChangeMask.ItemsRemoved);
         }
 
         private readonly List<MonitoredItem> m_deleted = new List<MonitoredItem>();
@@ -125,7 +109,6 @@ namespace Opc.Ua.Client
             Revised();
             CreateItems();
             m_timer = new Timer(OnPublish, null, (int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
-            Changed(SubscriptionChangeMask.Created);
         }
 
         private void Revised()
@@ -143,14 +126,12 @@ namespace Opc.Ua.Client
             lock (Session.ServerInstance.Lock) subscription.Modify(PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, Priority);
             Revised();
             if (m_timer != null) m_timer.Change((int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
-            Changed(SubscriptionChangeMask.Modified);
         }
 
         public void SetPublishingMode(bool enabled)
         {
             ServerItem.PublishingEnabled = enabled;
             PublishingEnabled = CurrentPublishingEnabled = enabled;
-            Changed(SubscriptionChangeMask.Modified);
         }
 
         /// <summary>Deletes the subscription on the server; silent swallows the errors.</summary>
@@ -164,7 +145,6 @@ namespace Opc.Ua.Client
             }
             catch (ServiceResultException) { if (!silent) throw; }
             finally { Stop(); m_subscription = null; lock (m_items) foreach (MonitoredItem item in m_items) item.SetStatus(null, null); }
-            Changed(SubscriptionChangeMask.Deleted);
         }
 
         internal void Stop()
@@ -194,7 +174,6 @@ namespace Opc.Ua.Client
                 }
                 catch (ServiceResultException e) { item.SetStatus(null, e.Result); }
             }
-            Changed(SubscriptionChangeMask.ItemsCreated);
             return created;
         }
 
@@ -213,7 +192,6 @@ namespace Opc.Ua.Client
                 }
                 catch (ServiceResultException e) { item.Status.Error = e.Result; }
             }
-            Changed(SubscriptionChangeMask.ItemsModified);
             return modified;
         }
 
@@ -227,7 +205,6 @@ namespace Opc.Ua.Client
                 try { subscription.DeleteItem(item.Status.Id); } catch (ServiceResultException) { }
                 item.SetStatus(null, null);
             }
-            Changed(SubscriptionChangeMask.ItemsDeleted);
             return deleted;
         }
 
@@ -251,12 +228,6 @@ namespace Opc.Ua.Client
             return results;
         }
 
-        private void Changed(SubscriptionChangeMask change)
-        {
-            SubscriptionStateChangedEventHandler handler = StateChanged;
-            if (handler != null) handler(this, new SubscriptionStateChangedEventArgs(change));
-        }
-
         /// <summary>The timer's publish: fetches messages while the server has more and hands them out.</summary>
         private void OnPublish(object state)
         {
@@ -273,9 +244,8 @@ namespace Opc.Ua.Client
                         Session.ServerSession.Touch();
                         message = m_subscription.Publish(out more);
                     }
-                    catch (ServiceResultException e)
+                    catch (ServiceResultException)
                     {
-                        Session.OnPublishError(e.Result, Id);
                         return;
                     }
                     if (message == null) return;
@@ -289,21 +259,8 @@ namespace Opc.Ua.Client
 
         private void Deliver(NotificationMessage message)
         {
-            if (message.IsEmpty)
-            {
-                EventHandler keepAlive = PublishStatusChanged;
-                if (keepAlive != null) keepAlive(this, EventArgs.Empty);
-            }
-            foreach (ExtensionObject data in message.NotificationData)
-            {
-                DataChangeNotification changes = data.Body as DataChangeNotification;
-                EventNotificationList events = data.Body as EventNotificationList;
-                if (changes != null && FastDataChangeCallback != null) FastDataChangeCallback(this, changes, new List<string>());
-                if (events != null && FastEventCallback != null) FastEventCallback(this, events, new List<string>());
-            }
             foreach (MonitoredItemNotification change in message.GetDataChanges()) Item(change.ClientHandle, change, message);
             foreach (EventFieldList fields in message.GetEvents()) Item(fields.ClientHandle, fields, message);
-            if (!message.IsEmpty) Session.OnNotification(this, message);
         }
 
         private void Item(uint clientHandle, object notification, NotificationMessage message)

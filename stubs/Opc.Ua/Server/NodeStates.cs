@@ -72,7 +72,6 @@ namespace Opc.Ua
 
     public delegate ServiceResult NodeValueSimpleEventHandler(ISystemContext context, NodeState node, ref object value);
     public delegate ServiceResult GenericMethodCalledEventHandler(ISystemContext context, MethodState method, IList<object> inputArguments, IList<object> outputArguments);
-    public delegate void NodeStateChangedHandler(ISystemContext context, NodeState node, NodeStateChangeMasks changes);
 
     /// <summary>A node of the address space with its attributes, children and references.</summary>
     public abstract partial class NodeState
@@ -92,9 +91,6 @@ namespace Opc.Ua
         public string SymbolicName { get; set; }
         public object Handle { get; set; }
         public NodeStateChangeMasks ChangeMasks { get; set; }
-
-        /// <summary>Called when ClearChangeMasks finds changes.</summary>
-        public NodeStateChangedHandler OnStateChanged;
 
         /// <summary>The server whose address space holds this node, once added.</summary>
         internal StandardServer Server { get; set; }
@@ -191,7 +187,7 @@ namespace Opc.Ua
 
         protected virtual void InitializeOptionalChildren(ISystemContext context) { }
 
-        /// <summary>Reports the changes made since the last call to the server and to OnStateChanged.</summary>
+        /// <summary>Reports the changes made since the last call to the server.</summary>
         public virtual void ClearChangeMasks(ISystemContext context, bool includeChildren)
         {
             if (includeChildren)
@@ -204,7 +200,6 @@ namespace Opc.Ua
             if (changes == NodeStateChangeMasks.None) return;
             ChangeMasks = NodeStateChangeMasks.None;
             if (Server != null) Server.OnNodeChanged(this, changes);
-            if (OnStateChanged != null) OnStateChanged(context, this, changes);
         }
 
         /// <summary>Raises an event whose source is this node: the server delivers it to the notifiers above the node.</summary>

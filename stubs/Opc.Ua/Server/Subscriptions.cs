@@ -122,17 +122,11 @@ namespace Opc.Ua.Server
                 }
                 identity = identity ?? new UserIdentity();
                 if (!endpoint.UserIdentityTokens.Any(t => t.TokenType == identity.TokenType)) throw ServiceResultException.Create(StatusCodes.BadIdentityTokenRejected, "The endpoint does not accept a {0} user token.", identity.TokenType);
-                ImpersonateEventArgs args = new ImpersonateEventArgs(identity);
-                if (ImpersonateUser != null) ImpersonateUser(this, args);
-                if (ServiceResult.IsBad(args.IdentityValidationError)) throw new ServiceResultException(args.IdentityValidationError.StatusCode.Code, args.IdentityValidationError.ToString());
                 Session session = new Session(m_server, sessionName, identity, endpoint);
                 m_sessions.Add(session);
                 return session;
             }
         }
-
-        /// <summary>Lets the server check a user's identity token: an error in the arguments refuses the session.</summary>
-        public event EventHandler<ImpersonateEventArgs> ImpersonateUser;
 
         internal void Close(Session session)
         {
@@ -143,13 +137,6 @@ namespace Opc.Ua.Server
                 m_server.SubscriptionManager.SessionClosed(session);
             }
         }
-    }
-
-    public class ImpersonateEventArgs : EventArgs
-    {
-        public ImpersonateEventArgs(UserIdentity newIdentity) { NewIdentity = newIdentity; }
-        public UserIdentity NewIdentity { get; private set; }
-        public ServiceResult IdentityValidationError { get; set; }
     }
 
     public class SubscriptionManager
