@@ -3,7 +3,7 @@
 
 /// <summary>How StringLookup found its caller; only combined and tested as bits.</summary>
 [System.Flags]
-public enum LookupFlags { None = 0, DirectCaller = 1, ReflectionCaller = 2, UnknownCaller = 4 }
+public enum LookupFlags { DirectCaller = 1, ReflectionCaller = 2, UnknownCaller = 4 }
 
 /// <summary>The obfuscator's key guard: this stand-in gives no key.</summary>
 public static class ProtectionGuard

@@ -418,8 +418,6 @@ namespace Opc.Ua
         public uint UserWriteMask { get; set; }
         public NodeId TypeDefinitionId { get; set; } = NodeId.Null;
         public ReferenceCollection References { get; } = new ReferenceCollection();
-        ExpandedNodeId INode.NodeId { get { return NodeId; } }
-        ExpandedNodeId INode.TypeDefinitionId { get { return TypeDefinitionId; } }
 
         public override string ToString() { return DisplayName != null ? DisplayName.Text : BrowseName.ToString(); }
     }

@@ -47,8 +47,6 @@ namespace Opc.Ua
     public class TransportQuotas
     {
         public int OperationTimeout { get; set; } = 120000;
-        public int MaxArrayLength { get; set; } = 65535;
-        public int MaxStringLength { get; set; } = 65535;
     }
 
     public class ServerSecurityPolicy
@@ -67,14 +65,12 @@ namespace Opc.Ua
         public ServerSecurityPolicyCollection SecurityPolicies { get; set; } = new ServerSecurityPolicyCollection();
         public UserTokenPolicyCollection UserTokenPolicies { get; set; } = new UserTokenPolicyCollection();
         public StringCollection ServerCapabilities { get; set; } = new StringCollection { "DA" };
-        public int MinPublishingInterval { get; set; } = 50;
     }
 
     public class ClientConfiguration
     {
         public int DefaultSessionTimeout { get; set; } = 60000;
         public StringCollection WellKnownDiscoveryUrls { get; set; } = new StringCollection { "opc.tcp://{0}:4840" };
-        public int MinSubscriptionLifetime { get; set; } = 10000;
     }
 
     public class SecurityConfiguration
@@ -89,9 +85,6 @@ namespace Opc.Ua
     /// <summary>Where certificates are kept: a directory (the only store type here).</summary>
     public class CertificateStoreIdentifier
     {
-        public const string Directory = "Directory";
-
-        public string StoreType { get; set; } = Directory;
         public string StorePath { get; set; }
 
         public ICertificateStore OpenStore() { return new DirectoryCertificateStore(StorePath); }
@@ -121,7 +114,6 @@ namespace Opc.Ua
         Task<X509Certificate2Collection> FindByThumbprint(string thumbprint);
         Task Add(X509Certificate2 certificate, string password = null);
         Task<bool> Delete(string thumbprint);
-        void Close();
     }
 
     /// <summary>A certificate store in a directory: certs/THUMBPRINT.der, and private/THUMBPRINT.pfx for certificates with a key.</summary>
@@ -179,8 +171,6 @@ namespace Opc.Ua
             return Task.FromResult(found);
         }
 
-        public void Close() { }
-
         public void Dispose() { }
     }
 
@@ -232,7 +222,5 @@ namespace Opc.Ua
 
         public EndpointDescription Description { get; private set; }
         public EndpointConfiguration Configuration { get; private set; }
-        public Uri EndpointUrl { get { return new Uri(Description.EndpointUrl); } }
-        public bool UpdateBeforeConnect { get; set; }
     }
 }

@@ -6,26 +6,13 @@ using System.Linq;
 
 namespace Opc.Ua
 {
-    public class RequestHeader
-    {
-        public NodeId AuthenticationToken { get; set; }
-        public DateTime Timestamp { get; set; }
-        public uint RequestHandle { get; set; }
-        public uint TimeoutHint { get; set; }
-    }
+    public class RequestHeader { }
 
-    public class ResponseHeader
-    {
-        public DateTime Timestamp { get; set; }
-        public uint RequestHandle { get; set; }
-        public StatusCode ServiceResult { get; set; }
-    }
+    public class ResponseHeader { }
 
     public class ViewDescription
     {
         public NodeId ViewId { get; set; } = NodeId.Null;
-        public DateTime Timestamp { get; set; }
-        public uint ViewVersion { get; set; }
     }
 
     public class MonitoredItemNotificationCollection : List<MonitoredItemNotification> { public MonitoredItemNotificationCollection() { } public MonitoredItemNotificationCollection(IEnumerable<MonitoredItemNotification> values) : base(values) { } }
@@ -37,7 +24,6 @@ namespace Opc.Ua
     public class DataChangeNotification
     {
         public MonitoredItemNotificationCollection MonitoredItems { get; set; } = new MonitoredItemNotificationCollection();
-        public DiagnosticInfoCollection DiagnosticInfos { get; set; } = new DiagnosticInfoCollection();
     }
 
     public class EventNotificationList
@@ -49,7 +35,6 @@ namespace Opc.Ua
     public class NotificationMessage
     {
         public uint SequenceNumber { get; set; }
-        public DateTime PublishTime { get; set; }
         public ExtensionObjectCollection NotificationData { get; set; } = new ExtensionObjectCollection();
 
         public IList<MonitoredItemNotification> GetDataChanges()
@@ -66,17 +51,14 @@ namespace Opc.Ua
     /// <summary>A node as the client knows it: INode for any node, ILocalNode with the references read.</summary>
     public interface INode
     {
-        ExpandedNodeId NodeId { get; }
-        NodeClass NodeClass { get; }
         QualifiedName BrowseName { get; }
         LocalizedText DisplayName { get; }
-        ExpandedNodeId TypeDefinitionId { get; }
     }
 
     public interface ILocalNode : INode
     {
-        new NodeId NodeId { get; }
-        new NodeId TypeDefinitionId { get; }
+        NodeId NodeId { get; }
+        NodeId TypeDefinitionId { get; }
         ReferenceCollection References { get; }
     }
 
@@ -108,34 +90,5 @@ namespace Opc.Ua
             }
             return false;
         }
-    }
-
-    public class ObjectNode : Node { public ObjectNode() { NodeClass = NodeClass.Object; } public byte EventNotifier { get; set; } }
-    public class MethodNode : Node { public MethodNode() { NodeClass = NodeClass.Method; } public bool Executable { get; set; } public bool UserExecutable { get; set; } }
-    public class ObjectTypeNode : Node { public ObjectTypeNode() { NodeClass = NodeClass.ObjectType; } public bool IsAbstract { get; set; } }
-    public class DataTypeNode : Node { public DataTypeNode() { NodeClass = NodeClass.DataType; } public bool IsAbstract { get; set; } public ExtensionObject DataTypeDefinition { get; set; } }
-    public class ViewNode : Node { public ViewNode() { NodeClass = NodeClass.View; } public bool ContainsNoLoops { get; set; } public byte EventNotifier { get; set; } }
-
-    public class VariableNode : Node
-    {
-        public VariableNode() { NodeClass = NodeClass.Variable; }
-        public Variant Value { get; set; }
-        public NodeId DataType { get; set; }
-        public int ValueRank { get; set; }
-        public UInt32Collection ArrayDimensions { get; set; } = new UInt32Collection();
-        public byte AccessLevel { get; set; }
-        public byte UserAccessLevel { get; set; }
-        public double MinimumSamplingInterval { get; set; }
-        public bool Historizing { get; set; }
-    }
-
-    public class VariableTypeNode : Node
-    {
-        public VariableTypeNode() { NodeClass = NodeClass.VariableType; }
-        public Variant Value { get; set; }
-        public NodeId DataType { get; set; }
-        public int ValueRank { get; set; }
-        public UInt32Collection ArrayDimensions { get; set; } = new UInt32Collection();
-        public bool IsAbstract { get; set; }
     }
 }

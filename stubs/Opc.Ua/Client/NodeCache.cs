@@ -13,7 +13,6 @@ namespace Opc.Ua.Client
         public NodeCache(Session session) { m_session = session; }
 
         public NamespaceTable NamespaceUris { get { return m_session.NamespaceUris; } }
-        public ITypeTable TypeTree { get { return this; } }
 
         private NodeId Local(ExpandedNodeId nodeId) { return ExpandedNodeId.ToNodeId(nodeId, NamespaceUris); }
 
@@ -27,8 +26,6 @@ namespace Opc.Ua.Client
             try { return FetchNode(id); }
             catch (ServiceResultException) { return null; }
         }
-
-        public IList<INode> Find(IList<ExpandedNodeId> nodeIds) { return nodeIds.Select(Find).ToList(); }
 
         /// <summary>Reads a node's attributes and references from the server and caches it.</summary>
         public Node FetchNode(ExpandedNodeId nodeId)
@@ -44,24 +41,12 @@ namespace Opc.Ua.Client
             return node;
         }
 
-        /// <summary>The targets of a node's references of a type (and its subtypes) in one direction.</summary>
-        public IList<INode> Find(ExpandedNodeId nodeId, NodeId referenceTypeId, bool isInverse, bool includeSubtypes)
-        {
-            Node node = Find(nodeId) as Node;
-            if (node == null) return new List<INode>();
-            return node.References.Find(referenceTypeId, isInverse, includeSubtypes, this).Select(r => Find(r.TargetId)).Where(n => n != null).ToList();
-        }
-
-        public bool IsKnown(ExpandedNodeId nodeId) { return Find(nodeId) != null; }
-
         public NodeId FindSuperType(NodeId typeId)
         {
             Node node = Find(typeId) as Node;
             IReference reference = node != null ? node.References.FirstOrDefault(r => r.IsInverse && r.ReferenceTypeId == ReferenceTypeIds.HasSubtype) : null;
             return reference != null ? Local(reference.TargetId) : null;
         }
-
-        public NodeId FindSuperType(ExpandedNodeId typeId) { return FindSuperType(Local(typeId)); }
 
         public IList<NodeId> FindSubTypes(ExpandedNodeId typeId)
         {
@@ -74,12 +59,6 @@ namespace Opc.Ua.Client
 
         public bool IsTypeOf(ExpandedNodeId subTypeId, ExpandedNodeId superTypeId) { return IsTypeOf(Local(subTypeId), Local(superTypeId)); }
 
-        public QualifiedName FindReferenceTypeName(NodeId referenceTypeId)
-        {
-            INode node = Find(referenceTypeId);
-            return node != null ? node.BrowseName : null;
-        }
-
         public string GetDisplayText(INode node) { return node == null ? string.Empty : node.DisplayName != null ? node.DisplayName.Text : node.BrowseName.Name; }
 
         public string GetDisplayText(ExpandedNodeId nodeId)
@@ -87,12 +66,5 @@ namespace Opc.Ua.Client
             INode node = Find(nodeId);
             return node != null ? GetDisplayText(node) : nodeId != null ? nodeId.ToString() : string.Empty;
         }
-
-        public string GetDisplayText(ReferenceDescription reference)
-        {
-            return reference == null ? string.Empty : !LocalizedText.IsNullOrEmpty(reference.DisplayName) ? reference.DisplayName.Text : GetDisplayText(reference.NodeId);
-        }
-
-        public void Clear() { lock (m_nodes) m_nodes.Clear(); }
     }
 }

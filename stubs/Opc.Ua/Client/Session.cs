@@ -17,10 +17,8 @@ namespace Opc.Ua.Client
 {
     public class KeepAliveEventArgs : EventArgs
     {
-        public KeepAliveEventArgs(ServiceResult status, ServerState currentState, DateTime currentTime) { Status = status; CurrentState = currentState; CurrentTime = currentTime; }
+        public KeepAliveEventArgs(ServiceResult status) { Status = status; }
         public ServiceResult Status { get; private set; }
-        public ServerState CurrentState { get; private set; }
-        public DateTime CurrentTime { get; private set; }
         public bool CancelKeepAlive { get; set; }
     }
 
@@ -38,7 +36,7 @@ namespace Opc.Ua.Client
         private StandardServer m_server;
         private ServerSession m_session;
         private Timer m_keepAliveTimer;
-        private int m_keepAliveInterval = 5000;
+        private const int KeepAliveInterval = 5000;
 
         private Session(ApplicationConfiguration configuration, ConfiguredEndpoint endpoint)
         {
@@ -48,7 +46,6 @@ namespace Opc.Ua.Client
             SystemContext = new SystemContext { NamespaceUris = MessageContext.NamespaceUris, EncodeableFactory = MessageContext.Factory };
             NodeCache = new NodeCache(this);
             SystemContext.TypeTable = NodeCache;
-            DefaultSubscription = new Subscription();
             OperationTimeout = endpoint.Configuration.OperationTimeout;
         }
 
@@ -57,7 +54,7 @@ namespace Opc.Ua.Client
         {
             try
             {
-                Session session = new Session(configuration, endpoint) { SessionTimeout = sessionTimeout, PreferredLocales = preferredLocales != null ? preferredLocales.ToArray() : new string[0] };
+                Session session = new Session(configuration, endpoint);
                 if (updateBeforeConnect) session.UpdateEndpoint();
                 session.Open(sessionName, identity);
                 return Task.FromResult(session);
@@ -85,12 +82,7 @@ namespace Opc.Ua.Client
         public ConfiguredEndpoint ConfiguredEndpoint { get; private set; }
         public EndpointDescription Endpoint { get { return ConfiguredEndpoint.Description; } }
         public string SessionName { get; private set; }
-        public NodeId SessionId { get { return m_session != null ? m_session.Id : null; } }
-        public UserIdentity Identity { get; private set; }
-        public string[] PreferredLocales { get; private set; }
-        public uint SessionTimeout { get; private set; }
         public int OperationTimeout { get; set; }
-        public object Handle { get; set; }
         public bool Connected { get { return m_session != null && !m_session.Closed; } }
         public ServiceMessageContext MessageContext { get; private set; }
         public SystemContext SystemContext { get; private set; }
@@ -98,18 +90,7 @@ namespace Opc.Ua.Client
         public IEncodeableFactory Factory { get { return MessageContext.Factory; } }
         public NodeCache NodeCache { get; private set; }
         public ITypeTable TypeTree { get { return NodeCache; } }
-        public Subscription DefaultSubscription { get; set; }
         public IEnumerable<Subscription> Subscriptions { get { lock (m_subscriptions) return m_subscriptions.ToList(); } }
-        public int SubscriptionCount { get { lock (m_subscriptions) return m_subscriptions.Count; } }
-        public DateTime LastKeepAliveTime { get; private set; }
-        public bool KeepAliveStopped { get; private set; }
-
-        /// <summary>How often the session reads the server state; changing it restarts the timer.</summary>
-        public int KeepAliveInterval
-        {
-            get { return m_keepAliveInterval; }
-            set { m_keepAliveInterval = value; if (m_keepAliveTimer != null) m_keepAliveTimer.Change(value, value); }
-        }
 
         public event KeepAliveEventHandler KeepAlive;
 
@@ -131,10 +112,8 @@ namespace Opc.Ua.Client
             m_session = server.SessionManager.Create(Endpoint.EndpointUrl, Endpoint.SecurityMode == MessageSecurityMode.Invalid ? MessageSecurityMode.None : Endpoint.SecurityMode, Endpoint.SecurityPolicyUri, sessionName, identity);
             m_server = server;
             SessionName = sessionName;
-            Identity = m_session.Identity;
             FetchNamespaceTables();
-            LastKeepAliveTime = DateTime.UtcNow;
-            m_keepAliveTimer = new Timer(OnKeepAlive, null, m_keepAliveInterval, m_keepAliveInterval);
+            m_keepAliveTimer = new Timer(OnKeepAlive, null, KeepAliveInterval, KeepAliveInterval);
         }
 
         /// <summary>Reads the server's namespace array into NamespaceUris.</summary>
@@ -148,22 +127,17 @@ namespace Opc.Ua.Client
         private void OnKeepAlive(object state)
         {
             ServiceResult status = ServiceResult.Good;
-            ServerState serverState = ServerState.Unknown;
             try
             {
-                DataValue value = ReadValue(VariableIds.Server_ServerStatus_State);
-                serverState = value.Value is int ? (ServerState)(int)value.Value : ServerState.Unknown;
-                LastKeepAliveTime = DateTime.UtcNow;
-                KeepAliveStopped = false;
+                ReadValue(VariableIds.Server_ServerStatus_State);
             }
             catch (ServiceResultException e)
             {
                 status = e.Result;
-                KeepAliveStopped = true;
             }
             KeepAliveEventHandler handler = KeepAlive;
             if (handler == null) return;
-            KeepAliveEventArgs args = new KeepAliveEventArgs(status, serverState, DateTime.UtcNow);
+            KeepAliveEventArgs args = new KeepAliveEventArgs(status);
             try { handler(this, args); }
             catch (Exception e) { Utils.Trace(e, "Error while raising the KeepAlive event."); }
             if (args.CancelKeepAlive && m_keepAliveTimer != null) m_keepAliveTimer.Change(Timeout.Infinite, Timeout.Infinite);
@@ -181,7 +155,7 @@ namespace Opc.Ua.Client
         internal StandardServer ServerInstance { get { Channel(); return m_server; } }
         internal ServerSession ServerSession { get { return Channel(); } }
 
-        private static ResponseHeader Response() { return new ResponseHeader { Timestamp = DateTime.UtcNow, ServiceResult = StatusCodes.Good }; }
+        private static ResponseHeader Response() { return new ResponseHeader(); }
 
         public StatusCode Close() { return Close(OperationTimeout); }
 
@@ -213,13 +187,6 @@ namespace Opc.Ua.Client
         {
             if (subscription.Created) subscription.Delete(false);
             lock (m_subscriptions) return m_subscriptions.Remove(subscription);
-        }
-
-        public bool RemoveSubscriptions(IEnumerable<Subscription> subscriptions)
-        {
-            bool removed = false;
-            foreach (Subscription subscription in subscriptions.ToList()) removed |= RemoveSubscription(subscription);
-            return removed;
         }
         #endregion
 
@@ -279,10 +246,10 @@ namespace Opc.Ua.Client
         #region Attribute and method services
         public ResponseHeader Read(RequestHeader requestHeader, double maxAge, TimestampsToReturn timestampsToReturn, ReadValueIdCollection nodesToRead, out DataValueCollection results, out DiagnosticInfoCollection diagnosticInfos)
         {
-            ServerSession session = Channel();
+            Channel();
             if (nodesToRead == null || nodesToRead.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
             if (timestampsToReturn > TimestampsToReturn.Neither || timestampsToReturn < TimestampsToReturn.Source) throw new ServiceResultException(StatusCodes.BadTimestampsToReturnInvalid);
-            results = new DataValueCollection(nodesToRead.Select(n => m_server.Read(session, n, timestampsToReturn)));
+            results = new DataValueCollection(nodesToRead.Select(n => m_server.Read(n, timestampsToReturn)));
             diagnosticInfos = new DiagnosticInfoCollection();
             return Response();
         }
@@ -296,46 +263,21 @@ namespace Opc.Ua.Client
             return results[0];
         }
 
-        public object ReadValue(NodeId nodeId, Type expectedType)
-        {
-            object value = ReadValue(nodeId).Value;
-            ExtensionObject extension = value as ExtensionObject;
-            if (extension != null && expectedType.IsInstanceOfType(extension.Body)) return extension.Body;
-            if (value != null && !expectedType.IsInstanceOfType(value)) throw ServiceResultException.Create(StatusCodes.BadTypeMismatch, "Server returned value unexpected type: {0} != {1}", value.GetType().Name, expectedType.Name);
-            return value;
-        }
-
-        /// <summary>Reads the attributes of a node and returns the Node subclass of its node class.</summary>
+        /// <summary>Reads the common attributes of a node, and those of a reference type.</summary>
         public Node ReadNode(NodeId nodeId)
         {
             uint[] attributes = { Attributes.NodeId, Attributes.NodeClass, Attributes.BrowseName, Attributes.DisplayName, Attributes.Description, Attributes.WriteMask, Attributes.UserWriteMask,
-                Attributes.IsAbstract, Attributes.Symmetric, Attributes.InverseName, Attributes.ContainsNoLoops, Attributes.EventNotifier, Attributes.Value, Attributes.DataType, Attributes.ValueRank,
-                Attributes.ArrayDimensions, Attributes.AccessLevel, Attributes.UserAccessLevel, Attributes.MinimumSamplingInterval, Attributes.Historizing, Attributes.Executable, Attributes.UserExecutable, Attributes.DataTypeDefinition };
+                Attributes.IsAbstract, Attributes.Symmetric, Attributes.InverseName };
             DataValueCollection values;
             DiagnosticInfoCollection diagnosticInfos;
             Read(null, 0, TimestampsToReturn.Neither, new ReadValueIdCollection(attributes.Select(a => new ReadValueId { NodeId = nodeId, AttributeId = a })), out values, out diagnosticInfos);
             if (StatusCode.IsBad(values[0].StatusCode)) throw new ServiceResultException(values[0].StatusCode.Code);
             Dictionary<uint, DataValue> read = attributes.Select((a, i) => new { a, v = values[i] }).ToDictionary(x => x.a, x => x.v);
             Func<uint, object> get = a => StatusCode.IsBad(read[a].StatusCode) ? null : read[a].Value;
-            Node node;
-            switch ((NodeClass)(int)get(Attributes.NodeClass))
-            {
-                case NodeClass.Object: node = new ObjectNode { EventNotifier = (byte)(get(Attributes.EventNotifier) ?? (byte)0) }; break;
-                case NodeClass.Method: node = new MethodNode { Executable = get(Attributes.Executable) as bool? == true, UserExecutable = get(Attributes.UserExecutable) as bool? == true }; break;
-                case NodeClass.ObjectType: node = new ObjectTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true }; break;
-                case NodeClass.DataType: node = new DataTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, DataTypeDefinition = get(Attributes.DataTypeDefinition) as ExtensionObject }; break;
-                case NodeClass.ReferenceType: node = new ReferenceTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, Symmetric = get(Attributes.Symmetric) as bool? == true, InverseName = get(Attributes.InverseName) as LocalizedText }; break;
-                case NodeClass.View: node = new ViewNode { ContainsNoLoops = get(Attributes.ContainsNoLoops) as bool? == true, EventNotifier = (byte)(get(Attributes.EventNotifier) ?? (byte)0) }; break;
-                case NodeClass.VariableType:
-                    node = new VariableTypeNode { Value = new Variant(get(Attributes.Value)), DataType = get(Attributes.DataType) as NodeId, ValueRank = (int)(get(Attributes.ValueRank) ?? ValueRanks.Any),
-                        ArrayDimensions = new UInt32Collection((uint[])get(Attributes.ArrayDimensions) ?? new uint[0]), IsAbstract = get(Attributes.IsAbstract) as bool? == true };
-                    break;
-                default:
-                    node = new VariableNode { Value = new Variant(get(Attributes.Value)), DataType = get(Attributes.DataType) as NodeId, ValueRank = (int)(get(Attributes.ValueRank) ?? ValueRanks.Any),
-                        ArrayDimensions = new UInt32Collection((uint[])get(Attributes.ArrayDimensions) ?? new uint[0]), AccessLevel = (byte)(get(Attributes.AccessLevel) ?? (byte)0),
-                        UserAccessLevel = (byte)(get(Attributes.UserAccessLevel) ?? (byte)0), MinimumSamplingInterval = (double)(get(Attributes.MinimumSamplingInterval) ?? 0d), Historizing = get(Attributes.Historizing) as bool? == true };
-                    break;
-            }
+            NodeClass nodeClass = (NodeClass)(int)get(Attributes.NodeClass);
+            Node node = nodeClass == NodeClass.ReferenceType
+                ? new ReferenceTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, Symmetric = get(Attributes.Symmetric) as bool? == true, InverseName = get(Attributes.InverseName) as LocalizedText }
+                : new Node { NodeClass = nodeClass };
             node.NodeId = (NodeId)get(Attributes.NodeId);
             node.BrowseName = (QualifiedName)get(Attributes.BrowseName);
             node.DisplayName = (LocalizedText)get(Attributes.DisplayName);
@@ -347,18 +289,18 @@ namespace Opc.Ua.Client
 
         public ResponseHeader Write(RequestHeader requestHeader, WriteValueCollection nodesToWrite, out StatusCodeCollection results, out DiagnosticInfoCollection diagnosticInfos)
         {
-            ServerSession session = Channel();
+            Channel();
             if (nodesToWrite == null || nodesToWrite.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
-            results = new StatusCodeCollection(nodesToWrite.Select(w => m_server.Write(session, w)));
+            results = new StatusCodeCollection(nodesToWrite.Select(w => m_server.Write(w)));
             diagnosticInfos = new DiagnosticInfoCollection();
             return Response();
         }
 
         public ResponseHeader Call(RequestHeader requestHeader, CallMethodRequestCollection methodsToCall, out CallMethodResultCollection results, out DiagnosticInfoCollection diagnosticInfos)
         {
-            ServerSession session = Channel();
+            Channel();
             if (methodsToCall == null || methodsToCall.Count == 0) throw new ServiceResultException(StatusCodes.BadNothingToDo);
-            results = new CallMethodResultCollection(methodsToCall.Select(m => m_server.Call(session, m)));
+            results = new CallMethodResultCollection(methodsToCall.Select(m => m_server.Call(m)));
             diagnosticInfos = new DiagnosticInfoCollection();
             return Response();
         }
@@ -401,10 +343,9 @@ namespace Opc.Ua.Client
         #endregion
     }
 
-    /// <summary>A connection a server opened to the client for reverse connect: its server's URI and endpoint URL.</summary>
+    /// <summary>A connection a server opened to the client for reverse connect: its server's endpoint URL.</summary>
     public interface ITransportWaitingConnection
     {
-        string ServerUri { get; }
         Uri EndpointUrl { get; }
     }
 
@@ -413,7 +354,6 @@ namespace Opc.Ua.Client
     {
         private class WaitingConnection : ITransportWaitingConnection
         {
-            public string ServerUri { get; set; }
             public Uri EndpointUrl { get; set; }
         }
 
@@ -432,7 +372,7 @@ namespace Opc.Ua.Client
                 StandardServer server = StandardServer.RunningServers().FirstOrDefault(s => s.ConnectsTo(endpointUrl.ToString()) && (serverUri == null || s.Configuration.ApplicationUri == serverUri));
                 if (server != null && server.Configuration.ServerConfiguration.BaseAddresses.Count > 0)
                 {
-                    return new WaitingConnection { ServerUri = server.Configuration.ApplicationUri, EndpointUrl = new Uri(server.Configuration.ServerConfiguration.BaseAddresses[0]) };
+                    return new WaitingConnection { EndpointUrl = new Uri(server.Configuration.ServerConfiguration.BaseAddresses[0]) };
                 }
                 await Task.Delay(50, ct);
             }
@@ -497,15 +437,12 @@ namespace Opc.Ua.Client
 
         private DiscoveryClient(Uri discoveryUrl)
         {
-            Endpoint = new EndpointDescription { EndpointUrl = discoveryUrl.ToString() };
             m_server = StandardServer.Connect(discoveryUrl.ToString());
         }
 
         public static DiscoveryClient Create(Uri discoveryUrl) { return new DiscoveryClient(discoveryUrl); }
         public static DiscoveryClient Create(Uri discoveryUrl, EndpointConfiguration configuration) { return new DiscoveryClient(discoveryUrl); }
         public static DiscoveryClient Create(ApplicationConfiguration application, ITransportWaitingConnection connection, EndpointConfiguration configuration) { return new DiscoveryClient(connection.EndpointUrl); }
-
-        public EndpointDescription Endpoint { get; private set; }
 
         private StandardServer Server
         {
@@ -528,8 +465,6 @@ namespace Opc.Ua.Client
             lastCounterResetTime = Server.StartTime;
             return Server.FindServersOnNetwork(startingRecordId, maxRecordsToReturn, serverCapabilityFilter);
         }
-
-        public void Close() { }
 
         public void Dispose() { }
     }

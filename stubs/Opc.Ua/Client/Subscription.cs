@@ -40,15 +40,6 @@ namespace Opc.Ua.Client
             TimestampsToReturn = TimestampsToReturn.Both;
         }
 
-        /// <summary>A subscription with the settings of the template.</summary>
-        public Subscription(Subscription template) : this()
-        {
-            if (template == null) return;
-            DisplayName = template.DisplayName; PublishingInterval = template.PublishingInterval; KeepAliveCount = template.KeepAliveCount;
-            LifetimeCount = template.LifetimeCount; MaxNotificationsPerPublish = template.MaxNotificationsPerPublish; Priority = template.Priority;
-            PublishingEnabled = template.PublishingEnabled; TimestampsToReturn = template.TimestampsToReturn; Handle = template.Handle;
-        }
-
         public string DisplayName { get; set; }
         public int PublishingInterval { get; set; }
         public uint KeepAliveCount { get; set; }
@@ -57,24 +48,18 @@ namespace Opc.Ua.Client
         public byte Priority { get; set; }
         public bool PublishingEnabled { get; set; }
         public TimestampsToReturn TimestampsToReturn { get; set; }
-        public object Handle { get; set; }
         public Session Session { get; internal set; }
         public uint Id { get { return m_subscription != null ? m_subscription.Id : 0; } }
         public bool Created { get { return m_subscription != null; } }
         public double CurrentPublishingInterval { get; private set; }
         public uint CurrentKeepAliveCount { get; private set; }
         public uint CurrentLifetimeCount { get; private set; }
-        public bool CurrentPublishingEnabled { get; private set; }
-        public DateTime LastNotificationTime { get; private set; }
         public IEnumerable<MonitoredItem> MonitoredItems { get { lock (m_items) return m_items.ToList(); } }
-        public uint MonitoredItemCount { get { lock (m_items) return (uint)m_items.Count; } }
 
         public void AddItem(MonitoredItem item)
         {
-            lock (m_items) { if (m_items.Contains(item)) return; m_items.Add(item); item.Subscription = this; }
+            lock (m_items) { if (m_items.Contains(item)) return; m_items.Add(item); }
         }
-
-        public void AddItems(IEnumerable<MonitoredItem> items) { foreach (MonitoredItem item in items) AddItem(item); }
 
         public void RemoveItem(MonitoredItem item) { RemoveItems(new[] { item }); }
 
@@ -105,7 +90,7 @@ namespace Opc.Ua.Client
             if (Created) throw new ServiceResultException(StatusCodes.BadInvalidState, "Subscription has already been created.");
             if (Session == null) throw new ServiceResultException(StatusCodes.BadSessionIdInvalid, "The subscription has not been added to a session.");
             ServerSession session = Session.ServerSession;
-            m_subscription = Session.ServerInstance.SubscriptionManager.Create(session, PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, PublishingEnabled, Priority);
+            m_subscription = Session.ServerInstance.SubscriptionManager.Create(session, PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, PublishingEnabled);
             Revised();
             CreateItems();
             m_timer = new Timer(OnPublish, null, (int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
@@ -116,14 +101,13 @@ namespace Opc.Ua.Client
             CurrentPublishingInterval = m_subscription.PublishingInterval;
             CurrentKeepAliveCount = m_subscription.MaxKeepAliveCount;
             CurrentLifetimeCount = m_subscription.LifetimeCount;
-            CurrentPublishingEnabled = m_subscription.PublishingEnabled;
         }
 
         /// <summary>Sends the changed settings to the server.</summary>
         public void Modify()
         {
             ServerSubscription subscription = ServerItem;
-            lock (Session.ServerInstance.Lock) subscription.Modify(PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, Priority);
+            lock (Session.ServerInstance.Lock) subscription.Modify(PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish);
             Revised();
             if (m_timer != null) m_timer.Change((int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
         }
@@ -131,7 +115,7 @@ namespace Opc.Ua.Client
         public void SetPublishingMode(bool enabled)
         {
             ServerItem.PublishingEnabled = enabled;
-            PublishingEnabled = CurrentPublishingEnabled = enabled;
+            PublishingEnabled = enabled;
         }
 
         /// <summary>Deletes the subscription on the server; silent swallows the errors.</summary>
@@ -150,14 +134,6 @@ namespace Opc.Ua.Client
         internal void Stop()
         {
             lock (m_publishLock) { if (m_timer != null) m_timer.Dispose(); m_timer = null; }
-        }
-
-        /// <summary>Deletes removed items, creates new ones and modifies changed ones.</summary>
-        public void ApplyChanges()
-        {
-            DeleteItems();
-            CreateItems();
-            ModifyItems();
         }
 
         public IList<MonitoredItem> CreateItems()
@@ -249,7 +225,6 @@ namespace Opc.Ua.Client
                         return;
                     }
                     if (message == null) return;
-                    LastNotificationTime = DateTime.UtcNow;
                     try { Deliver(message); }
                     catch (Exception e) { Utils.Trace(e, "Error while processing a notification message of subscription {0}.", Id); }
                 }
@@ -275,18 +250,14 @@ namespace Opc.Ua.Client
         public uint Id { get; internal set; }
         public bool Created { get; internal set; }
         public ServiceResult Error { get; internal set; }
-        public MonitoringMode MonitoringMode { get; internal set; }
         public double SamplingInterval { get; internal set; }
         public uint QueueSize { get; internal set; }
-        public bool DiscardOldest { get; internal set; }
-        public MonitoringFilter Filter { get; internal set; }
     }
 
     /// <summary>A monitored item: an attribute of a node for data changes, or the EventNotifier of an object for events.</summary>
     public class MonitoredItem
     {
         private static long s_lastClientHandle;
-        private readonly Queue<object> m_cache = new Queue<object>();
         private NodeId m_startNodeId = NodeId.Null;
         private uint m_attributeId = Attributes.Value;
         private MonitoringMode m_monitoringMode = MonitoringMode.Reporting;
@@ -302,25 +273,12 @@ namespace Opc.Ua.Client
             ClientHandle = clientHandle;
             Status = new MonitoredItemStatus();
             DisplayName = "MonitoredItem";
-            CacheQueueSize = 1;
-        }
-
-        /// <summary>An item with the settings of the template and a new client handle.</summary>
-        public MonitoredItem(MonitoredItem template) : this()
-        {
-            if (template == null) return;
-            DisplayName = template.DisplayName; StartNodeId = template.StartNodeId; AttributeId = template.AttributeId; IndexRange = template.IndexRange;
-            MonitoringMode = template.MonitoringMode; SamplingInterval = template.SamplingInterval; Filter = template.Filter; QueueSize = template.QueueSize;
-            DiscardOldest = template.DiscardOldest; Handle = template.Handle; CacheQueueSize = template.CacheQueueSize;
         }
 
         public uint ClientHandle { get; private set; }
         public string DisplayName { get; set; }
-        public object Handle { get; set; }
-        public Subscription Subscription { get; internal set; }
         public NodeId StartNodeId { get { return m_startNodeId; } set { m_startNodeId = value; AttributesModified = true; } }
         public NodeId ResolvedNodeId { get { return m_startNodeId; } }
-        public NodeClass NodeClass { get; set; }
         public uint AttributeId { get { return m_attributeId; } set { m_attributeId = value; AttributesModified = true; } }
         public string IndexRange { get; set; }
         public QualifiedName Encoding { get; set; }
@@ -330,11 +288,8 @@ namespace Opc.Ua.Client
         public uint QueueSize { get { return m_queueSize; } set { m_queueSize = value; AttributesModified = true; } }
         public bool DiscardOldest { get { return m_discardOldest; } set { m_discardOldest = value; AttributesModified = true; } }
         public bool AttributesModified { get; private set; }
-        public int CacheQueueSize { get; set; }
         public MonitoredItemStatus Status { get; private set; }
         public bool Created { get { return Status.Created; } }
-        /// <summary>The last notification: a MonitoredItemNotification or an EventFieldList.</summary>
-        public object LastValue { get; private set; }
         public NotificationMessage LastMessage { get; private set; }
 
         public event MonitoredItemNotificationEventHandler Notification;
@@ -345,36 +300,16 @@ namespace Opc.Ua.Client
             Status.Id = serverItem != null ? serverItem.Id : 0;
             Status.Error = error;
             if (serverItem == null) return;
-            Status.MonitoringMode = serverItem.MonitoringMode;
             Status.SamplingInterval = serverItem.SamplingInterval;
             Status.QueueSize = serverItem.QueueSize;
-            Status.DiscardOldest = serverItem.DiscardOldest;
-            Status.Filter = serverItem.Filter;
             AttributesModified = false;
         }
 
         internal void OnNotification(object notification, NotificationMessage message)
         {
-            lock (m_cache)
-            {
-                LastValue = notification;
-                LastMessage = message;
-                m_cache.Enqueue(notification);
-                while (m_cache.Count > Math.Max(CacheQueueSize, 1)) m_cache.Dequeue();
-            }
+            LastMessage = message;
             MonitoredItemNotificationEventHandler handler = Notification;
             if (handler != null) handler(this, new MonitoredItemNotificationEventArgs(notification));
-        }
-
-        /// <summary>The data values received since the last call, oldest first.</summary>
-        public IList<DataValue> DequeueValues()
-        {
-            lock (m_cache) { List<DataValue> values = m_cache.OfType<MonitoredItemNotification>().Select(n => n.Value).ToList(); m_cache.Clear(); return values; }
-        }
-
-        public IList<EventFieldList> DequeueEvents()
-        {
-            lock (m_cache) { List<EventFieldList> events = m_cache.OfType<EventFieldList>().ToList(); m_cache.Clear(); return events; }
         }
     }
 }

@@ -40,7 +40,6 @@ namespace Opc.Ua
             private NodeClass NodeClass;
             private QualifiedName BrowseName;
             private NodeId ReferenceTypeId, TypeDefinitionId, DataType;
-            private uint NumericId;
             private bool HasValue;
             private object Value;
             private int? ValueRank;
@@ -67,7 +66,7 @@ namespace Opc.Ua
                 if ((mask & NodeIdBit) != 0) decoder.ReadNodeId(null);
                 if ((mask & ReferenceTypeIdBit) != 0) node.ReferenceTypeId = Map(decoder.ReadNodeId(null), map);
                 if ((mask & TypeDefinitionIdBit) != 0) node.TypeDefinitionId = Map(decoder.ReadNodeId(null), map);
-                if ((mask & NumericIdBit) != 0) node.NumericId = decoder.ReadUInt32(null);
+                if ((mask & NumericIdBit) != 0) decoder.ReadUInt32(null);
                 if ((mask & ValueBit) != 0) { node.HasValue = true; node.Value = decoder.ReadVariant(null).Value; }
                 if ((mask & DataTypeBit) != 0) node.DataType = Map(decoder.ReadNodeId(null), map);
                 if ((mask & ValueRankBit) != 0) node.ValueRank = decoder.ReadInt32(null);
@@ -106,7 +105,6 @@ namespace Opc.Ua
                         case "BrowseName": node.BrowseName = Map(decoder.ReadQualifiedName(name), map); break;
                         case "ReferenceTypeId": node.ReferenceTypeId = Map(decoder.ReadNodeId(name), map); break;
                         case "TypeDefinitionId": node.TypeDefinitionId = Map(decoder.ReadNodeId(name), map); break;
-                        case "NumericId": node.NumericId = decoder.ReadUInt32(name); break;
                         case "Value": node.HasValue = true; node.Value = decoder.ReadVariant(name).Value; break;
                         case "DataType": node.DataType = Map(decoder.ReadNodeId(name), map); break;
                         case "ValueRank": node.ValueRank = decoder.ReadInt32(name); break;
@@ -114,7 +112,7 @@ namespace Opc.Ua
                         case "UserAccessLevel": node.UserAccessLevel = decoder.ReadByte(name); break;
                         case "Executable": node.Executable = decoder.ReadBoolean(name); break;
                         case "UserExecutable": node.UserExecutable = decoder.ReadBoolean(name); break;
-                        case "NamespaceUris": case "NodeId": break;
+                        case "NamespaceUris": case "NodeId": case "NumericId": break;
                         default: throw ServiceResultException.Create(StatusCodes.BadDecodingError, "Unsupported attribute {0} in an initialization string.", name);
                     }
                 }
@@ -160,7 +158,6 @@ namespace Opc.Ua
                 {
                     if (NodeId.IsNull(instance.ReferenceTypeId)) instance.ReferenceTypeId = ReferenceTypeId;
                     if (NodeId.IsNull(instance.TypeDefinitionId)) instance.TypeDefinitionId = TypeDefinitionId;
-                    if (NumericId != 0) instance.NumericId = NumericId;
                 }
                 BaseVariableState variable = target as BaseVariableState;
                 if (variable != null)

@@ -10,17 +10,15 @@ namespace Opc.Ua
 {
     /// <summary>What changed on a node since its change masks were last cleared.</summary>
     [Flags]
-    public enum NodeStateChangeMasks { None = 0, Children = 1, References = 2, NonValue = 4, Value = 8, Deleted = 16 }
+    public enum NodeStateChangeMasks { None = 0, Children = 1, References = 2, NonValue = 4, Value = 8 }
 
     /// <summary>The severities of OPC UA Part 5 for events.</summary>
-    public enum EventSeverity { Max = 1000, High = 800, MediumHigh = 600, Medium = 500, MediumLow = 400, Low = 200, Min = 1 }
+    public enum EventSeverity { High = 800 }
 
-    /// <summary>What the server hands to node callbacks: its tables and the calling session.</summary>
+    /// <summary>What the server hands to node callbacks: itself and its tables.</summary>
     public interface ISystemContext
     {
         object SystemHandle { get; }
-        NodeId SessionId { get; }
-        UserIdentity UserIdentity { get; }
         NamespaceTable NamespaceUris { get; }
         ITypeTable TypeTable { get; }
         IEncodeableFactory EncodeableFactory { get; }
@@ -29,20 +27,9 @@ namespace Opc.Ua
     public class SystemContext : ISystemContext
     {
         public object SystemHandle { get; set; }
-        public NodeId SessionId { get; set; }
-        public UserIdentity UserIdentity { get; set; }
         public NamespaceTable NamespaceUris { get; set; }
         public ITypeTable TypeTable { get; set; }
         public IEncodeableFactory EncodeableFactory { get; set; }
-
-        /// <summary>A copy of this context for one session.</summary>
-        public SystemContext Copy(NodeId sessionId, UserIdentity identity)
-        {
-            SystemContext copy = (SystemContext)MemberwiseClone();
-            copy.SessionId = sessionId;
-            copy.UserIdentity = identity;
-            return copy;
-        }
     }
 
     /// <summary>A reference from a node: its type, direction and target.</summary>
@@ -88,8 +75,6 @@ namespace Opc.Ua
         public LocalizedText Description { get; set; }
         public AttributeWriteMask WriteMask { get; set; }
         public AttributeWriteMask UserWriteMask { get; set; }
-        public string SymbolicName { get; set; }
-        public object Handle { get; set; }
         public NodeStateChangeMasks ChangeMasks { get; set; }
 
         /// <summary>The server whose address space holds this node, once added.</summary>
@@ -272,7 +257,6 @@ namespace Opc.Ua
         public NodeId ReferenceTypeId { get; set; }
         public NodeId TypeDefinitionId { get; set; }
         public NodeId ModellingRuleId { get; set; }
-        public uint NumericId { get; set; }
 
         protected virtual NodeId GetDefaultTypeDefinitionId(NamespaceTable namespaceUris) { return null; }
         protected virtual NodeId GetDefaultReferenceTypeId() { return ReferenceTypeIds.HasComponent; }
@@ -331,7 +315,6 @@ namespace Opc.Ua
             set { m_value = value; ChangeMasks |= NodeStateChangeMasks.Value; }
         }
 
-        public Variant WrappedValue { get { return new Variant(m_value); } set { Value = value.Value; } }
         public StatusCode StatusCode { get; set; }
         public DateTime Timestamp { get; set; }
         public NodeId DataType { get; set; }
@@ -625,22 +608,6 @@ namespace Opc.Ua
         {
             if (attributeId == Attributes.InverseName) value.Value = InverseName;
             else if (attributeId == Attributes.Symmetric) value.Value = Symmetric;
-            else return base.ReadAttribute(context, attributeId, value);
-            return ServiceResult.Good;
-        }
-    }
-
-    public class ViewState : NodeState
-    {
-        public ViewState() : base(NodeClass.View) { }
-
-        public byte EventNotifier { get; set; }
-        public bool ContainsNoLoops { get; set; }
-
-        public override ServiceResult ReadAttribute(ISystemContext context, uint attributeId, DataValue value)
-        {
-            if (attributeId == Attributes.EventNotifier) value.Value = EventNotifier;
-            else if (attributeId == Attributes.ContainsNoLoops) value.Value = ContainsNoLoops;
             else return base.ReadAttribute(context, attributeId, value);
             return ServiceResult.Good;
         }

@@ -80,11 +80,6 @@ namespace Opc.Ua.Server
             lock (m_reverseConnections) m_reverseConnections.Add(Key(url.ToString()));
         }
 
-        public bool RemoveReverseConnection(Uri url)
-        {
-            lock (m_reverseConnections) return m_reverseConnections.Remove(Key(url.ToString()));
-        }
-
         internal bool ConnectsTo(string clientUrl)
         {
             lock (m_reverseConnections) return m_reverseConnections.Contains(Key(clientUrl));
@@ -324,7 +319,7 @@ namespace Opc.Ua.Server
         #endregion
 
         #region Attribute services
-        internal DataValue Read(Session session, ReadValueId nodeToRead, TimestampsToReturn timestampsToReturn)
+        internal DataValue Read(ReadValueId nodeToRead, TimestampsToReturn timestampsToReturn)
         {
             lock (m_lock)
             {
@@ -337,7 +332,7 @@ namespace Opc.Ua.Server
                 }
                 if (!QualifiedName.IsNull(nodeToRead.DataEncoding) && nodeToRead.AttributeId != Attributes.Value) return new DataValue(StatusCodes.BadDataEncodingInvalid);
                 DataValue value = new DataValue();
-                ServiceResult result = node.ReadAttribute(session.SystemContext, nodeToRead.AttributeId, value);
+                ServiceResult result = node.ReadAttribute(SystemContext, nodeToRead.AttributeId, value);
                 if (ServiceResult.IsBad(result)) return new DataValue(result.StatusCode);
                 if (nodeToRead.AttributeId != Attributes.Value) value.SourceTimestamp = DateTime.MinValue;
                 if (!string.IsNullOrEmpty(nodeToRead.IndexRange))
@@ -371,7 +366,7 @@ namespace Opc.Ua.Server
             return value;
         }
 
-        internal StatusCode Write(Session session, WriteValue nodeToWrite)
+        internal StatusCode Write(WriteValue nodeToWrite)
         {
             lock (m_lock)
             {
@@ -394,14 +389,14 @@ namespace Opc.Ua.Server
                     if (!IsValueOfType(newValue, variable.DataType, variable.ValueRank)) return StatusCodes.BadTypeMismatch;
                     value = new DataValue(new Variant(newValue), value.StatusCode, value.SourceTimestamp);
                 }
-                ServiceResult result = node.WriteAttribute(session.SystemContext, nodeToWrite.AttributeId, value);
+                ServiceResult result = node.WriteAttribute(SystemContext, nodeToWrite.AttributeId, value);
                 if (ServiceResult.IsBad(result)) return result.StatusCode;
-                node.ClearChangeMasks(session.SystemContext, false);
+                node.ClearChangeMasks(SystemContext, false);
                 return StatusCodes.Good;
             }
         }
 
-        internal CallMethodResult Call(Session session, CallMethodRequest request)
+        internal CallMethodResult Call(CallMethodRequest request)
         {
             CallMethodResult result = new CallMethodResult();
             lock (m_lock)
@@ -417,14 +412,14 @@ namespace Opc.Ua.Server
                 ServiceResult status;
                 try
                 {
-                    status = method.Call(session.SystemContext, request.ObjectId, request.InputArguments ?? new VariantCollection(), argumentErrors, outputs);
+                    status = method.Call(SystemContext, request.ObjectId, request.InputArguments ?? new VariantCollection(), argumentErrors, outputs);
                 }
                 catch (ServiceResultException e) { status = new ServiceResult(e.StatusCode, e.Message); }
                 catch (Exception e) { status = new ServiceResult(StatusCodes.BadUnexpectedError, e.Message); }
                 result.StatusCode = status.StatusCode;
                 if (argumentErrors.Any(ServiceResult.IsBad)) result.InputArgumentResults.AddRange(argumentErrors.Select(e => e.StatusCode));
                 if (ServiceResult.IsGood(status)) result.OutputArguments.AddRange(outputs.Select(o => new Variant(Wire(o.Value))));
-                obj.ClearChangeMasks(session.SystemContext, true);
+                obj.ClearChangeMasks(SystemContext, true);
             }
             return result;
         }

@@ -9,21 +9,13 @@ namespace Opc.Ua.Server
 {
     public class SessionDiagnosticsDataType
     {
-        public NodeId SessionId { get; set; }
         public string SessionName { get; set; }
-        public string EndpointUrl { get; set; }
-        public DateTime ClientConnectionTime { get; set; }
         public DateTime ClientLastContactTime { get; set; }
     }
 
     public class SubscriptionDiagnosticsDataType
     {
-        public NodeId SessionId { get; set; }
-        public uint SubscriptionId { get; set; }
         public uint NextSequenceNumber { get; set; }
-        public uint PublishRequestCount { get; set; }
-        public uint DataChangeNotificationsCount { get; set; }
-        public uint EventNotificationsCount { get; set; }
     }
 
     /// <summary>A client's session on the server, with its browse and history continuation points.</summary>
@@ -32,22 +24,18 @@ namespace Opc.Ua.Server
         internal const int MaxContinuationPoints = 10;
         private readonly Dictionary<string, object> m_continuationPoints = new Dictionary<string, object>();
 
-        internal Session(StandardServer server, string sessionName, UserIdentity identity, EndpointDescription endpoint)
+        internal Session(string sessionName, UserIdentity identity)
         {
             Id = new NodeId(Guid.NewGuid(), 1);
             Identity = identity;
-            EndpointDescription = endpoint;
             DiagnosticsLock = new object();
-            SessionDiagnostics = new SessionDiagnosticsDataType { SessionId = Id, SessionName = sessionName, EndpointUrl = endpoint.EndpointUrl, ClientConnectionTime = DateTime.UtcNow, ClientLastContactTime = DateTime.UtcNow };
-            SystemContext = server.SystemContext.Copy(Id, identity);
+            SessionDiagnostics = new SessionDiagnosticsDataType { SessionName = sessionName, ClientLastContactTime = DateTime.UtcNow };
         }
 
         public NodeId Id { get; private set; }
         public UserIdentity Identity { get; private set; }
-        public EndpointDescription EndpointDescription { get; private set; }
         public SessionDiagnosticsDataType SessionDiagnostics { get; private set; }
         public object DiagnosticsLock { get; private set; }
-        internal SystemContext SystemContext { get; private set; }
         internal bool Closed { get; set; }
 
         internal void Touch()
@@ -122,7 +110,7 @@ namespace Opc.Ua.Server
                 }
                 identity = identity ?? new UserIdentity();
                 if (!endpoint.UserIdentityTokens.Any(t => t.TokenType == identity.TokenType)) throw ServiceResultException.Create(StatusCodes.BadIdentityTokenRejected, "The endpoint does not accept a {0} user token.", identity.TokenType);
-                Session session = new Session(m_server, sessionName, identity, endpoint);
+                Session session = new Session(sessionName, identity);
                 m_sessions.Add(session);
                 return session;
             }
@@ -149,24 +137,14 @@ namespace Opc.Ua.Server
 
         public IList<Subscription> GetSubscriptions() { lock (m_server.Lock) return m_subscriptions.ToList(); }
 
-        internal Subscription Create(Session session, double publishingInterval, uint lifetimeCount, uint maxKeepAliveCount, uint maxNotificationsPerPublish, bool publishingEnabled, byte priority)
+        internal Subscription Create(Session session, double publishingInterval, uint lifetimeCount, uint maxKeepAliveCount, uint maxNotificationsPerPublish, bool publishingEnabled)
         {
             lock (m_server.Lock)
             {
                 Subscription subscription = new Subscription(m_server, session, ++m_lastId);
-                subscription.Modify(publishingInterval, lifetimeCount, maxKeepAliveCount, maxNotificationsPerPublish, priority);
+                subscription.Modify(publishingInterval, lifetimeCount, maxKeepAliveCount, maxNotificationsPerPublish);
                 subscription.PublishingEnabled = publishingEnabled;
                 m_subscriptions.Add(subscription);
-                return subscription;
-            }
-        }
-
-        internal Subscription Find(Session session, uint subscriptionId)
-        {
-            lock (m_server.Lock)
-            {
-                Subscription subscription = m_subscriptions.FirstOrDefault(s => s.Id == subscriptionId && s.Session == session);
-                if (subscription == null) throw new ServiceResultException(StatusCodes.BadSubscriptionIdInvalid);
                 return subscription;
             }
         }
@@ -201,7 +179,7 @@ namespace Opc.Ua.Server
             Session = session;
             Id = id;
             DiagnosticsLock = new object();
-            Diagnostics = new SubscriptionDiagnosticsDataType { SessionId = session.Id, SubscriptionId = id, NextSequenceNumber = 1 };
+            Diagnostics = new SubscriptionDiagnosticsDataType { NextSequenceNumber = 1 };
         }
 
         public uint Id { get; private set; }
@@ -210,20 +188,18 @@ namespace Opc.Ua.Server
         public uint LifetimeCount { get; private set; }
         public uint MaxKeepAliveCount { get; private set; }
         public uint MaxNotificationsPerPublish { get; private set; }
-        public byte Priority { get; private set; }
         public bool PublishingEnabled { get; internal set; }
         public int MonitoredItemCount { get { lock (m_server.Lock) return m_items.Count; } }
         public object DiagnosticsLock { get; private set; }
         public SubscriptionDiagnosticsDataType Diagnostics { get; private set; }
 
         /// <summary>Sets the parameters, revised as a server does: a floor on the interval, a lifetime of three keep-alives at least.</summary>
-        internal void Modify(double publishingInterval, uint lifetimeCount, uint maxKeepAliveCount, uint maxNotificationsPerPublish, byte priority)
+        internal void Modify(double publishingInterval, uint lifetimeCount, uint maxKeepAliveCount, uint maxNotificationsPerPublish)
         {
             PublishingInterval = Math.Max(publishingInterval, MinPublishingInterval);
             MaxKeepAliveCount = Math.Max(maxKeepAliveCount, 1u);
             LifetimeCount = Math.Max(lifetimeCount, 3 * MaxKeepAliveCount);
             MaxNotificationsPerPublish = maxNotificationsPerPublish;
-            Priority = priority;
         }
 
         internal MonitoredItem Find(uint monitoredItemId)
@@ -240,7 +216,7 @@ namespace Opc.Ua.Server
             {
                 NodeState node = m_server.FindNode(itemToMonitor.NodeId);
                 if (node == null) throw new ServiceResultException(StatusCodes.BadNodeIdUnknown);
-                if (!node.IsValidAttribute(Session.SystemContext, itemToMonitor.AttributeId)) throw new ServiceResultException(StatusCodes.BadAttributeIdInvalid);
+                if (!node.IsValidAttribute(m_server.SystemContext, itemToMonitor.AttributeId)) throw new ServiceResultException(StatusCodes.BadAttributeIdInvalid);
                 MonitoredItem item = new MonitoredItem(m_server, this, ++m_lastItemId, node, itemToMonitor, timestampsToReturn);
                 item.Modify(mode, clientHandle, samplingInterval, filter, queueSize, discardOldest);
                 m_items.Add(item.Id, item);
@@ -274,7 +250,6 @@ namespace Opc.Ua.Server
             lock (m_server.Lock)
             {
                 moreNotifications = false;
-                lock (DiagnosticsLock) Diagnostics.PublishRequestCount++;
                 foreach (MonitoredItem item in m_items.Values) item.Sample(false);
                 List<MonitoredItemNotification> changes = new List<MonitoredItemNotification>();
                 List<EventFieldList> events = new List<EventFieldList>();
@@ -284,7 +259,7 @@ namespace Opc.Ua.Server
                     foreach (MonitoredItem item in m_items.Values.Where(i => i.MonitoringMode == MonitoringMode.Reporting)) item.Collect(changes, events, ref budget);
                     moreNotifications = m_items.Values.Any(i => i.MonitoringMode == MonitoringMode.Reporting && i.HasNotifications);
                 }
-                NotificationMessage message = new NotificationMessage { PublishTime = DateTime.UtcNow };
+                NotificationMessage message = new NotificationMessage();
                 lock (DiagnosticsLock) message.SequenceNumber = Diagnostics.NextSequenceNumber;
                 if (changes.Count == 0 && events.Count == 0)
                 {
@@ -293,12 +268,7 @@ namespace Opc.Ua.Server
                     return message;
                 }
                 m_keepAliveCounter = 0;
-                lock (DiagnosticsLock)
-                {
-                    Diagnostics.NextSequenceNumber++;
-                    Diagnostics.DataChangeNotificationsCount += (uint)changes.Count;
-                    Diagnostics.EventNotificationsCount += (uint)events.Count;
-                }
+                lock (DiagnosticsLock) Diagnostics.NextSequenceNumber++;
                 if (changes.Count > 0) message.NotificationData.Add(new ExtensionObject(new DataChangeNotification { MonitoredItems = new MonitoredItemNotificationCollection(changes) }));
                 if (events.Count > 0) message.NotificationData.Add(new ExtensionObject(new EventNotificationList { Events = new EventFieldListCollection(events) }));
                 return message;
@@ -345,8 +315,7 @@ namespace Opc.Ua.Server
             if (mode < MonitoringMode.Disabled || mode > MonitoringMode.Reporting) throw new ServiceResultException(StatusCodes.BadMonitoringModeInvalid);
             if (IsEventItem)
             {
-                BaseObjectState obj = Node as BaseObjectState;
-                if (((obj == null ? ((ViewState)Node).EventNotifier : obj.EventNotifier) & EventNotifiers.SubscribeToEvents) == 0) throw new ServiceResultException(StatusCodes.BadNotSupported);
+                if ((((BaseObjectState)Node).EventNotifier & EventNotifiers.SubscribeToEvents) == 0) throw new ServiceResultException(StatusCodes.BadNotSupported);
                 EventFilter eventFilter = filter as EventFilter;
                 if (filter != null && eventFilter == null) throw new ServiceResultException(StatusCodes.BadFilterNotAllowed);
                 if (eventFilter == null || eventFilter.SelectClauses.Count == 0) throw new ServiceResultException(StatusCodes.BadEventFilterInvalid);
@@ -382,7 +351,7 @@ namespace Opc.Ua.Server
             DateTime now = DateTime.UtcNow;
             if (!force && now < m_nextSample) return;
             m_nextSample = now.AddMilliseconds(SamplingInterval);
-            DataValue value = m_server.Read(Subscription.Session, ItemToMonitor, TimestampsToReturn);
+            DataValue value = m_server.Read(ItemToMonitor, TimestampsToReturn);
             if (m_lastValue != null && !Changed(m_lastValue, value)) return;
             m_lastValue = value;
             Enqueue(new MonitoredItemNotification { ClientHandle = ClientHandle, Value = value });
