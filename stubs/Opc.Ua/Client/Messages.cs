@@ -62,14 +62,6 @@ namespace Opc.Ua
         ReferenceCollection References { get; }
     }
 
-    public class ReferenceNode : IReference
-    {
-        public ReferenceNode(NodeId referenceTypeId, bool isInverse, ExpandedNodeId targetId) { ReferenceTypeId = referenceTypeId; IsInverse = isInverse; TargetId = targetId; }
-        public NodeId ReferenceTypeId { get; private set; }
-        public bool IsInverse { get; private set; }
-        public ExpandedNodeId TargetId { get; private set; }
-    }
-
     /// <summary>The references of a node; Find takes subtypes of the reference type from a type table.</summary>
     public class ReferenceCollection : List<IReference>
     {

@@ -34,7 +34,7 @@ namespace Opc.Ua.Client
             Node node = m_session.ReadNode(id);
             foreach (ReferenceDescription reference in m_session.FetchReferences(id))
             {
-                node.References.Add(new ReferenceNode(reference.ReferenceTypeId, !reference.IsForward, reference.NodeId));
+                node.References.Add(new NodeStateReference(reference.ReferenceTypeId, !reference.IsForward, reference.NodeId));
                 if (reference.IsForward && reference.ReferenceTypeId == ReferenceTypeIds.HasTypeDefinition) node.TypeDefinitionId = Local(reference.NodeId);
             }
             lock (m_nodes) m_nodes[id] = node;

@@ -218,6 +218,7 @@ namespace Opc.Ua.Server
             return id != null && id.NamespaceIndex == 0 && id.IdType == IdType.Numeric ? (uint)id.Identifier : 0;
         }
 
+        /// <summary>A copy of the value as the wire gives it, with the timestamps the client asked for.</summary>
         private static DataValue Stamp(DataValue value, TimestampsToReturn timestampsToReturn)
         {
             DataValue copy = new DataValue(new Variant(Wire(value.Value)), value.StatusCode, value.SourceTimestamp, value.ServerTimestamp);

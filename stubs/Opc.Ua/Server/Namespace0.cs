@@ -114,12 +114,12 @@ namespace Opc.Ua.Server
             return typeof(DataTypes).GetFields().First(f => f.IsLiteral && (uint)f.GetValue(null) == id).Name;
         }
 
-        private T Add<T>(T node, uint id, string name, uint organizedBy) where T : NodeState
+        private T Add<T>(T node, uint id, string name, uint parent, uint referenceType = 35) where T : NodeState
         {
             node.NodeId = new NodeId(id);
             node.BrowseName = new QualifiedName(name);
             node.DisplayName = new LocalizedText(name);
-            if (organizedBy != 0) node.AddReference(ReferenceTypeIds.Organizes, true, new NodeId(organizedBy));
+            if (parent != 0) node.AddReference(new NodeId(referenceType), true, new NodeId(parent));
             m_server.AddNode(node);
             return node;
         }
@@ -176,13 +176,7 @@ namespace Opc.Ua.Server
 
         private BaseObjectState Object(uint id, string name, uint parent, uint referenceType, uint typeDefinition)
         {
-            BaseObjectState node = new BaseObjectState(null) { TypeDefinitionId = new NodeId(typeDefinition) };
-            node.NodeId = new NodeId(id);
-            node.BrowseName = new QualifiedName(name);
-            node.DisplayName = new LocalizedText(name);
-            if (parent != 0) node.AddReference(new NodeId(referenceType), true, new NodeId(parent));
-            m_server.AddNode(node);
-            return node;
+            return Add(new BaseObjectState(null) { TypeDefinitionId = new NodeId(typeDefinition) }, id, name, parent, referenceType);
         }
 
         private BaseVariableState Variable(uint id, string name, uint parent, uint dataType, int valueRank, bool isProperty, uint typeDefinition = 0)

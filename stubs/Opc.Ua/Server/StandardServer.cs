@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Opc.Ua.Server
 {
-    public partial class StandardServer : IDisposable
+    public partial class StandardServer : IDisposable, ITypeTable
     {
         private static readonly Dictionary<string, StandardServer> s_running = new Dictionary<string, StandardServer>();
         private readonly object m_lock = new object();
@@ -20,7 +20,7 @@ namespace Opc.Ua.Server
         public StandardServer()
         {
             NamespaceUris = new NamespaceTable();
-            SystemContext = new SystemContext { SystemHandle = this, NamespaceUris = NamespaceUris, TypeTable = new ServerTypeTable(this), EncodeableFactory = EncodeableFactory.GlobalFactory };
+            SystemContext = new SystemContext { SystemHandle = this, NamespaceUris = NamespaceUris, TypeTable = this, EncodeableFactory = EncodeableFactory.GlobalFactory };
             SessionManager = new SessionManager(this);
             SubscriptionManager = new SubscriptionManager(this);
             CurrentState = ServerState.Shutdown;
@@ -228,14 +228,7 @@ namespace Opc.Ua.Server
             return type != null ? type.SuperTypeId : null;
         }
 
-        public bool IsTypeOf(NodeId subTypeId, NodeId superTypeId)
-        {
-            for (NodeId id = subTypeId; !NodeId.IsNull(id); id = FindSuperType(id))
-            {
-                if (id == superTypeId) return true;
-            }
-            return false;
-        }
+        public bool IsTypeOf(NodeId subTypeId, NodeId superTypeId) { return TypeTables.IsTypeOf(this, subTypeId, superTypeId); }
 
         /// <summary>Whether a value fits a data type and value rank (null fits any type).</summary>
         internal bool IsValueOfType(object value, NodeId dataType, int valueRank)
@@ -342,11 +335,8 @@ namespace Opc.Ua.Server
                     if (StatusCode.IsBad(error)) return new DataValue(error);
                     value.Value = subset;
                 }
-                value.Value = Wire(value.Value);
                 value.ServerTimestamp = DateTime.UtcNow;
-                if (timestampsToReturn == TimestampsToReturn.Server || timestampsToReturn == TimestampsToReturn.Neither) value.SourceTimestamp = DateTime.MinValue;
-                if (timestampsToReturn == TimestampsToReturn.Source || timestampsToReturn == TimestampsToReturn.Neither) value.ServerTimestamp = DateTime.MinValue;
-                return value;
+                return Stamp(value, timestampsToReturn);
             }
         }
 
@@ -544,13 +534,5 @@ namespace Opc.Ua.Server
             return new ServerOnNetworkCollection(maxRecordsToReturn > 0 ? records.Take((int)maxRecordsToReturn) : records);
         }
         #endregion
-
-        /// <summary>The server's type hierarchy as an ITypeTable.</summary>
-        private class ServerTypeTable : ITypeTable
-        {
-            private readonly StandardServer m_server;
-            public ServerTypeTable(StandardServer server) { m_server = server; }
-            public NodeId FindSuperType(NodeId typeId) { return m_server.FindSuperType(typeId); }
-        }
     }
 }
