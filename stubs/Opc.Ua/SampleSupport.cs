@@ -69,22 +69,18 @@ namespace Opc.Ua.Configuration
 
 namespace Opc.Ua.Test
 {
-    /// <summary>A source of random numbers for the generator.</summary>
-    public interface IRandomSource
-    {
-        /// <summary>A number from 0 to max.</summary>
-        int NextInt32(int max);
-    }
+    /// <summary>A source of random numbers for the generator; the sample passes none.</summary>
+    public interface IRandomSource { }
 
-    /// <summary>Random values of the scalar built-in types, from a random source (by default the system's).</summary>
+    /// <summary>Random values of the scalar built-in types, from the system's random numbers.</summary>
     public class DataGenerator
     {
-        private readonly IRandomSource m_source;
         private readonly Random m_random = new Random();
 
-        public DataGenerator(IRandomSource random) { m_source = random; }
+        public DataGenerator(IRandomSource random) { }
 
-        private int Next(int max) { return m_source != null ? m_source.NextInt32(max) : m_random.Next(max + 1); }
+        /// <summary>A number from 0 to max.</summary>
+        private int Next(int max) { return m_random.Next(max + 1); }
 
         private byte[] NextBytes(int count)
         {
