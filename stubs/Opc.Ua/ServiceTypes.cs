@@ -406,30 +406,19 @@ namespace Opc.Ua
         public EnumFieldCollection Fields { get; set; } = new EnumFieldCollection();
     }
 
-    /// <summary>A node with its common attributes.</summary>
+    /// <summary>A node with its names, type and references.</summary>
     public class Node : INode, ILocalNode
     {
         public NodeId NodeId { get; set; } = NodeId.Null;
-        public NodeClass NodeClass { get; set; }
         public QualifiedName BrowseName { get; set; } = QualifiedName.Null;
         public LocalizedText DisplayName { get; set; } = LocalizedText.Null;
-        public LocalizedText Description { get; set; } = LocalizedText.Null;
-        public uint WriteMask { get; set; }
-        public uint UserWriteMask { get; set; }
         public NodeId TypeDefinitionId { get; set; } = NodeId.Null;
         public ReferenceCollection References { get; } = new ReferenceCollection();
 
         public override string ToString() { return DisplayName != null ? DisplayName.Text : BrowseName.ToString(); }
     }
 
-    public class ReferenceTypeNode : Node
-    {
-        public ReferenceTypeNode() { NodeClass = NodeClass.ReferenceType; }
-
-        public bool IsAbstract { get; set; }
-        public bool Symmetric { get; set; }
-        public LocalizedText InverseName { get; set; } = LocalizedText.Null;
-    }
+    public class ReferenceTypeNode : Node { }
 
     /// <summary>The security policies of OPC UA Part 7; the display name is the part of the URI after '#'.</summary>
     public static class SecurityPolicies

@@ -263,27 +263,20 @@ namespace Opc.Ua.Client
             return results[0];
         }
 
-        /// <summary>Reads the common attributes of a node, and those of a reference type.</summary>
+        /// <summary>Reads a node's id and names; a reference type comes back as a ReferenceTypeNode.</summary>
         public Node ReadNode(NodeId nodeId)
         {
-            uint[] attributes = { Attributes.NodeId, Attributes.NodeClass, Attributes.BrowseName, Attributes.DisplayName, Attributes.Description, Attributes.WriteMask, Attributes.UserWriteMask,
-                Attributes.IsAbstract, Attributes.Symmetric, Attributes.InverseName };
+            uint[] attributes = { Attributes.NodeId, Attributes.NodeClass, Attributes.BrowseName, Attributes.DisplayName };
             DataValueCollection values;
             DiagnosticInfoCollection diagnosticInfos;
             Read(null, 0, TimestampsToReturn.Neither, new ReadValueIdCollection(attributes.Select(a => new ReadValueId { NodeId = nodeId, AttributeId = a })), out values, out diagnosticInfos);
             if (StatusCode.IsBad(values[0].StatusCode)) throw new ServiceResultException(values[0].StatusCode.Code);
             Dictionary<uint, DataValue> read = attributes.Select((a, i) => new { a, v = values[i] }).ToDictionary(x => x.a, x => x.v);
             Func<uint, object> get = a => StatusCode.IsBad(read[a].StatusCode) ? null : read[a].Value;
-            NodeClass nodeClass = (NodeClass)(int)get(Attributes.NodeClass);
-            Node node = nodeClass == NodeClass.ReferenceType
-                ? new ReferenceTypeNode { IsAbstract = get(Attributes.IsAbstract) as bool? == true, Symmetric = get(Attributes.Symmetric) as bool? == true, InverseName = get(Attributes.InverseName) as LocalizedText }
-                : new Node { NodeClass = nodeClass };
+            Node node = (NodeClass)(int)get(Attributes.NodeClass) == NodeClass.ReferenceType ? new ReferenceTypeNode() : new Node();
             node.NodeId = (NodeId)get(Attributes.NodeId);
             node.BrowseName = (QualifiedName)get(Attributes.BrowseName);
             node.DisplayName = (LocalizedText)get(Attributes.DisplayName);
-            node.Description = get(Attributes.Description) as LocalizedText ?? LocalizedText.Null;
-            node.WriteMask = (uint)(get(Attributes.WriteMask) ?? 0u);
-            node.UserWriteMask = (uint)(get(Attributes.UserWriteMask) ?? 0u);
             return node;
         }
 
