@@ -199,9 +199,11 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(NodeClass.Method, m_panel.NodeType);
 
             m_panel.InputArgumentsModel.Root.Children.Single().Value = "4";
+            m_server.Project.StatusBarActionResult = null;
             m_panel.CallCommand.Execute(null);
 
-            ModelTests.WaitUntil(() => m_panel.ResultCode != null);
+            // The completion sets the result code, then the outputs, then the status bar text.
+            ModelTests.WaitUntil(() => m_server.Project.StatusBarActionResult == "Call succeeded.");
             Assert.Equal("Good", m_panel.ResultCode.DisplayName);
             Assert.Equal("8", m_panel.OutputArgumentsModel.Root.Children.Single().Value);
         }
