@@ -228,10 +228,9 @@ namespace Calrito.Opc.Client.Tests
             m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             m_project.CreateProcessingEventItem(subscription, "Boiler", new ExpandedNodeId(m_server.Boiler.NodeId), null);
             WaitUntil(() => subscription.ChildrenItems.All(i => !i.IsProcessing));
-            session.Connect(false, true);
+            session.Connect(true, true);
             m_project.CreateMethod(subscription, "Vent", m_server.Boiler.NodeId, m_server.Vent.NodeId);
             ((MethodDisplayItem)subscription.ChildrenItems[2]).InputArguments[0].Value = 30.0;
-            session.Disconnect(true);
             string file = Path.GetTempFileName();
 
             m_project.SaveProject(file);
@@ -256,6 +255,15 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(m_server.Vent.NodeId.ToString(), loadedMethod.MethodId);
             Assert.Equal("seconds", loadedMethod.InputArguments[0].Name);
             Assert.Equal(30.0, loadedMethod.InputArguments[0].Value);
+
+            // Saved connected, the items reach the state the loader asks for once their subscription exists,
+            // and again after a Stop and Start of the session alone.
+            WaitUntil(() => item.OwnMonitoredItem.CurrentState == State.Sampling);
+            Assert.Equal(State.Connected, loadedSubscription.Subscription.CurrentState);
+            loaded.Disconnect(false);
+            Assert.Equal(State.Disconnected, item.OwnMonitoredItem.CurrentState);
+            loaded.Connect(false, true);
+            Assert.Equal(State.Sampling, item.OwnMonitoredItem.CurrentState);
 
             // The loaded items are the project's own: started, they report.
             loaded.Connect(true, true);

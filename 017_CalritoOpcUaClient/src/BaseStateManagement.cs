@@ -172,6 +172,15 @@ namespace Calrito.Opc.Ua.Client
                     SetState(exists ? previous : State.Disconnected);
                     throw;
                 }
+
+                // Created on the server now: the children waiting for it reach their own targets.
+                if (!exists)
+                {
+                    foreach (BaseStateManagement child in Children.ToList())
+                    {
+                        child.Drive();
+                    }
+                }
             }
         }
 

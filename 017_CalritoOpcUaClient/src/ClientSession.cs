@@ -44,7 +44,7 @@ namespace Calrito.Opc.Ua.Client
         /// <summary>The session timeout in milliseconds.</summary>
         public uint Timeout { get; set; }
 
-        /// <summary>True to check that the server's certificate names the host of the URL.</summary>
+        /// <summary>Handed to the stack's Session.Create as its checkDomain argument.</summary>
         public bool CheckDomain { get; set; }
 
         public string[] Locales { get; set; }
