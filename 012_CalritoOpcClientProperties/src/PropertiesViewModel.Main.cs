@@ -54,7 +54,7 @@ namespace Calrito.Opc.Client.Properties
         public object Source
         {
             get { return _source; }
-            set { _source = value; OnPropertyChanged("Source"); OnPropertyChanged("InstanceName"); }
+            set { _source = value; OnPropertyChanged("Source"); InstanceName = value is BaseNodeDisplayItem ? ((BaseNodeDisplayItem)value).Type.ToString() : null; }
         }
 
         public ShowProperties ShowPropertiesVisible
@@ -110,7 +110,7 @@ namespace Calrito.Opc.Client.Properties
                 }
                 else
                 {
-                    ShowPropertiesVisible = value is SessionDisplayItem ? ShowProperties.Session
+                    ShowPropertiesVisible = value is SessionDisplayItem ? ShowProperties.SessionSelected
                         : value is SubscriptionDisplayItem ? ShowProperties.Subscription : ShowProperties.None;
                 }
 
@@ -358,7 +358,8 @@ namespace Calrito.Opc.Client.Properties
 
         public string InstanceName
         {
-            get { return Source is BaseNodeDisplayItem ? ((BaseNodeDisplayItem)Source).Type.ToString() : null; }
+            get { return _instanceName; }
+            set { _instanceName = value; OnPropertyChanged("InstanceName"); }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResConfigurationBrowse {
+    public class ResConfigurationBrowse {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Calrito.Opc.Client.ConfigurationBrowse.Resources.ResConfigurationBrowse", typeof(ResConfigurationBrowse).Assembly);
@@ -41,7 +41,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string BrowseCancelBtnTxt {
+        public static string BrowseCancelBtnTxt {
             get {
                 return ResourceManager.GetString("BrowseCancelBtnTxt", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Displays the name of the nodes that will be examined..
         /// </summary>
-        internal static string BrowseNameTlt {
+        public static string BrowseNameTlt {
             get {
                 return ResourceManager.GetString("BrowseNameTlt", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browse Name:.
         /// </summary>
-        internal static string BrowseNameTxt {
+        public static string BrowseNameTxt {
             get {
                 return ResourceManager.GetString("BrowseNameTxt", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates that forward and inverse referencess should be returned..
         /// </summary>
-        internal static string BrowseOptionsBothTlt {
+        public static string BrowseOptionsBothTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsBothTlt", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Both.
         /// </summary>
-        internal static string BrowseOptionsBothTxt {
+        public static string BrowseOptionsBothTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsBothTxt", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Returned references will have specified direction..
         /// </summary>
-        internal static string BrowseOptionsBrowseDirTlt {
+        public static string BrowseOptionsBrowseDirTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsBrowseDirTlt", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browse Direction:.
         /// </summary>
-        internal static string BrowseOptionsBrowseDirTxt {
+        public static string BrowseOptionsBrowseDirTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsBrowseDirTxt", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browse.
         /// </summary>
-        internal static string BrowseOptionsBtnTxt {
+        public static string BrowseOptionsBtnTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsBtnTxt", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates that references that ternimate in the target node.s.
         /// </summary>
-        internal static string BrowseOptionsForwardTlt {
+        public static string BrowseOptionsForwardTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsForwardTlt", resourceCulture);
             }
@@ -134,7 +134,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Forward.
         /// </summary>
-        internal static string BrowseOptionsForwardTxt {
+        public static string BrowseOptionsForwardTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsForwardTxt", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates that references that refer subtype are wanted..
         /// </summary>
-        internal static string BrowseOptionsIncludeRefStypesTlt {
+        public static string BrowseOptionsIncludeRefStypesTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsIncludeRefStypesTlt", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Include Subtypes.
         /// </summary>
-        internal static string BrowseOptionsIncludeRefStypesTxt {
+        public static string BrowseOptionsIncludeRefStypesTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsIncludeRefStypesTxt", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates that references terminate in the source node..
         /// </summary>
-        internal static string BrowseOptionsInverseTlt {
+        public static string BrowseOptionsInverseTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsInverseTlt", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Inverse.
         /// </summary>
-        internal static string BrowseOptionsInverseTxt {
+        public static string BrowseOptionsInverseTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsInverseTxt", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Maximum Values per Reference Returned:.
         /// </summary>
-        internal static string BrowseOptionsMaxRefRet {
+        public static string BrowseOptionsMaxRefRet {
             get {
                 return ResourceManager.GetString("BrowseOptionsMaxRefRet", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Maximum values per request. If client sends request with MaxReferencesPerNode=0 the server defines limitation by itself. Large values may cause unexpected behaviour..
         /// </summary>
-        internal static string BrowseOptionsMaxRefRetTlt {
+        public static string BrowseOptionsMaxRefRetTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsMaxRefRetTlt", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Defines which nodes are interesting (0 = all).
         /// </summary>
-        internal static string BrowseOptionsNodelsMaskTlt {
+        public static string BrowseOptionsNodelsMaskTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsNodelsMaskTlt", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Node Class Mask:.
         /// </summary>
-        internal static string BrowseOptionsNodelsMaskTxt {
+        public static string BrowseOptionsNodelsMaskTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsNodelsMaskTxt", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Filter on reference type..
         /// </summary>
-        internal static string BrowseOptionsRefTypeHeaderTlt {
+        public static string BrowseOptionsRefTypeHeaderTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsRefTypeHeaderTlt", resourceCulture);
             }
@@ -224,7 +224,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Reference Type ID:.
         /// </summary>
-        internal static string BrowseOptionsRefTypeHeaderTxt {
+        public static string BrowseOptionsRefTypeHeaderTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsRefTypeHeaderTxt", resourceCulture);
             }
@@ -233,7 +233,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates which view to browse..
         /// </summary>
-        internal static string BrowseOptionsViewIdTlt {
+        public static string BrowseOptionsViewIdTlt {
             get {
                 return ResourceManager.GetString("BrowseOptionsViewIdTlt", resourceCulture);
             }
@@ -242,7 +242,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to View ID:.
         /// </summary>
-        internal static string BrowseOptionsViewIdTxt {
+        public static string BrowseOptionsViewIdTxt {
             get {
                 return ResourceManager.GetString("BrowseOptionsViewIdTxt", resourceCulture);
             }
@@ -251,7 +251,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browse Options.
         /// </summary>
-        internal static string BrowseOptionsViewTitle {
+        public static string BrowseOptionsViewTitle {
             get {
                 return ResourceManager.GetString("BrowseOptionsViewTitle", resourceCulture);
             }
@@ -260,7 +260,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browsing....
         /// </summary>
-        internal static string BrowsingText {
+        public static string BrowsingText {
             get {
                 return ResourceManager.GetString("BrowsingText", resourceCulture);
             }
@@ -269,7 +269,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Call Method....
         /// </summary>
-        internal static string CallMethodCommandTxt {
+        public static string CallMethodCommandTxt {
             get {
                 return ResourceManager.GetString("CallMethodCommandTxt", resourceCulture);
             }
@@ -278,7 +278,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to "Selected node is not a Method" .
         /// </summary>
-        internal static string ConfigBrowseViewTitle {
+        public static string ConfigBrowseViewTitle {
             get {
                 return ResourceManager.GetString("ConfigBrowseViewTitle", resourceCulture);
             }
@@ -287,7 +287,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Call....
         /// </summary>
-        internal static string Filter1 {
+        public static string Filter1 {
             get {
                 return ResourceManager.GetString("Filter1", resourceCulture);
             }
@@ -296,7 +296,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Monitor all Children....
         /// </summary>
-        internal static string Filter2 {
+        public static string Filter2 {
             get {
                 return ResourceManager.GetString("Filter2", resourceCulture);
             }
@@ -305,7 +305,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to  Browse....
         /// </summary>
-        internal static string Filter3 {
+        public static string Filter3 {
             get {
                 return ResourceManager.GetString("Filter3", resourceCulture);
             }
@@ -314,7 +314,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to  Refresh....
         /// </summary>
-        internal static string Filter4 {
+        public static string Filter4 {
             get {
                 return ResourceManager.GetString("Filter4", resourceCulture);
             }
@@ -323,7 +323,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to  Search....
         /// </summary>
-        internal static string Filter5 {
+        public static string Filter5 {
             get {
                 return ResourceManager.GetString("Filter5", resourceCulture);
             }
@@ -332,7 +332,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Monitor Item....
         /// </summary>
-        internal static string Filter6 {
+        public static string Filter6 {
             get {
                 return ResourceManager.GetString("Filter6", resourceCulture);
             }
@@ -341,7 +341,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to  Read....
         /// </summary>
-        internal static string Filter7 {
+        public static string Filter7 {
             get {
                 return ResourceManager.GetString("Filter7", resourceCulture);
             }
@@ -350,7 +350,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Add to monitored nodes....
         /// </summary>
-        internal static string Filter8 {
+        public static string Filter8 {
             get {
                 return ResourceManager.GetString("Filter8", resourceCulture);
             }
@@ -359,7 +359,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to  Monitor All Children....
         /// </summary>
-        internal static string MonitorAllChildrenTxt {
+        public static string MonitorAllChildrenTxt {
             get {
                 return ResourceManager.GetString("MonitorAllChildrenTxt", resourceCulture);
             }
@@ -368,7 +368,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Node Id:.
         /// </summary>
-        internal static string NodeIdTxt {
+        public static string NodeIdTxt {
             get {
                 return ResourceManager.GetString("NodeIdTxt", resourceCulture);
             }
@@ -377,7 +377,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to References.
         /// </summary>
-        internal static string ReferencesTypeName {
+        public static string ReferencesTypeName {
             get {
                 return ResourceManager.GetString("ReferencesTypeName", resourceCulture);
             }
@@ -386,7 +386,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Refresh.
         /// </summary>
-        internal static string RefreshBtnTxt {
+        public static string RefreshBtnTxt {
             get {
                 return ResourceManager.GetString("RefreshBtnTxt", resourceCulture);
             }
@@ -395,7 +395,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to .
         /// </summary>
-        internal static string RootReferenceDescriptionDisplayItemTxt {
+        public static string RootReferenceDescriptionDisplayItemTxt {
             get {
                 return ResourceManager.GetString("RootReferenceDescriptionDisplayItemTxt", resourceCulture);
             }
@@ -404,7 +404,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Search Node Id:.
         /// </summary>
-        internal static string SearchNodeIdTxt {
+        public static string SearchNodeIdTxt {
             get {
                 return ResourceManager.GetString("SearchNodeIdTxt", resourceCulture);
             }
@@ -413,7 +413,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Indicates which node the search has to start..
         /// </summary>
-        internal static string SearchNodeIdTxtTlt {
+        public static string SearchNodeIdTxtTlt {
             get {
                 return ResourceManager.GetString("SearchNodeIdTxtTlt", resourceCulture);
             }
@@ -424,7 +424,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         ///1. %  is the multiple wild card which represents a number of un-determined characters.
         ///3. use / to escape the wild card if it is part of the name..
         /// </summary>
-        internal static string SearchUsageTxt {
+        public static string SearchUsageTxt {
             get {
                 return ResourceManager.GetString("SearchUsageTxt", resourceCulture);
             }
@@ -433,7 +433,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Find Node.
         /// </summary>
-        internal static string SearchViewTitle {
+        public static string SearchViewTitle {
             get {
                 return ResourceManager.GetString("SearchViewTitle", resourceCulture);
             }
@@ -442,7 +442,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Properties....
         /// </summary>
-        internal static string ShowPropertiesCommandTxt {
+        public static string ShowPropertiesCommandTxt {
             get {
                 return ResourceManager.GetString("ShowPropertiesCommandTxt", resourceCulture);
             }
@@ -451,7 +451,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Show References.
         /// </summary>
-        internal static string ShowReferencesBtnTxt {
+        public static string ShowReferencesBtnTxt {
             get {
                 return ResourceManager.GetString("ShowReferencesBtnTxt", resourceCulture);
             }

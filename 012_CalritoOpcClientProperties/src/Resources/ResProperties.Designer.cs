@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResProperties {
+    public class ResProperties {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Calrito.Opc.Client.Properties.Resources.ResProperties", typeof(ResProperties).Assembly);
@@ -41,7 +41,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Access Level:.
         /// </summary>
-        internal static string AccessLevelTxt {
+        public static string AccessLevelTxt {
             get {
                 return ResourceManager.GetString("AccessLevelTxt", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Add New Item.
         /// </summary>
-        internal static string AddNewItemTlt {
+        public static string AddNewItemTlt {
             get {
                 return ResourceManager.GetString("AddNewItemTlt", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Application Name:.
         /// </summary>
-        internal static string ApplicationNameTxt {
+        public static string ApplicationNameTxt {
             get {
                 return ResourceManager.GetString("ApplicationNameTxt", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Apply Filter.
         /// </summary>
-        internal static string ApplyFilterTxt {
+        public static string ApplyFilterTxt {
             get {
                 return ResourceManager.GetString("ApplyFilterTxt", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Array Dimension:.
         /// </summary>
-        internal static string ArrayDimensionTxt {
+        public static string ArrayDimensionTxt {
             get {
                 return ResourceManager.GetString("ArrayDimensionTxt", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Attribute:.
         /// </summary>
-        internal static string AttributeTxt {
+        public static string AttributeTxt {
             get {
                 return ResourceManager.GetString("AttributeTxt", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Autentication Settings.
         /// </summary>
-        internal static string AutenticationSettingsTxt {
+        public static string AutenticationSettingsTxt {
             get {
                 return ResourceManager.GetString("AutenticationSettingsTxt", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Browse Name:.
         /// </summary>
-        internal static string BrowseNameTxt {
+        public static string BrowseNameTxt {
             get {
                 return ResourceManager.GetString("BrowseNameTxt", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Refresh.
         /// </summary>
-        internal static string BrowseRefreshTlt {
+        public static string BrowseRefreshTlt {
             get {
                 return ResourceManager.GetString("BrowseRefreshTlt", resourceCulture);
             }
@@ -134,7 +134,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Call.
         /// </summary>
-        internal static string CallTxt {
+        public static string CallTxt {
             get {
                 return ResourceManager.GetString("CallTxt", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Certificate:.
         /// </summary>
-        internal static string CertificateTxt {
+        public static string CertificateTxt {
             get {
                 return ResourceManager.GetString("CertificateTxt", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Check Domain:.
         /// </summary>
-        internal static string ChcekDomainTxt {
+        public static string ChcekDomainTxt {
             get {
                 return ResourceManager.GetString("ChcekDomainTxt", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Clear Field.
         /// </summary>
-        internal static string ClearOptionalFieldTlt {
+        public static string ClearOptionalFieldTlt {
             get {
                 return ResourceManager.GetString("ClearOptionalFieldTlt", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Is Sampling:.
         /// </summary>
-        internal static string ConnectedIsSamplingTxt {
+        public static string ConnectedIsSamplingTxt {
             get {
                 return ResourceManager.GetString("ConnectedIsSamplingTxt", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Current User:.
         /// </summary>
-        internal static string CurrentUserTxt {
+        public static string CurrentUserTxt {
             get {
                 return ResourceManager.GetString("CurrentUserTxt", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Data Type:.
         /// </summary>
-        internal static string DataTypeTxt {
+        public static string DataTypeTxt {
             get {
                 return ResourceManager.GetString("DataTypeTxt", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Deadband Filter:.
         /// </summary>
-        internal static string DeadbondTxt {
+        public static string DeadbondTxt {
             get {
                 return ResourceManager.GetString("DeadbondTxt", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Deadband Value:.
         /// </summary>
-        internal static string DeadbondValueTxt {
+        public static string DeadbondValueTxt {
             get {
                 return ResourceManager.GetString("DeadbondValueTxt", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Description:.
         /// </summary>
-        internal static string DescriptionTxt {
+        public static string DescriptionTxt {
             get {
                 return ResourceManager.GetString("DescriptionTxt", resourceCulture);
             }
@@ -224,7 +224,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to DiscardAll.
         /// </summary>
-        internal static string DiscardAllTxt {
+        public static string DiscardAllTxt {
             get {
                 return ResourceManager.GetString("DiscardAllTxt", resourceCulture);
             }
@@ -233,7 +233,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Discard Oldest.
         /// </summary>
-        internal static string DiscardOldestTxt {
+        public static string DiscardOldestTxt {
             get {
                 return ResourceManager.GetString("DiscardOldestTxt", resourceCulture);
             }
@@ -242,7 +242,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Display Name:.
         /// </summary>
-        internal static string DisplayNameTxt {
+        public static string DisplayNameTxt {
             get {
                 return ResourceManager.GetString("DisplayNameTxt", resourceCulture);
             }
@@ -251,7 +251,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to End Points Information.
         /// </summary>
-        internal static string EndPointInformationTxt {
+        public static string EndPointInformationTxt {
             get {
                 return ResourceManager.GetString("EndPointInformationTxt", resourceCulture);
             }
@@ -260,7 +260,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Invalid User.
         /// </summary>
-        internal static string ErrorInvalidUserTxt {
+        public static string ErrorInvalidUserTxt {
             get {
                 return ResourceManager.GetString("ErrorInvalidUserTxt", resourceCulture);
             }
@@ -269,7 +269,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Failed Validation.
         /// </summary>
-        internal static string ErrorValidationTxt {
+        public static string ErrorValidationTxt {
             get {
                 return ResourceManager.GetString("ErrorValidationTxt", resourceCulture);
             }
@@ -278,7 +278,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Event Item Properties.
         /// </summary>
-        internal static string EventItemPropertiesTxt {
+        public static string EventItemPropertiesTxt {
             get {
                 return ResourceManager.GetString("EventItemPropertiesTxt", resourceCulture);
             }
@@ -287,7 +287,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Event Properties.
         /// </summary>
-        internal static string EventsPropertiesTxt {
+        public static string EventsPropertiesTxt {
             get {
                 return ResourceManager.GetString("EventsPropertiesTxt", resourceCulture);
             }
@@ -296,7 +296,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Event Type:.
         /// </summary>
-        internal static string FilterEventTypeTxt {
+        public static string FilterEventTypeTxt {
             get {
                 return ResourceManager.GetString("FilterEventTypeTxt", resourceCulture);
             }
@@ -305,7 +305,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Clause:.
         /// </summary>
-        internal static string FilterSelectClauseTxt {
+        public static string FilterSelectClauseTxt {
             get {
                 return ResourceManager.GetString("FilterSelectClauseTxt", resourceCulture);
             }
@@ -314,7 +314,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Trigger:.
         /// </summary>
-        internal static string FilterTriggerTxt {
+        public static string FilterTriggerTxt {
             get {
                 return ResourceManager.GetString("FilterTriggerTxt", resourceCulture);
             }
@@ -323,7 +323,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Filter:.
         /// </summary>
-        internal static string FilterTxt {
+        public static string FilterTxt {
             get {
                 return ResourceManager.GetString("FilterTxt", resourceCulture);
             }
@@ -332,7 +332,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Has Type Definition:.
         /// </summary>
-        internal static string HasTypeDefinitionTxt {
+        public static string HasTypeDefinitionTxt {
             get {
                 return ResourceManager.GetString("HasTypeDefinitionTxt", resourceCulture);
             }
@@ -341,7 +341,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Historizing:.
         /// </summary>
-        internal static string HistorizingTxt {
+        public static string HistorizingTxt {
             get {
                 return ResourceManager.GetString("HistorizingTxt", resourceCulture);
             }
@@ -350,7 +350,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Index Range:.
         /// </summary>
-        internal static string IndexRangeTxt {
+        public static string IndexRangeTxt {
             get {
                 return ResourceManager.GetString("IndexRangeTxt", resourceCulture);
             }
@@ -359,7 +359,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Invalid.
         /// </summary>
-        internal static string InvalidSession {
+        public static string InvalidSession {
             get {
                 return ResourceManager.GetString("InvalidSession", resourceCulture);
             }
@@ -368,7 +368,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Item Properties.
         /// </summary>
-        internal static string ItemsPropertiesTxt {
+        public static string ItemsPropertiesTxt {
             get {
                 return ResourceManager.GetString("ItemsPropertiesTxt", resourceCulture);
             }
@@ -377,7 +377,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Keep Alive Count:.
         /// </summary>
-        internal static string KeepAliveCountTxt {
+        public static string KeepAliveCountTxt {
             get {
                 return ResourceManager.GetString("KeepAliveCountTxt", resourceCulture);
             }
@@ -386,7 +386,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to LifeTime Count:.
         /// </summary>
-        internal static string LifeTimeCountTxt {
+        public static string LifeTimeCountTxt {
             get {
                 return ResourceManager.GetString("LifeTimeCountTxt", resourceCulture);
             }
@@ -395,7 +395,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Locales:.
         /// </summary>
-        internal static string LocalesTxt {
+        public static string LocalesTxt {
             get {
                 return ResourceManager.GetString("LocalesTxt", resourceCulture);
             }
@@ -404,7 +404,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Log Values:.
         /// </summary>
-        internal static string LogValuesTxt {
+        public static string LogValuesTxt {
             get {
                 return ResourceManager.GetString("LogValuesTxt", resourceCulture);
             }
@@ -413,7 +413,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Field is Mandatory.
         /// </summary>
-        internal static string MandatoryFiledtxt {
+        public static string MandatoryFiledtxt {
             get {
                 return ResourceManager.GetString("MandatoryFiledtxt", resourceCulture);
             }
@@ -422,7 +422,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Max Notifications Per Publish:.
         /// </summary>
-        internal static string MaxNotificationsTxt {
+        public static string MaxNotificationsTxt {
             get {
                 return ResourceManager.GetString("MaxNotificationsTxt", resourceCulture);
             }
@@ -431,7 +431,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Message Encoding:.
         /// </summary>
-        internal static string MessageEncodingTxt {
+        public static string MessageEncodingTxt {
             get {
                 return ResourceManager.GetString("MessageEncodingTxt", resourceCulture);
             }
@@ -440,7 +440,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Method Id:.
         /// </summary>
-        internal static string MethodIdTxt {
+        public static string MethodIdTxt {
             get {
                 return ResourceManager.GetString("MethodIdTxt", resourceCulture);
             }
@@ -449,7 +449,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Input Arguments:.
         /// </summary>
-        internal static string MethodInputListTxt {
+        public static string MethodInputListTxt {
             get {
                 return ResourceManager.GetString("MethodInputListTxt", resourceCulture);
             }
@@ -458,7 +458,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Method I/O Lists:.
         /// </summary>
-        internal static string MethodIOListsTxt {
+        public static string MethodIOListsTxt {
             get {
                 return ResourceManager.GetString("MethodIOListsTxt", resourceCulture);
             }
@@ -467,7 +467,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Last Execution:.
         /// </summary>
-        internal static string MethodLastExecutionTxt {
+        public static string MethodLastExecutionTxt {
             get {
                 return ResourceManager.GetString("MethodLastExecutionTxt", resourceCulture);
             }
@@ -476,7 +476,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Output Arguments:.
         /// </summary>
-        internal static string MethodOutputListTxt {
+        public static string MethodOutputListTxt {
             get {
                 return ResourceManager.GetString("MethodOutputListTxt", resourceCulture);
             }
@@ -485,7 +485,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Method Methods.
         /// </summary>
-        internal static string MethodPropertiesTxt {
+        public static string MethodPropertiesTxt {
             get {
                 return ResourceManager.GetString("MethodPropertiesTxt", resourceCulture);
             }
@@ -494,7 +494,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Result:.
         /// </summary>
-        internal static string MethodResultTxt {
+        public static string MethodResultTxt {
             get {
                 return ResourceManager.GetString("MethodResultTxt", resourceCulture);
             }
@@ -503,7 +503,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Minimum Simpling Interval:.
         /// </summary>
-        internal static string MinimumSimplingIntervalTxt {
+        public static string MinimumSimplingIntervalTxt {
             get {
                 return ResourceManager.GetString("MinimumSimplingIntervalTxt", resourceCulture);
             }
@@ -512,7 +512,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Monitored Item Id:.
         /// </summary>
-        internal static string MonitoredItemIdtxt {
+        public static string MonitoredItemIdtxt {
             get {
                 return ResourceManager.GetString("MonitoredItemIdtxt", resourceCulture);
             }
@@ -521,7 +521,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Monitored Item Name:.
         /// </summary>
-        internal static string MonitoredItemNametxt {
+        public static string MonitoredItemNametxt {
             get {
                 return ResourceManager.GetString("MonitoredItemNametxt", resourceCulture);
             }
@@ -530,7 +530,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Result:.
         /// </summary>
-        internal static string MonitoredItemResultTxt {
+        public static string MonitoredItemResultTxt {
             get {
                 return ResourceManager.GetString("MonitoredItemResultTxt", resourceCulture);
             }
@@ -539,7 +539,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Monitored Item Properties.
         /// </summary>
-        internal static string MonitoredItemsPropertiesTxt {
+        public static string MonitoredItemsPropertiesTxt {
             get {
                 return ResourceManager.GetString("MonitoredItemsPropertiesTxt", resourceCulture);
             }
@@ -548,7 +548,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Multiple values revised by server.
         /// </summary>
-        internal static string MultiValueRevisedByServerTxt {
+        public static string MultiValueRevisedByServerTxt {
             get {
                 return ResourceManager.GetString("MultiValueRevisedByServerTxt", resourceCulture);
             }
@@ -557,7 +557,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Node Class:.
         /// </summary>
-        internal static string NodeClassTxt {
+        public static string NodeClassTxt {
             get {
                 return ResourceManager.GetString("NodeClassTxt", resourceCulture);
             }
@@ -566,7 +566,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Node ID:.
         /// </summary>
-        internal static string NodeIdTxt {
+        public static string NodeIdTxt {
             get {
                 return ResourceManager.GetString("NodeIdTxt", resourceCulture);
             }
@@ -575,7 +575,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Object Id:.
         /// </summary>
-        internal static string ObjectIdTxt {
+        public static string ObjectIdTxt {
             get {
                 return ResourceManager.GetString("ObjectIdTxt", resourceCulture);
             }
@@ -584,7 +584,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Certificate (*.der, *.pfx, *.p12)|*.der;*.pfx;*.p12|All files (*.*)|*.*.
         /// </summary>
-        internal static string OpenCertificateDialgFilter {
+        public static string OpenCertificateDialgFilter {
             get {
                 return ResourceManager.GetString("OpenCertificateDialgFilter", resourceCulture);
             }
@@ -593,7 +593,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Certificate File.
         /// </summary>
-        internal static string OpenCertificateDialgTlt {
+        public static string OpenCertificateDialgTlt {
             get {
                 return ResourceManager.GetString("OpenCertificateDialgTlt", resourceCulture);
             }
@@ -602,7 +602,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password:.
         /// </summary>
-        internal static string PasswordTxt {
+        public static string PasswordTxt {
             get {
                 return ResourceManager.GetString("PasswordTxt", resourceCulture);
             }
@@ -611,7 +611,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Priority:.
         /// </summary>
-        internal static string PriorityTxt {
+        public static string PriorityTxt {
             get {
                 return ResourceManager.GetString("PriorityTxt", resourceCulture);
             }
@@ -620,7 +620,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Protocol:.
         /// </summary>
-        internal static string ProtocolTxt {
+        public static string ProtocolTxt {
             get {
                 return ResourceManager.GetString("ProtocolTxt", resourceCulture);
             }
@@ -629,7 +629,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Publishing Enabled:.
         /// </summary>
-        internal static string PublishingEnabledTxt {
+        public static string PublishingEnabledTxt {
             get {
                 return ResourceManager.GetString("PublishingEnabledTxt", resourceCulture);
             }
@@ -638,7 +638,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Publishing Interval:.
         /// </summary>
-        internal static string PublishingIntervalTxt {
+        public static string PublishingIntervalTxt {
             get {
                 return ResourceManager.GetString("PublishingIntervalTxt", resourceCulture);
             }
@@ -647,7 +647,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Queue Size Filter:.
         /// </summary>
-        internal static string QueueSizeTxt {
+        public static string QueueSizeTxt {
             get {
                 return ResourceManager.GetString("QueueSizeTxt", resourceCulture);
             }
@@ -656,7 +656,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Read.
         /// </summary>
-        internal static string ReadTxt {
+        public static string ReadTxt {
             get {
                 return ResourceManager.GetString("ReadTxt", resourceCulture);
             }
@@ -665,7 +665,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Read Write Node.
         /// </summary>
-        internal static string ReadWriteNodeTxt {
+        public static string ReadWriteNodeTxt {
             get {
                 return ResourceManager.GetString("ReadWriteNodeTxt", resourceCulture);
             }
@@ -674,7 +674,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Remove Item.
         /// </summary>
-        internal static string RemoveItemTlt {
+        public static string RemoveItemTlt {
             get {
                 return ResourceManager.GetString("RemoveItemTlt", resourceCulture);
             }
@@ -683,7 +683,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Reset Arguments.
         /// </summary>
-        internal static string ResetArgumentsTlt {
+        public static string ResetArgumentsTlt {
             get {
                 return ResourceManager.GetString("ResetArgumentsTlt", resourceCulture);
             }
@@ -692,7 +692,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Revised Scan Time:.
         /// </summary>
-        internal static string RevisedSuplingIntervalTxt {
+        public static string RevisedSuplingIntervalTxt {
             get {
                 return ResourceManager.GetString("RevisedSuplingIntervalTxt", resourceCulture);
             }
@@ -701,7 +701,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Security Mode:.
         /// </summary>
-        internal static string SecurityModeTxt {
+        public static string SecurityModeTxt {
             get {
                 return ResourceManager.GetString("SecurityModeTxt", resourceCulture);
             }
@@ -710,7 +710,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Security Policy:.
         /// </summary>
-        internal static string SecurityPolicyTxt {
+        public static string SecurityPolicyTxt {
             get {
                 return ResourceManager.GetString("SecurityPolicyTxt", resourceCulture);
             }
@@ -719,7 +719,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Session ID:.
         /// </summary>
-        internal static string SessionIdTxt {
+        public static string SessionIdTxt {
             get {
                 return ResourceManager.GetString("SessionIdTxt", resourceCulture);
             }
@@ -728,7 +728,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Session Name:.
         /// </summary>
-        internal static string SessionNameTxt {
+        public static string SessionNameTxt {
             get {
                 return ResourceManager.GetString("SessionNameTxt", resourceCulture);
             }
@@ -737,7 +737,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Session Properties.
         /// </summary>
-        internal static string SessionPropertiesTxt {
+        public static string SessionPropertiesTxt {
             get {
                 return ResourceManager.GetString("SessionPropertiesTxt", resourceCulture);
             }
@@ -746,7 +746,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Id:.
         /// </summary>
-        internal static string SubscriptionIdTxt {
+        public static string SubscriptionIdTxt {
             get {
                 return ResourceManager.GetString("SubscriptionIdTxt", resourceCulture);
             }
@@ -755,7 +755,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Name:.
         /// </summary>
-        internal static string SubscriptionNameTxt {
+        public static string SubscriptionNameTxt {
             get {
                 return ResourceManager.GetString("SubscriptionNameTxt", resourceCulture);
             }
@@ -764,7 +764,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Subscription Properties.
         /// </summary>
-        internal static string SubscriptionPropertiesTxt {
+        public static string SubscriptionPropertiesTxt {
             get {
                 return ResourceManager.GetString("SubscriptionPropertiesTxt", resourceCulture);
             }
@@ -773,7 +773,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Succcessful Validation.
         /// </summary>
-        internal static string SuccessfulValidationTxt {
+        public static string SuccessfulValidationTxt {
             get {
                 return ResourceManager.GetString("SuccessfulValidationTxt", resourceCulture);
             }
@@ -782,7 +782,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Validation Successful.
         /// </summary>
-        internal static string SuccessfulValidUserTxt {
+        public static string SuccessfulValidUserTxt {
             get {
                 return ResourceManager.GetString("SuccessfulValidUserTxt", resourceCulture);
             }
@@ -791,7 +791,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Suplying Interval Filter:.
         /// </summary>
-        internal static string SuplingIntervalTxt {
+        public static string SuplingIntervalTxt {
             get {
                 return ResourceManager.GetString("SuplingIntervalTxt", resourceCulture);
             }
@@ -800,7 +800,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Time Out:.
         /// </summary>
-        internal static string TimeOutTxt {
+        public static string TimeOutTxt {
             get {
                 return ResourceManager.GetString("TimeOutTxt", resourceCulture);
             }
@@ -809,7 +809,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Timestamps To Return:.
         /// </summary>
-        internal static string TimestampsToReturnTypeTxt {
+        public static string TimestampsToReturnTypeTxt {
             get {
                 return ResourceManager.GetString("TimestampsToReturnTypeTxt", resourceCulture);
             }
@@ -818,7 +818,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Properties.
         /// </summary>
-        internal static string TitleProperties {
+        public static string TitleProperties {
             get {
                 return ResourceManager.GetString("TitleProperties", resourceCulture);
             }
@@ -827,7 +827,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Failure.
         /// </summary>
-        internal static string UpdateFailureTxt {
+        public static string UpdateFailureTxt {
             get {
                 return ResourceManager.GetString("UpdateFailureTxt", resourceCulture);
             }
@@ -836,7 +836,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Update User.
         /// </summary>
-        internal static string UpdateUserTxt {
+        public static string UpdateUserTxt {
             get {
                 return ResourceManager.GetString("UpdateUserTxt", resourceCulture);
             }
@@ -845,7 +845,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to User Access Level:.
         /// </summary>
-        internal static string UserAccessLevelTxt {
+        public static string UserAccessLevelTxt {
             get {
                 return ResourceManager.GetString("UserAccessLevelTxt", resourceCulture);
             }
@@ -854,7 +854,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to User Identity Type:.
         /// </summary>
-        internal static string UserIdentityTypeTxt {
+        public static string UserIdentityTypeTxt {
             get {
                 return ResourceManager.GetString("UserIdentityTypeTxt", resourceCulture);
             }
@@ -863,7 +863,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to User Name:.
         /// </summary>
-        internal static string UserNameTxt {
+        public static string UserNameTxt {
             get {
                 return ResourceManager.GetString("UserNameTxt", resourceCulture);
             }
@@ -872,7 +872,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Write Mask:.
         /// </summary>
-        internal static string UserWriteMaskTxt {
+        public static string UserWriteMaskTxt {
             get {
                 return ResourceManager.GetString("UserWriteMaskTxt", resourceCulture);
             }
@@ -881,7 +881,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Validate Session.
         /// </summary>
-        internal static string ValidateSessionTxt {
+        public static string ValidateSessionTxt {
             get {
                 return ResourceManager.GetString("ValidateSessionTxt", resourceCulture);
             }
@@ -890,7 +890,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Valid.
         /// </summary>
-        internal static string ValidSession {
+        public static string ValidSession {
             get {
                 return ResourceManager.GetString("ValidSession", resourceCulture);
             }
@@ -899,7 +899,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Value Rank:.
         /// </summary>
-        internal static string ValueRankTxt {
+        public static string ValueRankTxt {
             get {
                 return ResourceManager.GetString("ValueRankTxt", resourceCulture);
             }
@@ -908,7 +908,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Value Log Properties.
         /// </summary>
-        internal static string ValuesLogPropertiesTxt {
+        public static string ValuesLogPropertiesTxt {
             get {
                 return ResourceManager.GetString("ValuesLogPropertiesTxt", resourceCulture);
             }
@@ -917,7 +917,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Value:.
         /// </summary>
-        internal static string ValueTxt {
+        public static string ValueTxt {
             get {
                 return ResourceManager.GetString("ValueTxt", resourceCulture);
             }
@@ -926,7 +926,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Variable Properties.
         /// </summary>
-        internal static string VariablesPropertiesTxt {
+        public static string VariablesPropertiesTxt {
             get {
                 return ResourceManager.GetString("VariablesPropertiesTxt", resourceCulture);
             }
@@ -935,7 +935,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Write Mask:.
         /// </summary>
-        internal static string WriteMaskTxt {
+        public static string WriteMaskTxt {
             get {
                 return ResourceManager.GetString("WriteMaskTxt", resourceCulture);
             }
@@ -944,7 +944,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Write Value to Node:.
         /// </summary>
-        internal static string WriteNodeTxt {
+        public static string WriteNodeTxt {
             get {
                 return ResourceManager.GetString("WriteNodeTxt", resourceCulture);
             }
@@ -953,7 +953,7 @@ namespace Calrito.Opc.Client.Properties.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Write.
         /// </summary>
-        internal static string WriteTxt {
+        public static string WriteTxt {
             get {
                 return ResourceManager.GetString("WriteTxt", resourceCulture);
             }

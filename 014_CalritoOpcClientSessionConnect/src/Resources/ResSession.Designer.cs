@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResSession {
+    public class ResSession {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Calrito.Opc.Client.SessionConnect.Resources.ResSession", typeof(ResSession).Assembly);
@@ -41,7 +41,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Accept as temporary.
         /// </summary>
-        internal static string AcceptTemporaryTxt {
+        public static string AcceptTemporaryTxt {
             get {
                 return ResourceManager.GetString("AcceptTemporaryTxt", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Add certificate  to certificates to be rejected.
         /// </summary>
-        internal static string AddCertificateToRejectTxt {
+        public static string AddCertificateToRejectTxt {
             get {
                 return ResourceManager.GetString("AddCertificateToRejectTxt", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Add certificate  to trusted certificates.
         /// </summary>
-        internal static string AddCertificateToTrastTxt {
+        public static string AddCertificateToTrastTxt {
             get {
                 return ResourceManager.GetString("AddCertificateToTrastTxt", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
-        internal static string AddUACustomBtnTxt {
+        public static string AddUACustomBtnTxt {
             get {
                 return ResourceManager.GetString("AddUACustomBtnTxt", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Setting up Discover parameters.
         /// </summary>
-        internal static string AddUaDiscoverTxt {
+        public static string AddUaDiscoverTxt {
             get {
                 return ResourceManager.GetString("AddUaDiscoverTxt", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Setting up Server parameters.
         /// </summary>
-        internal static string AddUaServerTxt {
+        public static string AddUaServerTxt {
             get {
                 return ResourceManager.GetString("AddUaServerTxt", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Advanced Information.
         /// </summary>
-        internal static string AdvancedInformationTxt {
+        public static string AdvancedInformationTxt {
             get {
                 return ResourceManager.GetString("AdvancedInformationTxt", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Application Name.
         /// </summary>
-        internal static string ApplicationNameTxt {
+        public static string ApplicationNameTxt {
             get {
                 return ResourceManager.GetString("ApplicationNameTxt", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Application Type.
         /// </summary>
-        internal static string ApplicationTypeTxt {
+        public static string ApplicationTypeTxt {
             get {
                 return ResourceManager.GetString("ApplicationTypeTxt", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         ///On the other hand it may decide to accept all.
         ///The OPC UA specification does not define a &quot;correct&quot; server behaviour..
         /// </summary>
-        internal static string ApplicationUriTlt {
+        public static string ApplicationUriTlt {
             get {
                 return ResourceManager.GetString("ApplicationUriTlt", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Application URI.
         /// </summary>
-        internal static string ApplicationUriTxt {
+        public static string ApplicationUriTxt {
             get {
                 return ResourceManager.GetString("ApplicationUriTxt", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string CancelButtonTxt {
+        public static string CancelButtonTxt {
             get {
                 return ResourceManager.GetString("CancelButtonTxt", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Certificate Approval.
         /// </summary>
-        internal static string CertificateApprovalTxt {
+        public static string CertificateApprovalTxt {
             get {
                 return ResourceManager.GetString("CertificateApprovalTxt", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to There has been a problem when generating or loading the certificate..
         /// </summary>
-        internal static string CertificateGeneratedExceptionTxt {
+        public static string CertificateGeneratedExceptionTxt {
             get {
                 return ResourceManager.GetString("CertificateGeneratedExceptionTxt", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to The server certificate is not trusted..
         /// </summary>
-        internal static string CertificateNotTrustedTxt {
+        public static string CertificateNotTrustedTxt {
             get {
                 return ResourceManager.GetString("CertificateNotTrustedTxt", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Client Endpoint URL.
         /// </summary>
-        internal static string ClientEndpointUrlTxt {
+        public static string ClientEndpointUrlTxt {
             get {
                 return ResourceManager.GetString("ClientEndpointUrlTxt", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to User configured folder for custom discovery..
         /// </summary>
-        internal static string CustomDirectoryTxt {
+        public static string CustomDirectoryTxt {
             get {
                 return ResourceManager.GetString("CustomDirectoryTxt", resourceCulture);
             }
@@ -216,7 +216,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         ///   Looks up a localized string similar to The Reverse Connect Endpoint URL is different from the Endpoint URL: &lt;{0}&gt;.
         ///It that connection had been validate, that will be lost..
         /// </summary>
-        internal static string DifferentUrlTxt {
+        public static string DifferentUrlTxt {
             get {
                 return ResourceManager.GetString("DifferentUrlTxt", resourceCulture);
             }
@@ -225,7 +225,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Endpoint URL.
         /// </summary>
-        internal static string EndpointUrlTxt {
+        public static string EndpointUrlTxt {
             get {
                 return ResourceManager.GetString("EndpointUrlTxt", resourceCulture);
             }
@@ -234,7 +234,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Error Validation.
         /// </summary>
-        internal static string ErrorValidationTxt {
+        public static string ErrorValidationTxt {
             get {
                 return ResourceManager.GetString("ErrorValidationTxt", resourceCulture);
             }
@@ -243,7 +243,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Exception&apos;s Details and Information:.
         /// </summary>
-        internal static string ExceptionTxt {
+        public static string ExceptionTxt {
             get {
                 return ResourceManager.GetString("ExceptionTxt", resourceCulture);
             }
@@ -252,7 +252,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to queried on the network.
         /// </summary>
-        internal static string LocalNetworkTxt {
+        public static string LocalNetworkTxt {
             get {
                 return ResourceManager.GetString("LocalNetworkTxt", resourceCulture);
             }
@@ -261,7 +261,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to queried locally.
         /// </summary>
-        internal static string LocalTxt {
+        public static string LocalTxt {
             get {
                 return ResourceManager.GetString("LocalTxt", resourceCulture);
             }
@@ -270,7 +270,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Not Supported.
         /// </summary>
-        internal static string NotSupportedTxt {
+        public static string NotSupportedTxt {
             get {
                 return ResourceManager.GetString("NotSupportedTxt", resourceCulture);
             }
@@ -279,7 +279,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
-        internal static string OkButtonTxt {
+        public static string OkButtonTxt {
             get {
                 return ResourceManager.GetString("OkButtonTxt", resourceCulture);
             }
@@ -288,7 +288,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Reverse OPC UA TCP Server.
         /// </summary>
-        internal static string opctcpReverseTxt {
+        public static string opctcpReverseTxt {
             get {
                 return ResourceManager.GetString("opctcpReverseTxt", resourceCulture);
             }
@@ -297,7 +297,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to OPC UA TCP Server.
         /// </summary>
-        internal static string opctcpTxt {
+        public static string opctcpTxt {
             get {
                 return ResourceManager.GetString("opctcpTxt", resourceCulture);
             }
@@ -306,7 +306,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to OPC UA Certificate (*.der)|*.der|All files (*.*)|*.*.
         /// </summary>
-        internal static string OpenCertificateDialgFilter {
+        public static string OpenCertificateDialgFilter {
             get {
                 return ResourceManager.GetString("OpenCertificateDialgFilter", resourceCulture);
             }
@@ -315,7 +315,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Choose a OPC UA Certificate.
         /// </summary>
-        internal static string OpenCertificateDialgTlt {
+        public static string OpenCertificateDialgTlt {
             get {
                 return ResourceManager.GetString("OpenCertificateDialgTlt", resourceCulture);
             }
@@ -324,7 +324,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Product URI.
         /// </summary>
-        internal static string ProductUriTxt {
+        public static string ProductUriTxt {
             get {
                 return ResourceManager.GetString("ProductUriTxt", resourceCulture);
             }
@@ -333,7 +333,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Rebrowse.
         /// </summary>
-        internal static string RebrowseTxt {
+        public static string RebrowseTxt {
             get {
                 return ResourceManager.GetString("RebrowseTxt", resourceCulture);
             }
@@ -342,7 +342,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Recently Used.
         /// </summary>
-        internal static string RecentlyUsedTxt {
+        public static string RecentlyUsedTxt {
             get {
                 return ResourceManager.GetString("RecentlyUsedTxt", resourceCulture);
             }
@@ -351,7 +351,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Remove.
         /// </summary>
-        internal static string RemoveTxt {
+        public static string RemoveTxt {
             get {
                 return ResourceManager.GetString("RemoveTxt", resourceCulture);
             }
@@ -360,7 +360,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to User configured folder for Reverse Connect discovery..
         /// </summary>
-        internal static string ReverseConnectDirectoryTxt {
+        public static string ReverseConnectDirectoryTxt {
             get {
                 return ResourceManager.GetString("ReverseConnectDirectoryTxt", resourceCulture);
             }
@@ -369,7 +369,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Searching for UA Server.
         /// </summary>
-        internal static string SearchingTxt {
+        public static string SearchingTxt {
             get {
                 return ResourceManager.GetString("SearchingTxt", resourceCulture);
             }
@@ -378,7 +378,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Server Capabilities.
         /// </summary>
-        internal static string ServerCapabilitiesTxt {
+        public static string ServerCapabilitiesTxt {
             get {
                 return ResourceManager.GetString("ServerCapabilitiesTxt", resourceCulture);
             }
@@ -387,7 +387,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Servers on Network.
         /// </summary>
-        internal static string ServersOnNetworkTxt {
+        public static string ServersOnNetworkTxt {
             get {
                 return ResourceManager.GetString("ServersOnNetworkTxt", resourceCulture);
             }
@@ -396,7 +396,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Server URL:.
         /// </summary>
-        internal static string ServerURL {
+        public static string ServerURL {
             get {
                 return ResourceManager.GetString("ServerURL", resourceCulture);
             }
@@ -405,22 +405,22 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please select a  certificate in the Session Properties node..
         /// </summary>
-        internal static string SessionCertificateMandatoryMsg {
+        public static string SessionCertificateMandatoryMsg {
             get {
                 return ResourceManager.GetString("SessionCertificateMandatoryMsg", resourceCulture);
             }
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please select a  OPC UA Server in the list..
+        ///   Looks up a localized string similar to Please select a OPC UA Server in the list..
         /// </summary>
-        internal static string SessionEndpointUrlMandatoryMsg {
+        public static string SessionEndpointUrlMandatoryMsg {
             get {
                 return ResourceManager.GetString("SessionEndpointUrlMandatoryMsg", resourceCulture);
             }
         }
 
-        internal static string SessionName
+        public static string SessionName
         {
             get
             {
@@ -431,7 +431,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Session Name.
         /// </summary>
-        internal static string SessionNameTxt {
+        public static string SessionNameTxt {
             get {
                 return ResourceManager.GetString("SessionNameTxt", resourceCulture);
             }
@@ -440,7 +440,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please enter a UserName in the Session Properties node..
         /// </summary>
-        internal static string SessionPasswordMandatoryMsg {
+        public static string SessionPasswordMandatoryMsg {
             get {
                 return ResourceManager.GetString("SessionPasswordMandatoryMsg", resourceCulture);
             }
@@ -449,7 +449,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Session Properties.
         /// </summary>
-        internal static string SessionPropertiesTxt {
+        public static string SessionPropertiesTxt {
             get {
                 return ResourceManager.GetString("SessionPropertiesTxt", resourceCulture);
             }
@@ -458,7 +458,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please enter a UserName in the Session Properties node..
         /// </summary>
-        internal static string SessionUserNameMandatoryMsg {
+        public static string SessionUserNameMandatoryMsg {
             get {
                 return ResourceManager.GetString("SessionUserNameMandatoryMsg", resourceCulture);
             }
@@ -467,7 +467,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Successful Validation.
         /// </summary>
-        internal static string SuccessfulValidationTxt {
+        public static string SuccessfulValidationTxt {
             get {
                 return ResourceManager.GetString("SuccessfulValidationTxt", resourceCulture);
             }
@@ -476,7 +476,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Atributes of Session.
         /// </summary>
-        internal static string Title {
+        public static string Title {
             get {
                 return ResourceManager.GetString("Title", resourceCulture);
             }
@@ -485,7 +485,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Transport Profile URI.
         /// </summary>
-        internal static string TransportProfileUriTxt {
+        public static string TransportProfileUriTxt {
             get {
                 return ResourceManager.GetString("TransportProfileUriTxt", resourceCulture);
             }
@@ -494,7 +494,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to use the Reverse Connect endpoint URL instead.
         /// </summary>
-        internal static string UseReverseConnectTxt {
+        public static string UseReverseConnectTxt {
             get {
                 return ResourceManager.GetString("UseReverseConnectTxt", resourceCulture);
             }
@@ -503,7 +503,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Validate.
         /// </summary>
-        internal static string ValidateConnectionButtonTxt {
+        public static string ValidateConnectionButtonTxt {
             get {
                 return ResourceManager.GetString("ValidateConnectionButtonTxt", resourceCulture);
             }
@@ -512,7 +512,7 @@ namespace Calrito.Opc.Client.SessionConnect.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Validating...
         /// </summary>
-        internal static string ValidateTxt {
+        public static string ValidateTxt {
             get {
                 return ResourceManager.GetString("ValidateTxt", resourceCulture);
             }

@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client.Project.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResProject {
+    public class ResProject {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Calrito.Opc.Client.Project.Resources.ResProject", typeof(ResProject).Assembly);
@@ -41,7 +41,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,13 +53,13 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Add.
         /// </summary>
-        internal static string AddButtonTlt {
+        public static string AddButtonTlt {
             get {
                 return ResourceManager.GetString("AddButtonTlt", resourceCulture);
             }
         }
 
-        internal static string BrowsingText {
+        public static string BrowsingText {
             get {
                 return ResourceManager.GetString("BrowsingText", resourceCulture);
             }
@@ -68,7 +68,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Connected.
         /// </summary>
-        internal static string ChangeStateToConnectedCommandTxt {
+        public static string ChangeStateToConnectedCommandTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToConnectedCommandTxt", resourceCulture);
             }
@@ -77,7 +77,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set to connected.
         /// </summary>
-        internal static string ChangeStateToConnectedDeepCommandTxt {
+        public static string ChangeStateToConnectedDeepCommandTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToConnectedDeepCommandTxt", resourceCulture);
             }
@@ -86,7 +86,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set this session to connected (include children).
         /// </summary>
-        internal static string ChangeStateToConnectedDeepTlt {
+        public static string ChangeStateToConnectedDeepTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToConnectedDeepTlt", resourceCulture);
             }
@@ -95,7 +95,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set this session to connected.
         /// </summary>
-        internal static string ChangeStateToConnectedFlatTlt {
+        public static string ChangeStateToConnectedFlatTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToConnectedFlatTlt", resourceCulture);
             }
@@ -104,7 +104,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Running.
         /// </summary>
-        internal static string ChangeStateToStartedCommandTxt {
+        public static string ChangeStateToStartedCommandTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToStartedCommandTxt", resourceCulture);
             }
@@ -113,7 +113,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set to running.
         /// </summary>
-        internal static string ChangeStateToStartedDeepCommandTxt {
+        public static string ChangeStateToStartedDeepCommandTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToStartedDeepCommandTxt", resourceCulture);
             }
@@ -122,7 +122,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set this session to running (include children).
         /// </summary>
-        internal static string ChangeStateToStartedDeepTlt {
+        public static string ChangeStateToStartedDeepTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToStartedDeepTlt", resourceCulture);
             }
@@ -131,7 +131,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set this session to running.
         /// </summary>
-        internal static string ChangeStateToStartedFlatTlt {
+        public static string ChangeStateToStartedFlatTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToStartedFlatTlt", resourceCulture);
             }
@@ -140,7 +140,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Stopped.
         /// </summary>
-        internal static string ChangeStateToStopedCommandTxt {
+        public static string ChangeStateToStopedCommandTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToStopedCommandTxt", resourceCulture);
             }
@@ -149,7 +149,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set to stoped (include children).
         /// </summary>
-        internal static string ChangeStateToStopedDeepTlt {
+        public static string ChangeStateToStopedDeepTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToStopedDeepTlt", resourceCulture);
             }
@@ -158,13 +158,13 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Set to stoped.
         /// </summary>
-        internal static string ChangeStateToStopedFlatTlt {
+        public static string ChangeStateToStopedFlatTlt {
             get {
                 return ResourceManager.GetString("ChangeStateToStopedFlatTlt", resourceCulture);
             }
         }
 
-        internal static string ChangeStateToStopedFlatTxt {
+        public static string ChangeStateToStopedFlatTxt {
             get {
                 return ResourceManager.GetString("ChangeStateToStopedFlatTxt", resourceCulture);
             }
@@ -173,13 +173,13 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Create MonitoredItem….
         /// </summary>
-        internal static string CreateMonitoredItemCommandTxt {
+        public static string CreateMonitoredItemCommandTxt {
             get {
                 return ResourceManager.GetString("CreateMonitoredItemCommandTxt", resourceCulture);
             }
         }
         
-        internal static string CreateSessionCommandTxt {
+        public static string CreateSessionCommandTxt {
             get {
                 return ResourceManager.GetString("CreateSessionCommandTxt", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Create Subscription….
         /// </summary>
-        internal static string CreateSubscriptionCommandTxt {
+        public static string CreateSubscriptionCommandTxt {
             get {
                 return ResourceManager.GetString("CreateSubscriptionCommandTxt", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Delete.
         /// </summary>
-        internal static string DeleteButtonTlt {
+        public static string DeleteButtonTlt {
             get {
                 return ResourceManager.GetString("DeleteButtonTlt", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Delete.
         /// </summary>
-        internal static string DeleteCommandTxt {
+        public static string DeleteCommandTxt {
             get {
                 return ResourceManager.GetString("DeleteCommandTxt", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Double click on a server by Url to create session.
         /// </summary>
-        internal static string DoubleClickAddSession {
+        public static string DoubleClickAddSession {
             get {
                 return ResourceManager.GetString("DoubleClickAddSession", resourceCulture);
             }
@@ -224,13 +224,13 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Projects.
         /// </summary>
-        internal static string ProjectViewTitle {
+        public static string ProjectViewTitle {
             get {
                 return ResourceManager.GetString("ProjectViewTitle", resourceCulture);
             }
         }
 
-        internal static string ReadCommandTxt {
+        public static string ReadCommandTxt {
             get {
                 return ResourceManager.GetString("ReadCommandTxt", resourceCulture);
             }
@@ -238,7 +238,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Properties ….
         /// </summary>
-        internal static string ShowPropertiesCommandTxt {
+        public static string ShowPropertiesCommandTxt {
             get {
                 return ResourceManager.GetString("ShowPropertiesCommandTxt", resourceCulture);
             }
@@ -247,7 +247,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Start Log Values.
         /// </summary>
-        internal static string StartLogValuesCommandTxt {
+        public static string StartLogValuesCommandTxt {
             get {
                 return ResourceManager.GetString("StartLogValuesCommandTxt", resourceCulture);
             }
@@ -256,7 +256,7 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Stop Log Values.
         /// </summary>
-        internal static string StopLogValuesCommandTxt {
+        public static string StopLogValuesCommandTxt {
             get {
                 return ResourceManager.GetString("StopLogValuesCommandTxt", resourceCulture);
             }
@@ -265,13 +265,13 @@ namespace Calrito.Opc.Client.Project.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Subscription Properties ….
         /// </summary>
-        internal static string SubscriptionPropertiesTxt {
+        public static string SubscriptionPropertiesTxt {
             get {
                 return ResourceManager.GetString("SubscriptionPropertiesTxt", resourceCulture);
             }
         }
 
-        internal static string WriteCommandTxt {
+        public static string WriteCommandTxt {
             get {
                 return ResourceManager.GetString("WriteCommandTxt", resourceCulture);
             }
