@@ -9,6 +9,7 @@ using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.Model.PropertyView;
 using Calrito.Opc.Client.Model.PropertyView.ConfigurationItems;
 using Calrito.Opc.Client.Properties;
+using Calrito.Opc.Client.Properties.ComponentModel;
 using Calrito.Opc.Client.Services;
 using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Ua.Client;
@@ -22,7 +23,8 @@ namespace Calrito.Opc.Client.Tests
 {
     /// <summary>
     /// An in-process server for the properties panel: a Tank object with a Level variable (negative
-    /// levels refused, its display name writable) and a Fill method that doubles its input; the model,
+    /// levels refused, its display name writable, with role permissions and access restrictions), a Fill
+    /// method that doubles its input and a TankReading structure data type; the model,
     /// the properties module and the shell that hands the panel its project.
     /// </summary>
     public class PropertiesServer : IDisposable
@@ -37,7 +39,10 @@ namespace Calrito.Opc.Client.Tests
             var tank = new BaseObjectState(null) { NodeId = new NodeId("Tank", ns), BrowseName = new QualifiedName("Tank", ns) };
             tank.AddReference(ReferenceTypeIds.Organizes, true, ObjectIds.ObjectsFolder);
             Level = new BaseDataVariableState(tank) { NodeId = new NodeId("Level", ns), BrowseName = new QualifiedName("Level", ns), DataType = DataTypeIds.Double, ValueRank = ValueRanks.Scalar, Value = 1.5,
-                AccessLevel = AccessLevels.CurrentReadOrWrite, UserAccessLevel = AccessLevels.CurrentReadOrWrite, WriteMask = AttributeWriteMask.DisplayName };
+                AccessLevel = AccessLevels.CurrentReadOrWrite, UserAccessLevel = AccessLevels.CurrentReadOrWrite, WriteMask = AttributeWriteMask.DisplayName,
+                RolePermissions = new RolePermissionTypeCollection { new RolePermissionType { RoleId = new NodeId(Objects.WellKnownRole_Operator), Permissions = (uint)(PermissionType.Browse | PermissionType.Read) } },
+                UserRolePermissions = new RolePermissionTypeCollection { new RolePermissionType { RoleId = new NodeId(Objects.WellKnownRole_Operator), Permissions = (uint)PermissionType.Read } },
+                AccessRestrictions = AccessRestrictionType.SigningRequired };
             Level.OnSimpleWriteValue = (ISystemContext context, NodeState node, ref object value) => (double)value < 0 ? new ServiceResult(StatusCodes.BadOutOfRange) : ServiceResult.Good;
             tank.AddChild(Level);
             var fill = new MethodState(tank) { NodeId = new NodeId("Fill", ns), BrowseName = new QualifiedName("Fill", ns) };
@@ -46,6 +51,10 @@ namespace Calrito.Opc.Client.Tests
             fill.OnCallMethod = (context, method, inputs, outputs) => { outputs[0] = 2 * (double)inputs[0]; return ServiceResult.Good; };
             tank.AddChild(fill);
             Server.AddNode(tank);
+            var reading = new DataTypeState { NodeId = new NodeId("TankReading", ns), BrowseName = new QualifiedName("TankReading", ns), SuperTypeId = DataTypeIds.Structure,
+                DataTypeDefinition = new ExtensionObject(DataTypeIds.StructureDefinition, new StructureDefinition { BaseDataType = DataTypeIds.Structure, Fields = { new StructureField { Name = "Litres", DataType = DataTypeIds.Double } } }) };
+            reading.AddReference(ReferenceTypeIds.Organizes, true, tank.NodeId);
+            Server.AddNode(reading);
 
             // As the start joins the panel: the model's module, the panel's view model as PropertiesModule
             // registers it (its view needs WPF), and the shell preparing it (handing it the project and
@@ -123,6 +132,38 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal("\"\":Level", Row(m_panel.CommonAttributes, "Display Name").Value);
             Assert.Equal("Double", Row(m_panel.NodeAttributes, "Data Type").Value);
             Assert.Equal(1.5.ToString(), m_panel.NodeDisplayValueModel.Root.Children[0].Children[0].Value);
+        }
+
+        [Fact]
+        public void RolePermissionsAndAccessRestrictionsShowAsReadOrAsTheirBadStatus()
+        {
+            SelectNode("Level");
+            NodeDisplayValue permission = Assert.Single(Row(m_panel.CommonAttributes, "Role Permissions").Children);
+            Assert.Equal("i=15680", Row(permission.Children, "RoleId").Value);
+            Assert.Equal("33", Row(permission.Children, "Permissions").Value);
+            NodeDisplayValue userPermission = Row(m_panel.CommonAttributes, "User Role Permissions").Children[0];
+            Assert.Equal("Operator (ns=0;i=15680)", userPermission.Children[0].Value);
+            Assert.Equal("Read", userPermission.Children[1].Value);
+            Assert.Equal("1", Row(m_panel.CommonAttributes, "Access Restrictions").Value);
+
+            SelectNode("Fill");
+            foreach (string name in new[] { "Role Permissions", "User Role Permissions", "Access Restrictions" })
+            {
+                Assert.IsType<BadStatusCodeLabelValue>(Row(m_panel.CommonAttributes, name).ValueContent);
+                Assert.Contains("BadAttributeIdInvalid", Row(m_panel.CommonAttributes, name).Value);
+            }
+        }
+
+        [Fact]
+        public void StructureDataTypeShowsItsDefinitionsFields()
+        {
+            SelectNode("TankReading");
+
+            Assert.Equal(NodeClass.DataType, m_panel.NodeType);
+            NodeDisplayValue fields = Row(Row(m_panel.NodeAttributes, "Data Type Definition").Children, "Fields");
+            Assert.Equal("StructureField Array[1]", fields.Value);
+            Assert.Equal("Litres", Row(fields.Children[0].Children, "Name").Value);
+            Assert.Equal("ns=0;i=11", Row(fields.Children[0].Children, "Field Data Type").Value);
         }
 
         [Fact]

@@ -423,7 +423,10 @@ namespace Calrito.Opc.Client.Properties
             _creator = new PropertiesPropertyCreator(model);
 
             _commonAttributes = Rows(_creator.CreateNodeId(), _creator.CreateNodeClass(), _creator.CreateBrowseName(), _creator.CreateDisplayName(),
-                _creator.CreateDescription(), _creator.CreateWriteMask(), _creator.CreateUserWriteMask());
+                _creator.CreateDescription(), _creator.CreateWriteMask(), _creator.CreateUserWriteMask(),
+                Row(node, Attributes.RolePermissions, PropertiesPropertyCreator.RolePermissions, () => _creator.CreateRolePermisions(model, PropertiesPropertyCreator.RolePermissions)),
+                Row(node, Attributes.UserRolePermissions, PropertiesPropertyCreator.UserRolePermissions, () => _creator.CreateUserRolePermisions(model, PropertiesPropertyCreator.UserRolePermissions)),
+                Row(node, Attributes.AccessRestrictions, PropertiesPropertyCreator.AccessRestrictions, _creator.CreateAccessRestrictions));
             _objectAttributes = Rows(_creator.CreateEventNotifier());
             _methodAttributes = Rows(_creator.CreateExecutable(), _creator.CreateUserExecutable());
             var variable = node as BaseVariableNodeEx;
@@ -431,12 +434,22 @@ namespace Calrito.Opc.Client.Properties
             _variableAttributes = Rows(_variableTypeAttributes.Concat(new[] { _creator.CreateAccessLevel(), _creator.CreateUserAccessLevel(),
                 _creator.CreateMinimumSamplingInterval(), _creator.CreateHistorizing() }).ToArray());
             _variableTypeAttributes = Rows(_variableTypeAttributes.Concat(new[] { _creator.CreateIsAbstract() }).ToArray());
-            _objectTypeAttributes = _dataTypeAttributes = Rows(_creator.CreateIsAbstract());
+            _objectTypeAttributes = Rows(_creator.CreateIsAbstract());
+            _dataTypeAttributes = Rows(_creator.CreateIsAbstract(), Row(node, Attributes.DataTypeDefinition, PropertiesPropertyCreator.DataTypeDefinition, _creator.CreateDataTypeDefinition));
             _referenceTypeAttributes = Rows(_creator.CreateIsAbstract(), _creator.CreateSymmetric(), _creator.CreateInverseName());
             _viewAttributes = Rows(_creator.CreateContainsNoLoops());
             OnPropertyChanged("CommonAttributes");
             OnPropertyChanged("NodeAttributes");
             KnownAttributesSource = model;
+        }
+
+        /// <summary>
+        /// The row of an attribute as read, or the row of the bad status the server answered for it.
+        /// </summary>
+        private NodeDisplayValue Row(BaseNode node, uint attributeId, string name, Func<NodeDisplayValue> create)
+        {
+            StatusCode status = node.GetStatusCode(attributeId);
+            return StatusCode.IsBad(status) ? _creator.CreateNodeForBadStatusCode(name, status) : create();
         }
 
         /// <summary>
@@ -475,7 +488,7 @@ namespace Calrito.Opc.Client.Properties
             }
             else if (node is DataTypeNodeEx)
             {
-                model = new DataTypePropertiesModel { IsAbstract = ((DataTypeNodeEx)node).IsAbstract };
+                model = new DataTypePropertiesModel { IsAbstract = ((DataTypeNodeEx)node).IsAbstract, DataTypeDefinition = ((DataTypeNodeEx)node).DataTypeDefinition };
             }
             else if (node is ReferenceTypeNodeEx)
             {
@@ -505,6 +518,9 @@ namespace Calrito.Opc.Client.Properties
             model.Description = node.Description ?? LocalizedText.Null;
             model.WriteMask = node.WriteMask;
             model.UserWriteMask = node.UserWriteMask;
+            model.RolePermissions = node.RolePermissions;
+            model.UserRolePermissions = node.UserRolePermissions;
+            model.AccessRestrictions = node.AccessRestrictions;
             return model;
         }
 

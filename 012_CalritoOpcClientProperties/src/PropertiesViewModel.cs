@@ -397,8 +397,8 @@ namespace Calrito.Opc.Client.Properties
                 }
                 else
                 {
-                    // Any other single item is bound directly. The panel mode is not set in this
-                    // branch.
+                    // Any other single item is bound directly; DataContextProperties sets the panel
+                    // mode of its kind.
                     this.DataContextProperties = ProjectStructure.SelectedItems[0];                    
                 }
             }

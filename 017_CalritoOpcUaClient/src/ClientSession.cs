@@ -259,7 +259,7 @@ namespace Calrito.Opc.Ua.Client
         /// </summary>
         public BaseNode ReadNode(NodeId nodeId)
         {
-            uint[] attributeIds = Enumerable.Range((int)Attributes.NodeId, (int)Attributes.DataTypeDefinition).Select(id => (uint)id).ToArray();
+            uint[] attributeIds = Enumerable.Range((int)Attributes.NodeId, (int)Attributes.AccessRestrictions).Select(id => (uint)id).ToArray();
             DataValueCollection results;
             DiagnosticInfoCollection diagnosticInfos;
             Connected.Read(null, 0, TimestampsToReturn.Both, new ReadValueIdCollection(attributeIds.Select(id => new ReadValueId { NodeId = nodeId, AttributeId = id })), out results, out diagnosticInfos);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Opc.Ua;
 
 namespace Calrito.Opc.Ua.Client.Nodes
@@ -50,6 +51,37 @@ namespace Calrito.Opc.Ua.Client.Nodes
         public uint UserWriteMask
         {
             get { return Attribute<uint>(Attributes.UserWriteMask); }
+        }
+
+        /// <summary>The roles' permissions on the node; null when the server answered none (see GetStatusCode).</summary>
+        public RolePermissionTypeCollection RolePermissions
+        {
+            get { return Permissions(Attributes.RolePermissions); }
+        }
+
+        /// <summary>The permissions of the session's user on the node; null when the server answered none.</summary>
+        public RolePermissionTypeCollection UserRolePermissions
+        {
+            get { return Permissions(Attributes.UserRolePermissions); }
+        }
+
+        /// <summary>The AccessRestrictionType bits of the node.</summary>
+        public ushort AccessRestrictions
+        {
+            get { return Attribute<ushort>(Attributes.AccessRestrictions); }
+        }
+
+        private RolePermissionTypeCollection Permissions(uint attributeId)
+        {
+            ExtensionObject[] values = Attribute<ExtensionObject[]>(attributeId);
+            if (values == null)
+            {
+                return null;
+            }
+
+            RolePermissionTypeCollection permissions = new RolePermissionTypeCollection();
+            permissions.AddRange(values.Select(value => value.Body as RolePermissionType));
+            return permissions;
         }
 
         /// <summary>

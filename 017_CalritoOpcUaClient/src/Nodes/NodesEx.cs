@@ -162,6 +162,14 @@ namespace Calrito.Opc.Ua.Client.Nodes
         {
             get { return Attribute<bool>(Attributes.IsAbstract); }
         }
+
+        /// <summary>
+        /// A StructureDefinition or an EnumDefinition; null when the server answered none.
+        /// </summary>
+        public DataTypeDefinition DataTypeDefinition
+        {
+            get { return Attribute<ExtensionObject>(Attributes.DataTypeDefinition)?.Body as DataTypeDefinition; }
+        }
     }
 
     public class ReferenceTypeNodeEx : BaseNode

@@ -75,6 +75,10 @@ namespace Opc.Ua
         public LocalizedText Description { get; set; }
         public AttributeWriteMask WriteMask { get; set; }
         public AttributeWriteMask UserWriteMask { get; set; }
+        /// <summary>The node's role permissions and access restrictions; null for a node that holds none.</summary>
+        public RolePermissionTypeCollection RolePermissions { get; set; }
+        public RolePermissionTypeCollection UserRolePermissions { get; set; }
+        public AccessRestrictionType? AccessRestrictions { get; set; }
         public NodeStateChangeMasks ChangeMasks { get; set; }
 
         /// <summary>The server whose address space holds this node, once added.</summary>
@@ -206,6 +210,15 @@ namespace Opc.Ua
                 case Attributes.Description: value.Value = Description; break;
                 case Attributes.WriteMask: value.Value = (uint)WriteMask; break;
                 case Attributes.UserWriteMask: value.Value = (uint)UserWriteMask; break;
+                case Attributes.RolePermissions: case Attributes.UserRolePermissions:
+                    RolePermissionTypeCollection permissions = attributeId == Attributes.RolePermissions ? RolePermissions : UserRolePermissions;
+                    if (permissions == null) return new ServiceResult(StatusCodes.BadAttributeIdInvalid);
+                    value.Value = permissions.Select(p => new ExtensionObject(DataTypeIds.RolePermissionType, p)).ToArray();
+                    break;
+                case Attributes.AccessRestrictions:
+                    if (AccessRestrictions == null) return new ServiceResult(StatusCodes.BadAttributeIdInvalid);
+                    value.Value = (ushort)AccessRestrictions.Value;
+                    break;
                 default: return new ServiceResult(StatusCodes.BadAttributeIdInvalid);
             }
             return ServiceResult.Good;
