@@ -47,7 +47,7 @@ namespace Calrito.Opc.Ua.Client
         public void Connect(bool deep, bool active)
         {
             m_targetState = active ? ActiveState : InactiveState;
-            Drive();
+            Drive(!deep);
 
             foreach (BaseStateManagement child in Children.ToList())
             {
@@ -122,9 +122,10 @@ namespace Calrito.Opc.Ua.Client
         }
 
         /// <summary>
-        /// Moves CurrentState to TargetState, when the parent allows it.
+        /// Moves CurrentState to TargetState, when the parent allows it. Once the object is created,
+        /// its children reach their own targets too, unless the caller drives them itself.
         /// </summary>
-        internal void Drive()
+        internal void Drive(bool children = true)
         {
             lock (m_lock)
             {
@@ -174,7 +175,7 @@ namespace Calrito.Opc.Ua.Client
                 }
 
                 // Created on the server now: the children waiting for it reach their own targets.
-                if (!exists)
+                if (!exists && children)
                 {
                     foreach (BaseStateManagement child in Children.ToList())
                     {
