@@ -541,8 +541,9 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
 
         private void UpdateReadProcessedDataGrid(HistoryData historyData, bool clearGrid)
         {
-            // The grid is unbound before the table is fetched. In the append branch, DataSource is
-            // then already null, so the cast gives null and adding a row throws.
+            // The current table is kept before the grid is unbound, so the append branch can add
+            // rows to it.
+            DataTable previousDataTable = ReadProcessedDgv.DataSource as DataTable;
             ReadProcessedDgv.DataSource = null;
             DataTable historyDataTable = null;
             if (clearGrid)
@@ -556,7 +557,7 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
             }
             else
             {
-                historyDataTable = ReadProcessedDgv.DataSource as DataTable;
+                historyDataTable = previousDataTable;
             }
 
             DataRow newrow;
