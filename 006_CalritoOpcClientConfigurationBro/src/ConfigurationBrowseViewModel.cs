@@ -718,12 +718,30 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
 
         private void BackgroundWorker_ExecuteMonitorAllChildrenDoWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // This early return skips the finally block, so the spinner is cleared here and the
-            // saved subscription state is not restored.
+            // This early return skips the finally block, so the spinner is cleared and the
+            // saved subscription state is restored here.
             if (e.Cancelled)
             {
                 ApplicationManagement.Log(TraceMasks.Information, "MonitorAllChildrenCommand error: ", "Monitor all children operation was canceled.");
                 BusySpinnerControlService.IsBusy = false;
+                try
+                {
+                    SubscriptionDisplayItem subscriptionItem = ProjectStructure.GetCurrentSubscription();
+                    switch (m_lastSubscriptiobnState)
+                    {
+                        case State.Connected:
+                            subscriptionItem.Connect(true, false);
+                            break;
+                        case State.Operational:
+                            subscriptionItem.Connect(true, true);
+                            break;
+                    }
+                    m_lastSubscriptiobnState = State.Disconnected;
+                }
+                catch (Exception ex)
+                {
+                    ApplicationManagement.Log(TraceMasks.Error, "MonitorAllChildrenCommand error: ", ex.Message, ex);
+                }
                 return;
             }
 
