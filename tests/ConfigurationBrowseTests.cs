@@ -266,8 +266,11 @@ namespace Calrito.Opc.Client.Tests
         public void NodeIdPickerReturnsThePickedDataTypesId()
         {
             SessionDisplayItem session = ConnectedSession();
+            session.Session.BrowseDescription.MaxReferencesReturned = 7;
             var picker = new NodeIdPickerViewModel { StartNodeId = DataTypeIds.BaseDataType };
             picker.Initialize(m_shell);
+            // The picker browses with a copy of the session's browse options and leaves the session's as they were.
+            Assert.Equal(7u, session.Session.BrowseDescription.MaxReferencesReturned);
             ModelTests.WaitUntil(() => m_ui.Idle);
             AddressSpaceViewModel tree = picker.AddressSpaceViewModel;
             Assert.Same(tree, ((BrowseToolbar)tree.Toolbar).Parent);

@@ -165,7 +165,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
 
             var sessionDisplayItem = new SessionDisplayItem(session);
             sessionDisplayItem.AddressSpaceNodes = new ObservableCollection<ReferenceDescriptionDisplayItem>();
-            sessionDisplayItem.Session.BrowseDescription = new BrowseDescriptionEx();
+            sessionDisplayItem.Session.BrowseDescription = this.BrowseOptions;
 
             // get start node
             BaseNode startNode = null;
