@@ -262,7 +262,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         public override string ToString()
         {
             // Shows the name followed by the id in brackets, for example "Server (i=2253)".
-            return string.Format(string.Format("{0} ({1})", BrowseName, NodeId));
+            return string.Format("{0} ({1})", BrowseName, NodeId);
         }
 
         public override bool Equals(object obj)
