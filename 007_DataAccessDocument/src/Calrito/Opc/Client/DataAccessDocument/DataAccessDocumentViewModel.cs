@@ -130,9 +130,9 @@ namespace Calrito.Opc.Client.DataAccessDocument
 
                 backgroundWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler((object sender, RunWorkerCompletedEventArgs e) =>
                 {
-                    // If DoWork threw, reading e.Result rethrows that error, so the logging branch
-                    // below is not reached in that case.
-                    IList<MonitoredItemDisplayItem> removedItems = e.Result as IList<MonitoredItemDisplayItem>;
+                    // If DoWork threw, e.Result is not read, since reading it would rethrow that
+                    // error; the logging branch below handles it.
+                    IList<MonitoredItemDisplayItem> removedItems = e.Error == null ? e.Result as IList<MonitoredItemDisplayItem> : null;
                     if (removedItems != null)
                     {
                         this.ProjectStructure.RemoveMonitoredItems(removedItems);
@@ -162,6 +162,10 @@ namespace Calrito.Opc.Client.DataAccessDocument
                     if (e.Error != null)
                     {
                         ApplicationManagement.Log(TraceMasks.Error, "DataAccessDocument.DataAccessDocumentViewModel", e.Error.Message, e.Error);
+                        foreach (MonitoredItemDisplayItem item in itemsToDelete)
+                        {
+                            item.IsBusy = false;
+                        }
                         // Rethrowing inside the completion handler sends the error to the
                         // dispatcher's unhandled exception handling.
                         throw e.Error;
