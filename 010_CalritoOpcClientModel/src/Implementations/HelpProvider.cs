@@ -245,13 +245,22 @@ namespace Calrito.Opc.Client.Model.Implementations
         {
             try
             {
-                // Only the static ShowHelp flag is checked here, and the attached HelpKeyword and
-                // HelpNavigator values are not read. When the flag is false, the command is not
-                // handled and continues routing.
+                // The static ShowHelp flag opens help at the global keyword; otherwise the nearest
+                // element with ShowHelp set supplies the attached HelpKeyword and HelpNavigator.
+                // When neither applies, the command is not handled and continues routing.
                 if (ShowHelp)
                 {
                     Help.ShowHelp(null, HelpNamespace, HelpNavigator.KeywordIndex, HelpKeyword);
                     e.Handled = true;
+                }
+                else
+                {
+                    DependencyObject ctl = GetHelp(sender as DependencyObject);
+                    if (ctl != null)
+                    {
+                        Help.ShowHelp(null, HelpNamespace, GetHelpNavigator(ctl), GetHelpKeyword(ctl));
+                        e.Handled = true;
+                    }
                 }
             }
             catch (Exception ex)
