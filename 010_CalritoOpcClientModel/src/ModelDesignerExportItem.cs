@@ -145,9 +145,9 @@ namespace Calrito.Opc.Client.Model
                     }
                 }
 
-                // The cache is emptied after the names are applied, so a namespace that the
-                // current server does not expose is dropped after the first read.
-                GetNamespacesCache().Clear();
+                // Names that were applied are removed from the cache; a namespace that the
+                // current server does not expose stays cached until it can be applied.
+                GetNamespacesCache().RemoveAll(n => namespaces.Any(c => c.DisplayName == n));
                 return namespaces;
             }
         }
@@ -240,14 +240,18 @@ namespace Calrito.Opc.Client.Model
         {
             writer.WriteStartElement("ExportNodeSetMethod");
             writer.WriteStartElement("Namespaces");
-            // Serializing reads Namespaces, which rebuilds the list from the session; with no
-            // connected session the list is empty and no Namespace elements are written.
+            // Serializing reads Namespaces, which rebuilds the list from the session; cached
+            // names that the session does not expose are written as well.
             foreach (var ns in Namespaces)
             {
                 if (ns.IsChecked)
                 {
                     writer.WriteElementString("Namespace", ns.DisplayName);
                 }
+            }
+            foreach (string cachedNamespace in GetNamespacesCache())
+            {
+                writer.WriteElementString("Namespace", cachedNamespace);
             }
             writer.WriteEndElement();
             // ExportPath is written only when a path is set, so on reload Path keeps its default
