@@ -79,6 +79,13 @@ namespace Calrito.Opc.Client.Model.Project
 
         private void BackgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A failed browse is logged and keeps the placeholder, so the item stays unloaded and can be
+            // browsed again.
+            if (e.Error != null)
+            {
+                ApplicationManagement.Log(TraceMasks.Error, "EventFilterDisplayItem browse error: ", e.Error.Message, e.Error);
+                return;
+            }
             // Children are changed through the application dispatcher so that bound collections
             // are updated on the UI thread.
             System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
