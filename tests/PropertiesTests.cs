@@ -247,6 +247,18 @@ namespace Calrito.Opc.Client.Tests
             ModelTests.WaitUntil(() => m_server.Project.StatusBarActionResult == "Call succeeded.");
             Assert.Equal("Good", m_panel.ResultCode.DisplayName);
             Assert.Equal("8", m_panel.OutputArgumentsModel.Root.Children.Single().Value);
+
+            // The same method as an item of the project: its call sends the input argument as it is.
+            SubscriptionDisplayItem subscription = m_server.Project.CreateSubscription(m_server.Session);
+            ExpandedNodeId tank = m_server.Tank.ReferenceDescription.NodeId, fill = m_server.Child("Fill").ReferenceDescription.NodeId;
+            m_server.Project.CreateMethod(subscription, "Fill", new NodeId(tank.Identifier, tank.NamespaceIndex), new NodeId(fill.Identifier, fill.NamespaceIndex));
+            m_server.Project.Select(this, subscription.ChildrenItems.Single());
+            m_panel.InputArgumentsModel.Root.Children.Single().Value = "5";
+            m_server.Project.StatusBarActionResult = null;
+            m_panel.CallCommand.Execute(null);
+            ModelTests.WaitUntil(() => m_server.Project.StatusBarActionResult == "Call succeeded.");
+            Assert.Equal("10", m_panel.OutputArgumentsModel.Root.Children.Single().Value);
+            m_server.Project.DeleteSubscription(subscription);
         }
 
         private List<MonitoredItemDisplayItem> SelectTwoItems()

@@ -460,7 +460,7 @@ namespace Calrito.Opc.Client.Model.Project
                 {
                     for (int i = 0; i < inputArgs.Length; i++)
                     {
-                        inputValues.Add(new Variant(inputArgs[i]));
+                        inputValues.Add(inputArgs[i] is Variant ? (Variant)inputArgs[i] : new Variant(inputArgs[i]));
                     }
                 }
 
