@@ -121,6 +121,10 @@ namespace Calrito.Opc.Client.Tests
             // the item's refresh shows the value it received.
             item.Refresh();
             Assert.Equal(2.25.ToString(), item.Value);
+
+            // A deadband the server refuses (Percent needs an EU range) puts back the type the item had.
+            item.SelectedDeadBand = DeadbandType.Percent;
+            WaitUntil(() => item.SelectedDeadBand == DeadbandType.None);
             m_project.DeleteSession(session);
         }
 

@@ -141,6 +141,8 @@ namespace Calrito.Opc.Client.Model.Project
                                 // call. The delegate runs later on the UI thread and captures this
                                 // value, not the loop item.
                                 uint sequenceNo = item.SequenceNo;
+                                string displayValue = this.Value;
+                                string displayToolTipValue = this.ToolTipValue;
                                 // The log entry is queued on the UI dispatcher because
                                 // notifications arrive off the UI thread. This suggests
                                 // ValuesLogList is expected to be touched from the UI thread.
@@ -150,8 +152,8 @@ namespace Calrito.Opc.Client.Model.Project
                                 var dataItem = new ValuesLogDisplayItem
                                 {
                                     DataValue = lastValue,
-                                    Value = this.Value,
-                                    ToolTipValue = this.ToolTipValue,
+                                    Value = displayValue,
+                                    ToolTipValue = displayToolTipValue,
                                     Parent = this,
                                     SequenceNo = sequenceNo,
                                     IsSelected = false,
@@ -350,6 +352,8 @@ namespace Calrito.Opc.Client.Model.Project
                     // Choosing None resets the deadband value to 0 and disables its input. The
                     // reset happens before the worker reads _deadBandValue, so the filter sent
                     // also has value 0.
+                    DeadbandType previousDeadbandType = _selecteddeadbandtype;
+                    double previousDeadBandValue = _deadBandValue;
                     _selecteddeadbandtype = value;
                     //Set default deadband value
                     if (_selecteddeadbandtype == DeadbandType.None)
@@ -388,13 +392,12 @@ namespace Calrito.Opc.Client.Model.Project
                         }
                         else
                         {
-                            // The rollback reads the filter that DoWork already replaced, so it
-                            // may keep the failed type. The deadband value reset for None is not
-                            // rolled back.
-                            if (OwnMonitoredItem.Filter is DataChangeFilter dataChangeFilter)
-                            {
-                                _selecteddeadbandtype = (DeadbandType)(int)dataChangeFilter.DeadbandType;
-                            }
+                            // The rollback restores the type and value held before the change.
+                            _selecteddeadbandtype = previousDeadbandType;
+                            _deadBandValue = previousDeadBandValue;
+                            IsEnabledDeadbandValue = previousDeadbandType != DeadbandType.None;
+                            OnPropertyChanged("DeadBandValue");
+                            OnPropertyChanged("SelectedDeadBand");
                             ApplicationManagement.Log(TraceMasks.Error, "PropertiesViewModel.SelectedDeadBand", "Filter deadband update error: " + args.Error.Message, args.Error);
                         }
                         OnPropertyChanged("MonitoredItemResult");
