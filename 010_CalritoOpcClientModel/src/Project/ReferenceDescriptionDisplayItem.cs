@@ -94,8 +94,12 @@ namespace Calrito.Opc.Client.Model.Project
             {
                 Children.Remove(_dummyChild);
 
-                // If DoWork threw, _browseResult still holds the previous result or null; null
-                // makes this loop throw on the dispatcher.
+                // If DoWork threw, _browseResult still holds the previous result or null, so
+                // nothing is added.
+                if (e.Error != null || _browseResult == null)
+                {
+                    return;
+                }
                 foreach (ReferenceDescriptionDisplayItem childDisplayItem in _browseResult)
                 {
                     // Stops adding once cancellation is requested; children already added stay in
@@ -378,10 +382,14 @@ namespace Calrito.Opc.Client.Model.Project
                      // the children are moved here instead.
                      DoWorkEventArgs e = new DoWorkEventArgs(null);
                      BackgroundWorker_DoWork(null, e);
+                     if (this.ForceReloadChildren)
+                     {
+                         Children.Clear();
+                     }
                      Children.Remove(DummyChild);
 
-                     // A forced reload adds the new children after any children already present,
-                     // because only the placeholder is removed.
+                     // A forced reload clears the children already present before the new
+                     // children are added.
                      foreach (ReferenceDescriptionDisplayItem childDisplayItem in _browseResult)
                      {
                          if (_backgroundWorker.CancellationPending)
