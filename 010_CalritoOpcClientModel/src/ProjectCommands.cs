@@ -125,9 +125,10 @@ namespace Calrito.Opc.Client.Model
     {
       // Rebrowse only for a single selected session that asks for it; the selection change is
       // raised again so views reload the browsed nodes.
-      if (currentItems.Length == 1 && currentItems[0] is SessionDisplayItem && ProjectStructure.SelectedSession.SessionNeedsRebrowse)
+      var session = currentItems.Length == 1 ? currentItems[0] as SessionDisplayItem : null;
+      if (session != null && session.SessionNeedsRebrowse)
       {
-        ProjectStructure.SelectedSession.Rebrowse();
+        session.Rebrowse();
         ProjectStructure.OnSelectionChanged(ProjectStructure);
       }
 
