@@ -226,6 +226,7 @@ namespace Calrito.Opc.Client.Tests
             session.Name = "Boiler house";
             session.Session.BrowseDescription.BrowseDirection = BrowseDirection.Both;
             session.Session.BrowseDescription.MaxReferencesReturned = 7;
+            session.Session.BrowseDescription.ReferenceTypeId = ReferenceTypeIds.Organizes;
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             subscription.PublishingInterval = 250;
             WaitUntil(() => subscription.PublishingInterval == 250);
@@ -247,6 +248,7 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(ModelServer.Url, loaded.Url);
             Assert.Equal(BrowseDirection.Both, loaded.Session.BrowseDescription.BrowseDirection);
             Assert.Equal(7u, loaded.Session.BrowseDescription.MaxReferencesReturned);
+            Assert.Equal(ReferenceTypeIds.Organizes, loaded.Session.BrowseDescription.ReferenceTypeId);
             SubscriptionDisplayItem loadedSubscription = Assert.Single(loaded.Subscriptions);
             Assert.Equal(subscription.Name, loadedSubscription.Name);
             Assert.Equal(250, loadedSubscription.PublishingInterval);

@@ -1902,6 +1902,10 @@ namespace Calrito.Opc.Client.Model
                 description.IncludeSubtypes = this.IncludeSubtypes;
                 description.MaxReferencesReturned = this.MaxReferencesReturned;
                 description.NodeClassMask = this.NodeClassMask;
+                if (this.ReferenceTypeId != null)
+                {
+                    description.ReferenceTypeId = this.ReferenceTypeId;
+                }
                 return description;
             }
             #endregion
