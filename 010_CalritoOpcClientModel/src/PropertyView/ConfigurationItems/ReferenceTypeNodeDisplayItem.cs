@@ -99,9 +99,9 @@ namespace Calrito.Opc.Client.Model.PropertyView.ConfigurationItems
             }
             else if (Attributes.GetBrowseName(Attributes.InverseName) == name)
             {
-                // InverseName must be non-null here. Its locale is dropped and only the text is
+                // InverseName may be null, e.g. for symmetric types. Its locale is dropped and only the text is
                 // shown.
-                value = _type.InverseName.Text;
+                value = (null != _type.InverseName) ? _type.InverseName.Text : null;
             }
             else
             {
