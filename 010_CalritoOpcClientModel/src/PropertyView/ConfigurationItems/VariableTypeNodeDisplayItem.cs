@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using Opc.Ua;
 using Calrito.Opc.Client.Model.PropertyView.Implementation;
 using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Ua.Client;
 using Calrito.Opc.Ua.Client.Nodes;
 using Calrito.Opc.Client.Model.Resources;
 using Calrito.Opc.Client.Properties.ComponentModel;
@@ -140,6 +141,7 @@ namespace Calrito.Opc.Client.Model.PropertyView.ConfigurationItems
             if (name == Attributes.GetBrowseName(Attributes.Value))
             {
                 bool revisedDataValue = false;
+                DataValueEx dataValue = _type.Value;
                 // A type node whose value exists but is null gets the session's default for its
                 // data type and value rank, so the tree has something to expand; the flag
                 // remembers that this default was substituted.
@@ -149,14 +151,15 @@ namespace Calrito.Opc.Client.Model.PropertyView.ConfigurationItems
                     // fails and the Value getter falls back to an empty collection.
                     object defaultValue = Session.Session.GetDefaultValueForDatatype(
                         _type.DataTypeId, _type.ValueRank, 0, null);
-                    // This overwrites the node's own stored value, so later reads see the default
-                    // rather than null and the flag is not raised again.
-                    _type.Value.Value = defaultValue;
+                    // The default goes into a copy, so the node's own stored value stays null
+                    // and later reads substitute the default again.
+                    dataValue = new DataValueEx((DataValue)_type.Value.Wrapped.MemberwiseClone());
+                    dataValue.Value = defaultValue;
                     revisedDataValue = true;
                 }
                 
                 //Get the corresponding model
-                _model = NodeDisplayValueModel.CreateModel(_type.Value,_type.DisplayName.ToString(),_type.DataType, false);
+                _model = NodeDisplayValueModel.CreateModel(dataValue,_type.DisplayName.ToString(),_type.DataType, false);
                 // Both levels are checked before indexing, so a model without children, or whose
                 // first child has none, skips this step.
                 if (_model.Root.Children.Count > 0 && _model.Root.Children[0].Children.Count > 0)
