@@ -58,7 +58,10 @@ namespace Calrito.Opc.Client.Project
                     {
                         foreach (BaseDisplayItem baseDisplayItem in viewModel.SelectedItems)
                         {
-                            baseDisplayItem.IsSelected = false;
+                            if (baseDisplayItem != itemToAdd)
+                            {
+                                baseDisplayItem.IsSelected = false;
+                            }
                         }
 
                         viewModel.SelectedItems.ReplaceAllWithRange(list);
