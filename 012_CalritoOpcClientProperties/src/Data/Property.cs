@@ -82,9 +82,9 @@ namespace Calrito.Opc.Client.Properties.Data
                 if (Name == "PublishingInterval")
                 {
                     _revisedPublishingIntervalValue = (double) _dataObject.GetPropertyValue("RevisedPublishingInterval");
-                    // The unboxing casts need _value to hold exactly a double here and an int
-                    // below; any other boxed type throws out of the setter.
-                    if ((double) _value != _revisedPublishingIntervalValue)
+                    // The comparisons use the text of _value here and below, so the raw string
+                    // typed in the grid or any boxed type can be checked.
+                    if (Convert.ToString(_value) != Convert.ToString(_revisedPublishingIntervalValue))
                     {
                         _exceptionError = "Your value " + _value + " was replaced by the Server";
                         _dataObject.SetPropertyValue(_revisedPublishingIntervalValue, Name);
@@ -95,7 +95,7 @@ namespace Calrito.Opc.Client.Properties.Data
                     _revisedLifeTimeCount = (uint)_dataObject.GetPropertyValue("RevisedLifeTimeCount");
                     // Example: typing 5 when the server revised it to 10 sets the message "Your
                     // value 5 was replaced by the Server" and writes 10.
-                    if ((int)_value != _revisedLifeTimeCount)
+                    if (Convert.ToString(_value) != Convert.ToString(_revisedLifeTimeCount))
                     {
                         _exceptionError = "Your value " + _value + " was replaced by the Server";
                         _dataObject.SetPropertyValue(_revisedLifeTimeCount, Name);
@@ -104,7 +104,7 @@ namespace Calrito.Opc.Client.Properties.Data
                 if (Name == "MaxKeepAliveCount")
                 {
                     _revisedMaxKeepAliveCount = (uint)_dataObject.GetPropertyValue("RevisedMaxKeepAliveCount");
-                    if ((int)_value != _revisedMaxKeepAliveCount)
+                    if (Convert.ToString(_value) != Convert.ToString(_revisedMaxKeepAliveCount))
                     {
                         _exceptionError = "Your value " + _value + " was replaced by the Server";
                         _dataObject.SetPropertyValue(_revisedMaxKeepAliveCount, Name);
