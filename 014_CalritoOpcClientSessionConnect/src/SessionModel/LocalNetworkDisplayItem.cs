@@ -152,9 +152,10 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                 // not enumerated again.
                 if (this.Networks.Count < 2)
                 {
-                    // This collection is changed from the worker thread, while the UI thread still
-                    // shows it.
-                    this.Networks.Clear();
+                    // The list is built on the worker thread and copied into Networks on the UI
+                    // thread when the work completes.
+                    Collection<NetworkDisplayItem> networks = new Collection<NetworkDisplayItem>();
+                    e.Result = networks;
 
                     ServerEnum enumerator = new ServerEnum(ResourceScope.RESOURCE_GLOBALNET, ResourceType.RESOURCETYPE_DISK, ResourceUsage.RESOURCEUSAGE_ALL, ResourceDisplayType.RESOURCEDISPLAYTYPE_NETWORK, "");
                     foreach (string item in enumerator)
@@ -165,13 +166,13 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                         s = item.Substring(0, item.IndexOf("|", 1));
                         if (item.IndexOf("NETWORK", 1) > 0)
                         {
-                            this.Networks.Add(new NetworkDisplayItem { Name = s });
+                            networks.Add(new NetworkDisplayItem { Name = s });
                         }
                         else
                         {
                             // Entries that are not networks are domains of the most recently added
                             // network; a domain before any network throws and is logged.
-                            this.Networks[this.Networks.Count - 1].NetworkDomainDisplayItems.Add(new NetworkDomainDisplayItem(s, true));
+                            networks[networks.Count - 1].NetworkDomainDisplayItems.Add(new NetworkDomainDisplayItem(s, true));
                         }
                     }
                 }
@@ -191,6 +192,14 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         {
             try
             {
+                if (e.Result != null)
+                {
+                    this.Networks.Clear();
+                    foreach (NetworkDisplayItem network in (Collection<NetworkDisplayItem>)e.Result)
+                    {
+                        this.Networks.Add(network);
+                    }
+                }
                 // Removes the placeholder from the old list before it is replaced.
                 if (this.NetworkDomainDisplayItems.Count > 0 && this.NetworkDomainDisplayItems[0].Name == ResSession.SearchingTxt)
                 {
