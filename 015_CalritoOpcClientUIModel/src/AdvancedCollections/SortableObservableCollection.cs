@@ -45,11 +45,16 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
             // Move changes Items.
             var sortedItemsList = sortedItems.ToList();
 
-            foreach (var item in sortedItemsList)
+            for (int k = 0; k < sortedItemsList.Count; k++)
             {
                 // Moves the items in sorted order, so positions 0 to k-1 are already final when
                 // the item at sorted index k is moved.
-                Move(IndexOf(item), sortedItemsList.IndexOf(item));
+                int from = k;
+                while (!EqualityComparer<T>.Default.Equals(this[from], sortedItemsList[k]))
+                {
+                    from++;
+                }
+                Move(from, k);
             }
         }
 
