@@ -74,8 +74,8 @@ namespace Calrito.Opc.Client.UIModel.MVVM
         {
             // The view model can veto closing, for example when the user refuses to discard
             // unsaved changes. This also runs when the window closes in answer to
-            // CloseViewRequested. Requires the DataContext to be an IViewModel at that point.
-            e.Cancel = !ViewModel.Close();
+            // CloseViewRequested. Without an IViewModel DataContext the window closes unhindered.
+            e.Cancel = ViewModel != null && !ViewModel.Close();
 
             // e.Cancel is set first, so Closing subscribers see the view model's decision.
             base.OnClosing(e);
