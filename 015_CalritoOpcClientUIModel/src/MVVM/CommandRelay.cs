@@ -26,8 +26,13 @@ namespace Calrito.Opc.Client.UIModel.MVVM
             }
             set
             {
+                if (_value != null)
+                    _value.CanExecuteChanged -= OnWrappedCanExecuteChanged;
                 _value = value;
+                if (_value != null)
+                    _value.CanExecuteChanged += OnWrappedCanExecuteChanged;
                 OnPropertyChanged("Command");
+                OnWrappedCanExecuteChanged(this, EventArgs.Empty);
             }
         }
 
@@ -45,6 +50,13 @@ namespace Calrito.Opc.Client.UIModel.MVVM
         }
 
         public event EventHandler CanExecuteChanged;
+
+        private void OnWrappedCanExecuteChanged(object sender, EventArgs e)
+        {
+            var handler = CanExecuteChanged;
+            if (handler != null)
+                handler(this, e);
+        }
 
         void ICommand.Execute(object parameter)
         {
