@@ -191,7 +191,7 @@ namespace Calrito.Opc.Ua.Client
             }
 
             // Reaching the scheme test needs EndpointUrl to be non-null; a null URL with a valid
-            // transport profile throws here.
+            // transport profile skips it.
             if (string.IsNullOrEmpty(base.TransportProfileUri))
             {
                 errorMessage = "The Endpoint TransportProfileUri is null or empty.";
@@ -200,7 +200,7 @@ namespace Calrito.Opc.Ua.Client
             {
                 errorMessage = string.Format("Invalid format for Endpoint TransportProfileUri='{0}'.", base.TransportProfileUri);
             }
-            else
+            else if (base.EndpointUrl != null)
             {
                 // The scheme is judged from EndpointUrl, not from the profile URI named in the
                 // message.
@@ -211,11 +211,11 @@ namespace Calrito.Opc.Ua.Client
                 {
                     errorMessage = string.Format("TransportProfileUri: {0} is not supported.", base.TransportProfileUri);
                 }
-                else if (base.ServerCertificate != null && base.ServerCertificate.Length > 0)
+                else if (base.Server != null && base.ServerCertificate != null && base.ServerCertificate.Length > 0)
                 {
                     X509Certificate2 encodedClientCertificate = CertificateFactory.Create(base.ServerCertificate, true);
                     string applicationURI = X509Utils.GetApplicationUriFromCertificate(encodedClientCertificate);
-                    if (!base.Server.ApplicationUri.Equals(applicationURI))
+                    if (!string.Equals(base.Server.ApplicationUri, applicationURI))
                     {
                         errorMessage = "Endpoint Server ApplicationUri is not the same with ServerCertificate ApplicationUri.";
                     }
