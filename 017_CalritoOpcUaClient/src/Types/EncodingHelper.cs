@@ -72,8 +72,8 @@ namespace Calrito.Opc.Ua.Client.Types
             if (decoder == null) return null;
             var type = decoder.GetType();
 
-            // The first method with the right name and parameter count wins, even if its parameter
-            // types differ from parameterTypes.
+            // A method whose parameter types match parameterTypes is preferred; otherwise the first
+            // method with the right name and parameter count wins.
             MethodInfo methodInfo = type
                 .GetRuntimeMethods()
                 .Where(x => x.Name.Equals(methodName))
@@ -82,6 +82,10 @@ namespace Calrito.Opc.Ua.Client.Types
                     Method = m,
                     Parameters = m.GetParameters()
                 })
+                .OrderByDescending(p => p.Parameters.Length == parameterTypes.Length
+                    && p.Parameters.Select(x => x.ParameterType)
+                        .Zip(parameterTypes, (a, b) => a == b || (a.IsByRef && a.GetElementType() == b))
+                        .All(r => r))
                 .FirstOrDefault(p => p.Parameters.Length == parameterTypes.Length)?.Method;
 
             if (methodInfo == null)
