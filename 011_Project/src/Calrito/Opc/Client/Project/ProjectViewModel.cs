@@ -949,10 +949,11 @@ namespace Calrito.Opc.Client.Project
                     _deleteWorker.RunWorkerCompleted +=
                         (sender, e) =>
                         {
-                            // e.Result is unset when DoWork threw, so nothing is removed from the
-                            // tree in that case. The selection is still reset, and the error is
-                            // then logged and rethrown.
-                            var itemsDI = e.Result as IList<BaseDisplayItem>;
+                            // e.Result is not read when DoWork threw, since reading it would
+                            // rethrow that error, so nothing is removed from the tree in that case.
+                            // The selection is still reset, and the error is then logged and
+                            // rethrown.
+                            var itemsDI = e.Error == null ? e.Result as IList<BaseDisplayItem> : null;
                             if (itemsDI != null)
                             {
                                 var itemsToRemove = new List<MonitoredItemDisplayItem>();
