@@ -351,6 +351,12 @@ namespace Calrito.Opc.Client.Model.Project
         /// <param name="e"> complete arguments</param>
         private void PathLoadingdWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A failed browse of the path is logged; e.Result is not read, since that would rethrow it.
+            if (e.Error != null)
+            {
+                ApplicationManagement.Log(TraceMasks.Error, "EventItemDisplayItem path loading error: ", e.Error.Message, e.Error);
+                return;
+            }
             ObservableCollection<EventFilterDisplayItem> tree = e.Result as ObservableCollection<EventFilterDisplayItem>;
             // If we do not use this is possible to get cross threads while browsing the event type nodes
             System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
