@@ -1,4 +1,4 @@
-// PropertiesViewModel.2.cs imports these namespaces but uses no type from them; these keep those using lines valid.
+// PropertiesViewModel.Write.cs imports these namespaces but uses no type from them; these keep those using lines valid.
 namespace Calrito.Opc.Client.Model.HistoricalDa.ConfigurationItems
 {
     internal static class ConfigurationItemsNamespace
