@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>Part 004: the about box's view model (its module registers it beside its WPF view, which does not load here).</summary>
+    /// <summary>The about box's view model (its module registers it beside its WPF view, which does not load here).</summary>
     public class AboutBoxTests
     {
         [Fact]

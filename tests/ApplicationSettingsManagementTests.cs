@@ -16,7 +16,7 @@ using DialogResult = Calrito.Opc.Client.Interfaces.Services.DialogService.Dialog
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>Part 005: the settings and certificates dialogs' view models, with a dialog service that answers as a user would.</summary>
+    /// <summary>The settings and certificates dialogs' view models, with a dialog service that answers as a user would.</summary>
     public class ApplicationSettingsManagementTests
     {
         /// <summary>Answers confirmations with Answer, picks FileName in file dialogs and records each message shown.</summary>

@@ -72,7 +72,7 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>Part 006: the address-space browse through its view models, against the model's in-process server.</summary>
+    /// <summary>The address-space browse through its view models, against the model's in-process server.</summary>
     public class ConfigurationBrowseTests : IClassFixture<ModelServer>
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;

@@ -29,7 +29,7 @@ namespace Calrito.Opc.Client.Tests
         }
 
         /// <summary>
-        /// A browse node as 010 writes them: a placeholder child until LoadChildren fills the real ones.
+        /// A browse node as the model writes them: a placeholder child until LoadChildren fills the real ones.
         /// </summary>
         private class BrowseNode : BaseTreeViewDisplayItem
         {

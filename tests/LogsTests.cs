@@ -10,10 +10,10 @@ using Xunit;
 namespace Calrito.Opc.Client.Tests
 {
     /// <summary>
-    /// Parts 016 and 008: the values and events logs through their view models, fed by items of the project.
+    /// The values and events logs through their view models, fed by items of the project.
     /// The items' notification handlers hand their log entries to WPF's dispatcher, which does not run here:
     /// the tests put the entry that the handler builds into the project's log, as the dispatcher would.
-    /// The message log (009) holds a WPF collection view, so Mono does not load it.
+    /// The message log holds a WPF collection view, so Mono does not load it.
     /// </summary>
     public class LogsTests : IClassFixture<ModelServer>
     {

@@ -65,7 +65,7 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>Part 010: the model through ProjectStructure, against the in-process server.</summary>
+    /// <summary>The model through ProjectStructure, against the in-process server.</summary>
     public class ModelTests : IClassFixture<ModelServer>
     {
         private readonly ModelServer m_server;

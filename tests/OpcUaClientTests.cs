@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>Part 017: DecoderHelper over the stack's decoders, and EndpointDescriptionEx.</summary>
+    /// <summary>The client toolkit's DecoderHelper over the stack's decoders, and EndpointDescriptionEx.</summary>
     public class OpcUaClientTests
     {
         private const string TestNs = "urn:test";

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>Part 011: the project tree's commands through ProjectViewModel, against the model's in-process server.</summary>
+    /// <summary>The project tree's commands through ProjectViewModel, against the model's in-process server.</summary>
     public class ProjectTests : IClassFixture<ModelServer>
     {
         private readonly ModelServer m_server;

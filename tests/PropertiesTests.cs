@@ -95,7 +95,7 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>Part 012: the properties panel's view model following the project's selection.</summary>
+    /// <summary>The properties panel's view model following the project's selection.</summary>
     public class PropertiesTests : IClassFixture<PropertiesServer>
     {
         private readonly PropertiesServer m_server;

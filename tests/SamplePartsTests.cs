@@ -17,7 +17,7 @@ using Session = Opc.Ua.Client.Session;
 
 namespace Calrito.Opc.Client.Tests
 {
-    /// <summary>Parts 018 and 002: the generated sample nodes, the archive's history and the history dialog, on the in-process server.</summary>
+    /// <summary>The older sample parts: the generated sample nodes, the archive's history and the history dialog, on the in-process server.</summary>
     public class SamplePartsTests : IDisposable
     {
         private static int s_port = 48300;

@@ -57,7 +57,7 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>Part 013: the services, the server calls against the in-process server.</summary>
+    /// <summary>The services, the server calls against the in-process server.</summary>
     public class ServicesTests : IClassFixture<ServicesServer>
     {
         private readonly ServicesServer m_server;

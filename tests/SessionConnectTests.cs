@@ -43,7 +43,7 @@ namespace Calrito.Opc.Client.Tests
     }
 
     /// <summary>
-    /// Part 014: the session connect dialog's view model and tree items, where they run without WPF. Browsing a
+    /// The session connect dialog's view model and tree items, where they run without WPF. Browsing a
     /// server's endpoints, OK, validation, the Url setter and saving Recently Used reach WPF (MessageBox,
     /// Application.Current, the busy cursor) and are left to reading.
     /// </summary>

@@ -95,7 +95,7 @@ namespace Calrito.Opc.Client.Tests
         public void ViewModelsGetWhatTheStartHandsThem()
         {
             var bootstrapper = new Bootstrapper();
-            // As 005's module registers it (beside its WPF views, which do not load here).
+            // As the settings module registers it (beside its WPF views, which do not load here).
             bootstrapper.Container.RegisterType<ICertificatesManagementViewModel, CertificatesManagementViewModel>();
 
             var certificates = (CertificatesManagementViewModel)bootstrapper.ShellViewModel.Prepared(typeof(ICertificatesManagementViewModel));
@@ -108,7 +108,7 @@ namespace Calrito.Opc.Client.Tests
         public void ViewOpenFlagsFollowTheOpenAndCloseCommands()
         {
             var bootstrapper = new Bootstrapper();
-            // As 012's, 016's and 008's modules register them (beside their WPF views, which do not load here).
+            // As the properties, values log and events log modules register them (beside their WPF views, which do not load here).
             bootstrapper.Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
             bootstrapper.Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
             bootstrapper.Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());

@@ -116,7 +116,7 @@ namespace Calrito.Opc.Client.Tests
         }
     }
 
-    /// <summary>Part 017: the client toolkit's sessions, subscriptions, items and methods against the in-process server.</summary>
+    /// <summary>The client toolkit's sessions, subscriptions, items and methods against the in-process server.</summary>
     public class ToolkitTests : IClassFixture<ToolkitServer>
     {
         private readonly ToolkitServer m_server;

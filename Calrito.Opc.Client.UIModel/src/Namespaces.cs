@@ -1,4 +1,4 @@
-// Other parts import these namespaces of this part (010 ProjectCommands: Command; 012 PropertiesViewModel:
+// Other parts import these namespaces of this part (the model's ProjectCommands: Command; PropertiesViewModel:
 // ViewModel and ViewModel.Helpers) but use no type from them; these keep those using lines valid.
 namespace Calrito.Opc.Client.UIModel.Command
 {

@@ -1,5 +1,5 @@
 // Stand-in for Infragistics.Windows.DockManager's ContentPane and PaneHeaderPresenter (Infragistics WPF; not served by any registry).
-// Only the types are used (015's HideContentPanePositionMenuBehavior): plain content controls, no docking.
+// Only the types are used (the UI model's HideContentPanePositionMenuBehavior): plain content controls, no docking.
 using System.Windows.Controls;
 
 namespace Infragistics.Windows.DockManager

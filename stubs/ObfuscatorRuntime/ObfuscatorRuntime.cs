@@ -1,4 +1,4 @@
-// Stand-in for the obfuscator's runtime types that 019's StringLookup names (its key guard and its work-item
+// Stand-in for the obfuscator's runtime types that ServerView's StringLookup names (its key guard and its work-item
 // cursor). They decode nothing: the key is zero and the cursor yields no values. The strings stay hidden.
 
 /// <summary>How StringLookup found its caller; only combined and tested as bits.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the OPC UA stack (Opc.Ua.Schema.Binary): an enumerated type of a binary data type dictionary.
-// 017's EnumTypeInfo only holds one; nothing reads its members.
+// The client toolkit's EnumTypeInfo only holds one; nothing reads its members.
 namespace Opc.Ua.Schema.Binary
 {
     public class EnumeratedType

@@ -1,6 +1,6 @@
 // Stand-in for Xceed.Wpf.Toolkit.IntegerUpDown (Xceed WPF toolkit; not served by any registry), under its XAML
 // namespace http://schemas.xceed.com/wpf/xaml/toolkit. A plain text box whose Value (bound two-way by default,
-// as 005's view binds it) follows the text when it reads as a whole number; no spin buttons.
+// as the settings view binds it) follows the text when it reads as a whole number; no spin buttons.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;

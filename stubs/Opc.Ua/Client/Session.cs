@@ -22,10 +22,10 @@ namespace Opc.Ua.Client
         public bool CancelKeepAlive { get; set; }
     }
 
-    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    /// <summary>Named by Calrito.Opc.Ua.Sdk.Client's delegates; nothing raises it here.</summary>
     public class NotificationEventArgs : EventArgs { }
 
-    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    /// <summary>Named by Calrito.Opc.Ua.Sdk.Client's delegates; nothing raises it here.</summary>
     public class PublishErrorEventArgs : EventArgs { }
 
     public delegate void KeepAliveEventHandler(Session session, KeepAliveEventArgs e);
@@ -417,7 +417,7 @@ namespace Opc.Ua.Client
         }
     }
 
-    /// <summary>Named by 020's delegates and 006's handler; nothing raises it here.</summary>
+    /// <summary>Named by Calrito.Opc.Ua.Sdk.Client's delegates and the browse view model's handler; nothing raises it here.</summary>
     public class BrowserEventArgs : EventArgs
     {
         public bool Cancel { get; set; }

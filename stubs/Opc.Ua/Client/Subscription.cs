@@ -11,7 +11,7 @@ using ServerSubscription = Opc.Ua.Server.Subscription;
 
 namespace Opc.Ua.Client
 {
-    /// <summary>Named by 020's delegates; nothing raises it here.</summary>
+    /// <summary>Named by Calrito.Opc.Ua.Sdk.Client's delegates; nothing raises it here.</summary>
     public class SubscriptionStateChangedEventArgs : EventArgs { }
 
     public class MonitoredItemNotificationEventArgs : EventArgs
