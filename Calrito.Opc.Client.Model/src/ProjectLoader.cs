@@ -285,7 +285,7 @@ namespace Calrito.Opc.Client.Model
                 // recreated as a normal session.
                 IsReverseConnect = (session.Session.SessionType == ClientSessionType.ReverseConnect);
                 ClientEndpointUrl = session.Session.ClientEndpointUrl;
-                ServerApplicationUri = session.Session.ServerapplicationUri;
+                ServerApplicationUri = session.Session.ServerApplicationUri;
             }
 
             /// <summary>

@@ -79,7 +79,7 @@ namespace Calrito.Opc.Ua.Client
         public ClientSession CreateReverseConnectSession(string clientUrl, string serverApplicationUri, MessageSecurityMode securityMode, SecurityPolicy securityPolicy, MessageEncoding encoding, UserIdentity userIdentity, IList<string> locales)
         {
             ClientSession session = new ClientSession(this, ClientSessionType.ReverseConnect, clientUrl, securityMode, securityPolicy, encoding, userIdentity, locales);
-            session.ServerapplicationUri = string.IsNullOrEmpty(serverApplicationUri) ? null : serverApplicationUri;
+            session.ServerApplicationUri = string.IsNullOrEmpty(serverApplicationUri) ? null : serverApplicationUri;
             return Add(session);
         }
 

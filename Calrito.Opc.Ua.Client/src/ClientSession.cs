@@ -69,7 +69,7 @@ namespace Calrito.Opc.Ua.Client
         }
 
         /// <summary>For reverse connect: the application URI of the server awaited (null for any).</summary>
-        public string ServerapplicationUri { get; internal set; }
+        public string ServerApplicationUri { get; internal set; }
 
         public ReadOnlyCollection<ClientSubscription> Subscriptions { get; private set; }
 
@@ -119,7 +119,7 @@ namespace Calrito.Opc.Ua.Client
             Session session;
             if (SessionType == ClientSessionType.ReverseConnect)
             {
-                ITransportWaitingConnection connection = m_application.WaitForReverseConnection(Url, ServerapplicationUri, (int)Timeout);
+                ITransportWaitingConnection connection = m_application.WaitForReverseConnection(Url, ServerApplicationUri, (int)Timeout);
                 EndpointDescription endpoint = m_discoveryEndpoint ?? SelectEndpoint(DiscoveryClient.Create(configuration, connection, endpointConfiguration).GetEndpoints(null));
                 session = Session.Create(configuration, connection, new ConfiguredEndpoint(null, endpoint, endpointConfiguration), false, CheckDomain, SessionName, Timeout, UserIdentity, Locales).GetAwaiter().GetResult();
             }

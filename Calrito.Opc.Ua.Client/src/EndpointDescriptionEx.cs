@@ -161,14 +161,14 @@ namespace Calrito.Opc.Ua.Client
             {
                 // A freshly built description counts as empty; the second comparison also treats
                 // one whose name holds null text as empty.
-                ApplicationDescription sd = new ApplicationDescription();
-                if (base.Server.IsEqual(sd))
+                ApplicationDescription emptyServer = new ApplicationDescription();
+                if (base.Server.IsEqual(emptyServer))
                 {
                     errorMessage = "The Endpoint Server Description is empty.";
                 }
 
-                sd.ApplicationName = new LocalizedText((string)null);
-                if (base.Server.IsEqual(sd))
+                emptyServer.ApplicationName = new LocalizedText((string)null);
+                if (base.Server.IsEqual(emptyServer))
                 {
                     errorMessage = "The Endpoint Server Description is empty.";
                 }
@@ -213,8 +213,8 @@ namespace Calrito.Opc.Ua.Client
                 }
                 else if (base.Server != null && base.ServerCertificate != null && base.ServerCertificate.Length > 0)
                 {
-                    X509Certificate2 encodedClientCertificate = CertificateFactory.Create(base.ServerCertificate, true);
-                    string applicationURI = X509Utils.GetApplicationUriFromCertificate(encodedClientCertificate);
+                    X509Certificate2 serverCertificate = CertificateFactory.Create(base.ServerCertificate, true);
+                    string applicationURI = X509Utils.GetApplicationUriFromCertificate(serverCertificate);
                     if (!string.Equals(base.Server.ApplicationUri, applicationURI))
                     {
                         errorMessage = "Endpoint Server ApplicationUri is not the same with ServerCertificate ApplicationUri.";

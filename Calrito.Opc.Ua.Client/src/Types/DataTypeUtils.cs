@@ -60,11 +60,11 @@ namespace Calrito.Opc.Ua.Client.Types
                 {
                     switch (identifier)
                     {
-                        case 13:
-                        case 293:
+                        case DataTypes.DateTime:
+                        case DataTypes.Date:
                             defaultValue = DateTime.UtcNow;
                             break;
-                        case 12077:
+                        case DataTypes.AxisScaleEnumeration:
                             defaultValue = AxisScaleEnumeration.Linear;
                             break;
                     }

@@ -24,7 +24,7 @@ namespace Calrito.Opc.Ua.Client.Types
             {
                 return new XmlIEncodeableDecoder();
             }
-            else if (decoder is JsonDecoder jsonDecoder)
+            else if (decoder is JsonDecoder)
             {
                 return new JsonIEncodeableDecoder();
             }
@@ -108,8 +108,7 @@ namespace Calrito.Opc.Ua.Client.Types
             {
                 // An out parameter's value is written back into the parameters array, which
                 // callers read afterwards.
-                object ret = methodInfo.Invoke(decoder, parameters);
-                return ret;
+                return methodInfo.Invoke(decoder, parameters);
             }
             // Null here means no method was found, not that the method returned null.
             return null;

@@ -218,9 +218,9 @@ namespace Calrito.Opc.Ua.Client.Types
                 MemoryStream stream = new MemoryStream();
                 // Disposing the writer flushes it into the stream before ToArray; reading the
                 // stream inside the using block could miss buffered bytes.
-                using (JsonTextWriter writer2 = new JsonTextWriter(new StreamWriter(stream)))
+                using (JsonTextWriter writer = new JsonTextWriter(new StreamWriter(stream)))
                 {
-                    EncodeAsJson(writer2, token);
+                    EncodeAsJson(writer, token);
                 }
                 // An unknown type is kept as the raw JSON of the whole token, TypeId and Encoding
                 // included, stored as bytes under typeId.
@@ -321,7 +321,7 @@ namespace Calrito.Opc.Ua.Client.Types
             // The same nesting limit as for encodeables applies, checked before the increment.
             if (depth > ServiceContext.MaxEncodingNestingLevels)
             {
-                throw ServiceResultException.Create(StatusCodes.BadEncodingLimitsExceeded, "Maximum nesting level of {0} was exceeded", (object)ServiceContext.MaxEncodingNestingLevels);
+                throw ServiceResultException.Create(StatusCodes.BadEncodingLimitsExceeded, "Maximum nesting level of {0} was exceeded", ServiceContext.MaxEncodingNestingLevels);
             }
 
             try
