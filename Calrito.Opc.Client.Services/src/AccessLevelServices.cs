@@ -27,8 +27,7 @@ namespace Calrito.Opc.Client.Services
                 // single bits are listed; HasMask decides the rest.
                 if (
                     ((byte) al.GetValue(null) != AccessLevels.CurrentReadOrWrite &&
-                     ((byte) al.GetValue(null) != AccessLevels.CurrentReadOrWrite &&
-                      HasMask((byte) al.GetValue(null), accessLevel))))
+                      HasMask((byte) al.GetValue(null), accessLevel)))
                 {
                     // Fields are read as byte and widened to uint, so the result holds values from
                     // 0 to 255.

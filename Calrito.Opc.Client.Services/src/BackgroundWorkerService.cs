@@ -32,7 +32,7 @@ namespace Calrito.Opc.Client.Services
         /// InvalidOperationException while it is null.
         /// </summary>
         BackgroundWorker _bkw;
-        const string BakgroundWorkerNullMessage = "Background worker needes to be initialize";
+        const string BackgroundWorkerNullMessage = "Background worker needes to be initialize";
 
         /// <summary>
         /// *Singleton instance only.
@@ -120,7 +120,7 @@ namespace Calrito.Opc.Client.Services
         public IBackgroundWorkerService DoWorkAsync(object obj)
         {
             // Initialize must have run first, and again after any Cancel.
-            ThrowInvalidOperationIfObjectIsNull(_bkw, BakgroundWorkerNullMessage);
+            ThrowInvalidOperationIfObjectIsNull(_bkw, BackgroundWorkerNullMessage);
             // BackgroundWorker throws InvalidOperationException if the worker is still busy.
             _bkw.RunWorkerAsync(obj);
             return this;
@@ -131,7 +131,7 @@ namespace Calrito.Opc.Client.Services
         /// </summary>
         public void Cancel()
         {
-            ThrowInvalidOperationIfObjectIsNull(_bkw, BakgroundWorkerNullMessage);
+            ThrowInvalidOperationIfObjectIsNull(_bkw, BackgroundWorkerNullMessage);
             if (_bkw.WorkerSupportsCancellation)
             {
                 _bkw.CancelAsync();

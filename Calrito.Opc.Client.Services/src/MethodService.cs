@@ -59,28 +59,28 @@ namespace Calrito.Opc.Client.Services
                     }
                     if (i == 1)
                     {
-                        var arr = arg as LocalizedText[];
-                        if (arr != null)
+                        var messages = arg as LocalizedText[];
+                        if (messages != null)
                         {
-                            foreach (var structure in arr)
+                            foreach (var message in messages)
                             {
                                 // A nonzero status makes every message an error line; with status
                                 // 0 they are info lines and those prefixed "Warning:" are also
                                 // added as warnings.
                                 if (context.StatusCode != 0)
                                 {
-                                    errorSb.AppendLine(structure.Text);
+                                    errorSb.AppendLine(message.Text);
                                 }
                                 else if (context.StatusCode == 0)
                                 {
                                     // Example: "Warning: low level" yields " low level" as a
                                     // warning.
-                                    var warning = context.GetWarningFromSource(structure.Text);
+                                    var warning = context.GetWarningFromSource(message.Text);
                                     if (!string.IsNullOrEmpty(warning))
                                     {
                                         context.Warnings.Add(warning);
                                     }
-                                    infoSb.AppendLine(structure.Text);
+                                    infoSb.AppendLine(message.Text);
                                 }
                             }
                         }

@@ -17,7 +17,7 @@ namespace Calrito.Opc.Client.UIModel.MVVM
     {
         #region Member
 
-        #region IsInCreationMode
+        #region IsInEditMode
 
         /// <summary>
         /// Set only from the results of OnBeginEdit, OnCancelEdit and OnEndEdit. Each hook returns

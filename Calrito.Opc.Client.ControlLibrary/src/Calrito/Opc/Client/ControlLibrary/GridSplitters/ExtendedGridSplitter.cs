@@ -139,14 +139,14 @@ namespace Calrito.Opc.Client.ControlLibrary.GridSplitters
         /// <summary>
         /// Calculates the row's new height.
         /// </summary>
-        private double ResizeARow(Grid grid, int rowlIndex)
+        private double ResizeARow(Grid grid, int rowIndex)
         {
             // Result is the grid height minus the current heights of every other row.
             double newSize = grid.ActualHeight;
 			
 			for(int i = 0; i < grid.RowDefinitions.Count; ++i)
             {
-                if (i != rowlIndex)
+                if (i != rowIndex)
                     newSize -= grid.RowDefinitions[i].ActualHeight;
             }
 			
