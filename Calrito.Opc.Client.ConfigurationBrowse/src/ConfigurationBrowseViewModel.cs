@@ -698,13 +698,13 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                 }));
                 // The flag is set here, before the poll starts. Otherwise the poll could see false
                 // and exit before the expansion queued above has begun.
-                refDescription.BrowseInProgerss = true;
+                refDescription.BrowseInProgress = true;
             }
 
             TimeSpan timeout = TimeSpan.FromSeconds(10);
 
             Stopwatch stopwatch = Stopwatch.StartNew();
-            while (stopwatch.Elapsed < timeout && refDescription.BrowseInProgerss)
+            while (stopwatch.Elapsed < timeout && refDescription.BrowseInProgress)
             {
                 if (_backgroundWorker.CancellationPending)
                 {
@@ -938,7 +938,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         /// <returns>true if can cancel browse</returns>
         private bool CanExecuteCancelBrowseCommand(object argument)
         {
-            return (SelectedItem != null) && SelectedItem.BrowseInProgerss;
+            return (SelectedItem != null) && SelectedItem.BrowseInProgress;
         }
 
         protected override void OnWindowActivated()

@@ -34,7 +34,7 @@ namespace Calrito.Opc.Client.Model
             );
 
             // The global commands act on the project's selection.
-            ProjectCommands.InitializeGlobalComands(unityContainer.Resolve<ProjectStructure>());
+            ProjectCommands.InitializeGlobalCommands(unityContainer.Resolve<ProjectStructure>());
         }
 
         #endregion

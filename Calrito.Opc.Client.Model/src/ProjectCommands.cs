@@ -32,7 +32,7 @@ namespace Calrito.Opc.Client.Model
     /// Must run before any command executes or is queried, since every handler reads
     /// ProjectStructure.
     /// </summary>
-    public static void InitializeGlobalComands(ProjectStructure projectStructure)
+    public static void InitializeGlobalCommands(ProjectStructure projectStructure)
     {
       ProjectStructure = projectStructure;
     }

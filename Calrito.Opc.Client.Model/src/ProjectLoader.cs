@@ -1257,8 +1257,7 @@ namespace Calrito.Opc.Client.Model
                 SerializableUAMethod loadedMethod = ReadFrom(reader);
                 if (loadedMethod != null)
                 {
-                    ClientMethod method = loadedMethod.Create(session.Session);
-                    return method;
+                    return loadedMethod.Create(session.Session);
                 }
                 return null;
             }

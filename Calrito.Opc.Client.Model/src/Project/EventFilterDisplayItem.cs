@@ -29,7 +29,7 @@ namespace Calrito.Opc.Client.Model.Project
         public bool _includeSelectFieldsInBrowse;
         private ReferenceDescriptionEx _referenceDescription;
         private bool _isProperty;
-        private bool _browseInProgerss = false;
+        private bool _browseInProgress = false;
 
         public EventFilterDisplayItem()
             : base(null, true)
@@ -61,19 +61,19 @@ namespace Calrito.Opc.Client.Model.Project
         {
             try
             {
-                BrowseInProgerss = true;
+                BrowseInProgress = true;
                 Browse();
             }
             finally
             {
-                BrowseInProgerss = false;
+                BrowseInProgress = false;
             }
         }
 
         public void Browse()
         {
             // Rebuilds the NodeId from identifier and namespace index of the expanded id.
-            var descriptions = _sessionDisplayItem.Session.BrowseHandler.GetEventTypes(new NodeId(this.ReferenceDescription.NodeId.Identifier, this.ReferenceDescription.NodeId.NamespaceIndex), IncludeSelectFileldsInBrowse).ToArray();
+            var descriptions = _sessionDisplayItem.Session.BrowseHandler.GetEventTypes(new NodeId(this.ReferenceDescription.NodeId.Identifier, this.ReferenceDescription.NodeId.NamespaceIndex), IncludeSelectFieldsInBrowse).ToArray();
             _browseResult = descriptions.Select(t => new ReferenceDescriptionEx(t)).ToList();
         }
 
@@ -114,7 +114,7 @@ namespace Calrito.Opc.Client.Model.Project
         /// <summary>
         /// Gets or sets if the fields from the select clause should be included in the browse.
         /// </summary>
-        public bool IncludeSelectFileldsInBrowse
+        public bool IncludeSelectFieldsInBrowse
         {
             get
             {
@@ -126,7 +126,7 @@ namespace Calrito.Opc.Client.Model.Project
                 if (_includeSelectFieldsInBrowse != value)
                 {
                     _includeSelectFieldsInBrowse = value;
-                    OnPropertyChanged("IncludeSelectFileldsInBrowse");
+                    OnPropertyChanged("IncludeSelectFieldsInBrowse");
                 }
             }
         }
@@ -218,13 +218,13 @@ namespace Calrito.Opc.Client.Model.Project
             get { return Children.Count == 0 || Children[0] == DummyChild; }
         }
 
-        public bool BrowseInProgerss
+        public bool BrowseInProgress
         {
-            get { return _browseInProgerss; }
+            get { return _browseInProgress; }
             set
             {
-                _browseInProgerss = value;
-                OnPropertyChanged("BrowseInProgerss");
+                _browseInProgress = value;
+                OnPropertyChanged("BrowseInProgress");
             }
         }
 
@@ -247,7 +247,7 @@ namespace Calrito.Opc.Client.Model.Project
                 {
                     var child = new EventFilterDisplayItem(this, d, _sessionDisplayItem);
                     child.IsProperty = d.NodeClass == NodeClass.Variable;
-                    child.IncludeSelectFileldsInBrowse = IncludeSelectFileldsInBrowse;
+                    child.IncludeSelectFieldsInBrowse = IncludeSelectFieldsInBrowse;
                     // Children share the parent's filter and select-field setting so that deeper
                     // levels check against the same select clauses.
                     child.Filter = Filter;

@@ -281,8 +281,8 @@ namespace Calrito.Opc.Client.Model.Project
                 return;
             }
             BackgroundWorker loaderPathWorker = new BackgroundWorker();
-            loaderPathWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(PathLoadingdWorker_DoWork);
-            loaderPathWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(PathLoadingdWorker_RunWorkerCompleted);
+            loaderPathWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(PathLoadingWorker_DoWork);
+            loaderPathWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(PathLoadingWorker_RunWorkerCompleted);
             loaderPathWorker.WorkerSupportsCancellation = true;
             // The root is kept in a field because the worker only receives the tree collection as
             // its argument.
@@ -323,7 +323,7 @@ namespace Calrito.Opc.Client.Model.Project
         /// </summary>
         /// <param name="sender"> sender </param>
         /// <param name="e"> arguments </param>
-        private void PathLoadingdWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        private void PathLoadingWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // Search path from root node to item event 
             EventFilterDisplayItem rootNode = this.EventFilterTypePath;
@@ -349,7 +349,7 @@ namespace Calrito.Opc.Client.Model.Project
         /// </summary>
         /// <param name="sender"> sender </param>
         /// <param name="e"> complete arguments</param>
-        private void PathLoadingdWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
+        private void PathLoadingWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             // A failed browse of the path is logged; e.Result is not read, since that would rethrow it.
             if (e.Error != null)

@@ -447,7 +447,7 @@ namespace Calrito.Opc.Client.Model.Project
             {
                 // This is thrown before the try, so the caller gets it and ResultCode is not
                 // changed.
-                throw new ServiceResultException((uint)StatusCodes.BadInvalidState, "Cannot Call method while in the Disconnected state");
+                throw new ServiceResultException(StatusCodes.BadInvalidState, "Cannot Call method while in the Disconnected state");
             }
 
             Utils.Trace((int)Utils.TraceMasks.ExternalSystem, "Method.Call - Call operation started for method {0}, MethodId: {1}.", _method.DisplayName, _method.MethodId);
@@ -545,7 +545,7 @@ namespace Calrito.Opc.Client.Model.Project
                                 var temp = outputArguments[i] as Array;
                                 // A new array of the declared data type is built, so every element
                                 // has its own EnumValue before its value is set.
-                                var enumArray = _method.Session.GetDefaultValueForDatatype(_outputArguments[i].DataType, 1, temp.Length, null) as EnumValue[];
+                                var enumArray = _method.Session.GetDefaultValueForDatatype(_outputArguments[i].DataType, ValueRanks.OneDimension, temp.Length, null) as EnumValue[];
                                 for (int j = 0; j < temp.Length; j++)
                                 {
                                     enumArray[j].Value = System.Convert.ToInt32(temp.GetValue(j));
@@ -562,7 +562,7 @@ namespace Calrito.Opc.Client.Model.Project
                             {
                                 var temp = outputArguments[i] as Array; // updated values from server
                                 var elementType = _outputArguments[i].Value.GetType().GetElementType();
-                                Array enumValues = _method.Session.GetDefaultValueForDatatype(_outputArguments[i].DataType, 1, temp.Length, null) as Array;
+                                Array enumValues = _method.Session.GetDefaultValueForDatatype(_outputArguments[i].DataType, ValueRanks.OneDimension, temp.Length, null) as Array;
                                 for (int j = 0; j < temp.Length; j++)
                                 {
                                     enumValues.SetValue(Enum.Parse(elementType, temp.GetValue(j).ToString()), j);

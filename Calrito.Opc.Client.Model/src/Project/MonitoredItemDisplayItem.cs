@@ -49,7 +49,7 @@ namespace Calrito.Opc.Client.Model.Project
         StatusCode _result;
         string _value;
         string _toolTipValue;
-        string _dateType;
+        string _dataType;
         bool _isCollectingValues;
         #endregion
 
@@ -578,11 +578,11 @@ namespace Calrito.Opc.Client.Model.Project
         /// </summary>
         public string DataType
         {
-            get => _dateType; set
+            get => _dataType; set
             {
-                if (_dateType != value)
+                if (_dataType != value)
                 {
-                    _dateType = value;
+                    _dataType = value;
                     OnPropertyChanged("DataType");
                 }
             }

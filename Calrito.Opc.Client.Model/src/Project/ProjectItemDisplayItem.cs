@@ -156,7 +156,6 @@ namespace Calrito.Opc.Client.Model.Project
                 // bound commands disable themselves while it runs.
                 IsBusy = true;
                 ProjectCommands.RaiseCanExecuteChanged();
-                var temp = ActualState;
                 _baseStateManagement.Disconnect(deep);
                 ApplicationManagement.Log(TraceMasks.CalritoOpcUaClient, null, string.Format("Current state set to {0} for: {1}.", ActualState, Name), null);
             }
@@ -186,7 +185,6 @@ namespace Calrito.Opc.Client.Model.Project
             {
                 IsBusy = true;
                 ProjectCommands.RaiseCanExecuteChanged();
-                var temp = ActualState;
                 _baseStateManagement.Connect(deep, active);
                 ApplicationManagement.Log(TraceMasks.CalritoOpcUaClient, null, string.Format("Current state set to {0} for: {1}.", ActualState, Name), null);
             }

@@ -27,10 +27,10 @@ namespace Calrito.Opc.Client.Model.Project
         private bool _isAReferenceTypeDisplayItem;
         private bool _isFolderType;
         private bool _isPropertyType;
-        private bool _isRootDispalyItem;
+        private bool _isRootDisplayItem;
         private readonly ReferenceDescriptionEx _referenceDescription;
         private bool? _hasEventNotifier;
-        private bool _browseInProgerss;
+        private bool _browseInProgress;
 
         #endregion
 
@@ -73,7 +73,7 @@ namespace Calrito.Opc.Client.Model.Project
 
             _referenceDescription = referenceDescription;
             _sessionDisplayItem = sessionDisplayItem;
-            _isRootDispalyItem = isRoot;
+            _isRootDisplayItem = isRoot;
 
             if (_backgroundWorker == null)
             {
@@ -122,7 +122,7 @@ namespace Calrito.Opc.Client.Model.Project
         {
             try
             {
-                BrowseInProgerss = true;
+                BrowseInProgress = true;
                 // The root item browses with a null node id, while other items browse their own
                 // node rebuilt from the identifier and namespace index.
                 if (this.IsRootDisplayItem)
@@ -146,7 +146,7 @@ namespace Calrito.Opc.Client.Model.Project
             {
                 // Cleared in finally so the flag does not stay set after a failed browse; the
                 // exception itself is not caught here.
-                BrowseInProgerss = false;
+                BrowseInProgress = false;
             }
 
         }
@@ -262,7 +262,7 @@ namespace Calrito.Opc.Client.Model.Project
         {
             get
             {
-                return _isRootDispalyItem;
+                return _isRootDisplayItem;
             }
         }
        
@@ -273,7 +273,7 @@ namespace Calrito.Opc.Client.Model.Project
                 if (_referenceDescription != null)
                 {
                     // The root item always shows "Root", whatever the node's own display name is.
-                    if (_isRootDispalyItem)
+                    if (_isRootDisplayItem)
                     {
                         return "Root";
                     }
@@ -322,16 +322,16 @@ namespace Calrito.Opc.Client.Model.Project
             }
         }
 
-        public bool BrowseInProgerss
+        public bool BrowseInProgress
         {
             get
             {
-                return _browseInProgerss;
+                return _browseInProgress;
             }
             set
             {
-                _browseInProgerss = value;
-                OnPropertyChanged("BrowseInProgerss");
+                _browseInProgress = value;
+                OnPropertyChanged("BrowseInProgress");
             }
         }
 

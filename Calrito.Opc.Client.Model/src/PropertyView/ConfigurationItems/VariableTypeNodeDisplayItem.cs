@@ -116,7 +116,7 @@ namespace Calrito.Opc.Client.Model.PropertyView.ConfigurationItems
             PropertyItem item;
             // The two Value rows are added only when the node reports the Value attribute as
             // valid; a node answering BadAttributeIdInvalid gets no Value rows at all.
-            if(_type.GetStatusCode(Attributes.Value).Code != (uint)StatusCodes.BadAttributeIdInvalid) 
+            if(_type.GetStatusCode(Attributes.Value).Code != StatusCodes.BadAttributeIdInvalid) 
             {
                 item = new PropertyItem(Attributes.GetBrowseName(Attributes.Value),
                                     typeof(Calrito.Opc.Client.ControlLibrary.TreeList.IButtonWriteRead), ResModel.PropertyItemLabelValue, true, ResModel.PropertyItemDescValue, true);
