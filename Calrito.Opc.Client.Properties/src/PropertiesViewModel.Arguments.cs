@@ -84,10 +84,10 @@ namespace Calrito.Opc.Client.Properties
                     methodArgumentsLabelValue.DataTypeId,
                     methodArgumentsLabelValue.ValueRank));
 
-                // Captured before the fallback below, so the type check at line 102 uses the type
-                // of the session's default value and stays null when that default was null, even
-                // if a fallback instance is then built.
-                var valueType = value.Value?.GetType() ?? null;
+                // Captured before the fallback below, so the type check against the row's object
+                // type uses the type of the session's default value and stays null when that
+                // default was null, even if a fallback instance is then built.
+                var valueType = value.Value?.GetType();
 
                 if (value.Value == null)
                 {

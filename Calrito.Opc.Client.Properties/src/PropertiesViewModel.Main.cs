@@ -89,7 +89,7 @@ namespace Calrito.Opc.Client.Properties
                 {
                     ShowPropertiesVisible = value is EventItemDisplayItem ? ShowProperties.EventItem : ShowProperties.MonitoredItem;
                     BaseMonitoredItems.ReplaceAllWithRange(new[] { (BaseMonitoredItemDisplayItem)value });
-                    InitializeMonitoredValueFromDADysplayItems(false);
+                    InitializeMonitoredValueFromDADisplayItems(false);
                 }
                 else if (value is MethodDisplayItem)
                 {
@@ -264,7 +264,7 @@ namespace Calrito.Opc.Client.Properties
             set { _lastCallTime = value; OnPropertyChanged("LastCallTime"); }
         }
 
-        private void InitializeMonitoredValueFromDADysplayItems(bool update)
+        private void InitializeMonitoredValueFromDADisplayItems(bool update)
         {
             List<MonitoredItemDisplayItem> items = BaseMonitoredItems.OfType<MonitoredItemDisplayItem>().ToList();
             if (update)
@@ -424,8 +424,8 @@ namespace Calrito.Opc.Client.Properties
 
             _commonAttributes = Rows(_creator.CreateNodeId(), _creator.CreateNodeClass(), _creator.CreateBrowseName(), _creator.CreateDisplayName(),
                 _creator.CreateDescription(), _creator.CreateWriteMask(), _creator.CreateUserWriteMask(),
-                Row(node, Attributes.RolePermissions, PropertiesPropertyCreator.RolePermissions, () => _creator.CreateRolePermisions(model, PropertiesPropertyCreator.RolePermissions)),
-                Row(node, Attributes.UserRolePermissions, PropertiesPropertyCreator.UserRolePermissions, () => _creator.CreateUserRolePermisions(model, PropertiesPropertyCreator.UserRolePermissions)),
+                Row(node, Attributes.RolePermissions, PropertiesPropertyCreator.RolePermissions, () => _creator.CreateRolePermissions(model, PropertiesPropertyCreator.RolePermissions)),
+                Row(node, Attributes.UserRolePermissions, PropertiesPropertyCreator.UserRolePermissions, () => _creator.CreateUserRolePermissions(model, PropertiesPropertyCreator.UserRolePermissions)),
                 Row(node, Attributes.AccessRestrictions, PropertiesPropertyCreator.AccessRestrictions, _creator.CreateAccessRestrictions));
             _objectAttributes = Rows(_creator.CreateEventNotifier());
             _methodAttributes = Rows(_creator.CreateExecutable(), _creator.CreateUserExecutable());
@@ -615,7 +615,7 @@ namespace Calrito.Opc.Client.Properties
         {
             if (BaseMonitoredItems.Count > 0 && !IsNodeShown)
             {
-                InitializeMonitoredValueFromDADysplayItems(true);
+                InitializeMonitoredValueFromDADisplayItems(true);
                 return;
             }
 
@@ -766,7 +766,7 @@ namespace Calrito.Opc.Client.Properties
 
         private void _backgroundWorkerSession_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _updateUserWorkComplete = false;
+            _isUpdatingUser = false;
             RaiseCanExecuteChangedCommand(UpdateUserCommand);
             if (e.Error == null && _userUpdatesuccessfull)
             {

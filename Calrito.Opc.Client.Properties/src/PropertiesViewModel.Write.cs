@@ -158,8 +158,6 @@ namespace Calrito.Opc.Client.Properties
         {
             MethodWriteCallNotification = null;
 
-            BaseDisplayItem baseDisplayItemFromList = ProjectStructure.SelectedItems.FirstOrDefault();
-
             ExecuteConfigurationBrowseInputArgumentsValueWrite();
         }
 
@@ -207,17 +205,17 @@ namespace Calrito.Opc.Client.Properties
                                                         ownerSession,
                                                         InputArgumentsModel.Root.Children);
 
-                DataValue outArgumentsDataValue = new DataValue();
+                DataValue inputArgumentsDataValue = new DataValue();
                 // The Value attribute of an InputArguments property holds an array of Argument, so
                 // the list is sent as an array and not as a List.
-                outArgumentsDataValue.Value = argumentsList.ToArray();
+                inputArgumentsDataValue.Value = argumentsList.ToArray();
 
                 WriteValue writeValue = new WriteValue();
                 writeValue.AttributeId = Attributes.Value;
                 // The browse result carries an expanded id. A plain NodeId is rebuilt from its
                 // identifier and namespace index for the write request.
                 writeValue.NodeId = new NodeId(inputArgumentsReference.NodeId.Identifier, inputArgumentsReference.NodeId.NamespaceIndex);
-                writeValue.Value = outArgumentsDataValue;
+                writeValue.Value = inputArgumentsDataValue;
 
                 IBackgroundWorkerService worker = BackgroundWorkerService.Instance.NewInstance();
 
@@ -656,7 +654,7 @@ namespace Calrito.Opc.Client.Properties
         {
             // The flag is set before the worker starts, so CanExecute returns false at once and
             // the command cannot run twice at the same time.
-            _updateUserWorkComplete = true;
+            _isUpdatingUser = true;
             RaiseCanExecuteChangedCommand(UpdateUserCommand);
             _backgroundWorkerSession.RunWorkerAsync();
         }
@@ -671,7 +669,7 @@ namespace Calrito.Opc.Client.Properties
         private bool CanExecuteUpdateUserCommand(object argument)
         {
             // While an update is running, the command stays disabled whatever the session state.
-            if (_updateUserWorkComplete)
+            if (_isUpdatingUser)
             {
                 return false;
             }
@@ -688,7 +686,8 @@ namespace Calrito.Opc.Client.Properties
                     return true;
                 }
 
-                // if the error is that we don't have a username or password, allow the user to try to update the user.
+                // A missing value (user name, password, certificate) or one that cannot be applied keeps
+                // the command disabled; only errors that can still be applied let the user update.
                 return !error.Contains(ValidationResultPrefixes.MandatoryPrefix) &&
                        !error.Contains(ValidationResultPrefixes.InvalidNonAplicablePrefix);
             }

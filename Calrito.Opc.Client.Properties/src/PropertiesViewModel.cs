@@ -53,7 +53,7 @@ namespace Calrito.Opc.Client.Properties
         private bool _isRevisedSampling;
         private bool _isRevisedQueueSize;
         private bool _backgroundWorkerSessionBusy;
-        private bool _updateUserWorkComplete;
+        private bool _isUpdatingUser;
         private string _userNamePassword;
         private bool _userUpdatesuccessfull;
         private bool _sessionValidationSuccessfull;
@@ -383,7 +383,7 @@ namespace Calrito.Opc.Client.Properties
                 {
                     ShowPropertiesVisible = ShowProperties.MonitoredItemList;
                     BaseMonitoredItems.ReplaceAllWithRange(ProjectStructure.SelectedMonitoredItems);
-                    InitializeMonitoredValueFromDADysplayItems(false);
+                    InitializeMonitoredValueFromDADisplayItems(false);
                 }
             }
             else if (ProjectStructure.SelectedItems.Count == 1)

@@ -246,12 +246,12 @@ namespace Calrito.Opc.Client.Properties.Data
                     var nodeIdIdType = nodeIdPropertyView.Children.FirstOrDefault(x => x.Name == IdType);
                     if (nodeIdIdType != null)
                     {
-                        nodeIdIdType.Value = (string)nodeId.IdType.ToString();
+                        nodeIdIdType.Value = nodeId.IdType.ToString();
                     }
                     var nodeIdIdentifier = nodeIdPropertyView.Children.FirstOrDefault(x => x.Name == Identifier);
                     if (nodeIdIdentifier != null)
                     {
-                        nodeIdIdentifier.Value = (string)nodeId.Identifier.ToString();
+                        nodeIdIdentifier.Value = nodeId.Identifier.ToString();
                     }
                     // The model is updated last, after all three children show the parts of the
                     // new id.
@@ -374,7 +374,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue browseNamePropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue browseNamePropertyView = (NodeDisplayValue)sender;
                 if (browseNamePropertyView.Name == BrowseName)
                 {
                     // The split is on every colon with no limit, so a name that itself contains a
@@ -478,7 +478,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)sender;
 
                 // A null value is skipped because Split would throw on it.
                 if (localeAndTextPropertyView.Name == DisplayName && localeAndTextPropertyView.Value != null)
@@ -586,7 +586,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)sender;
 
                 // A null value is skipped because Split would throw on it.
                 if (localeAndTextPropertyView.Name == Description && localeAndTextPropertyView.Value != null)
@@ -675,7 +675,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue writeMaskPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue writeMaskPropertyView = (NodeDisplayValue)sender;
                 // An empty value is ignored, leaving the model's mask unchanged.
                 if (string.IsNullOrEmpty(writeMaskPropertyView.Value))
                 {
@@ -733,7 +733,7 @@ namespace Calrito.Opc.Client.Properties.Data
         /// <param name="parentObject"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public NodeDisplayValue CreateRolePermisions(PropertiesModelBase parentObject, String name)
+        public NodeDisplayValue CreateRolePermissions(PropertiesModelBase parentObject, String name)
         {
             // The property is looked up by name so its CanWrite flag can decide whether the value
             // node starts out read-only.
@@ -770,7 +770,7 @@ namespace Calrito.Opc.Client.Properties.Data
         /// </summary>
         /// <param name="parentObject"></param>
         /// <param name="name"></param>
-        public NodeDisplayValue CreateUserRolePermisions(PropertiesModelBase parentObject, string name)
+        public NodeDisplayValue CreateUserRolePermissions(PropertiesModelBase parentObject, string name)
         {
             NodeDisplayValue nodeDisplayValue = new NodeDisplayValue(true)
             {
@@ -930,7 +930,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue methodPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue methodPropertyView = (NodeDisplayValue)sender;
                 MethodPropertiesModel methodPropertiesModel = this._propertiesModelBase as MethodPropertiesModel;
                 if (methodPropertiesModel != null)
                 {
@@ -971,7 +971,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue typesPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue typesPropertyView = (NodeDisplayValue)sender;
                 TypesPropertiesModel typesPropertiesModel = this._propertiesModelBase as TypesPropertiesModel;
                 if (typesPropertiesModel != null)
                 {
@@ -1073,7 +1073,7 @@ namespace Calrito.Opc.Client.Properties.Data
                         structureType = new NodeDisplayValue(true)
                         {
                             Name = PropertiesPropertyCreator.ValueRank,
-                            Value = GeValueRankFormat(field.ValueRank)
+                            Value = GetValueRankFormat(field.ValueRank)
                         };
                         structureField.Children.Add(structureType);
                         // Reuses the same builder as the variable's array dimensions, so each
@@ -1230,7 +1230,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue viewPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue viewPropertyView = (NodeDisplayValue)sender;
                 ViewPropertiesModel viewPropertiesModel = this._propertiesModelBase as ViewPropertiesModel;
                 if (viewPropertiesModel != null)
                 {
@@ -1292,7 +1292,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue referenceTypePropertiesView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue referenceTypePropertiesView = (NodeDisplayValue)sender;
                 ReferenceTypePropertiesModel referenceTypePropertiesModel = this._propertiesModelBase as ReferenceTypePropertiesModel;
                 if (referenceTypePropertiesModel != null)
                 {
@@ -1351,7 +1351,7 @@ namespace Calrito.Opc.Client.Properties.Data
                 ReferenceTypePropertiesModel referenceTypesPropertiesModel = this._propertiesModelBase as ReferenceTypePropertiesModel;
                 if (referenceTypesPropertiesModel != null)
                 {
-                    NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                    NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)sender;
 
                     // A null value is skipped because Split would throw on it.
                     if (localeAndTextPropertyView.Name == InverseName && localeAndTextPropertyView.Value != null)
@@ -1448,7 +1448,7 @@ namespace Calrito.Opc.Client.Properties.Data
                     valueRank = new NodeDisplayValue(true, variableCommonPropertiesModel.ValueRank)
                     {
                         Name = PropertiesPropertyCreator.ValueRank,
-                        Value = PropertiesPropertyCreator.GeValueRankFormat(variableCommonPropertiesModel.ValueRank)
+                        Value = PropertiesPropertyCreator.GetValueRankFormat(variableCommonPropertiesModel.ValueRank)
                     };
                 }
                 return valueRank;
@@ -1462,7 +1462,7 @@ namespace Calrito.Opc.Client.Properties.Data
         /// </summary>
         /// <param name="valueRank">The value rank.</param>
         /// <returns>The value rank format.</returns>
-        public static string GeValueRankFormat(int valueRank)
+        public static string GetValueRankFormat(int valueRank)
         {
             // All public static fields of ValueRanks are scanned, and the first whose value equals
             // the rank gives the name; with no match the result is an empty string.
@@ -1543,7 +1543,7 @@ namespace Calrito.Opc.Client.Properties.Data
                 VariableCommonPropertiesModel variableCommonPropertiesModel = this._propertiesModelBase as VariableCommonPropertiesModel;
                 if (variableCommonPropertiesModel != null)
                 {
-                    NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                    NodeDisplayValue localeAndTextPropertyView = (NodeDisplayValue)sender;
                     if (localeAndTextPropertyView.Name == NodeId)
                     {
                         // The full text is parsed first; a text NodeId.Parse rejects throws before
@@ -1557,12 +1557,12 @@ namespace Calrito.Opc.Client.Properties.Data
                         var nodeIdIdType = localeAndTextPropertyView.Children.FirstOrDefault(x => x.Name == IdType);
                         if (nodeIdIdType != null)
                         { 
-                        nodeIdIdType.Value = (string)nodeId.IdType.ToString();
+                        nodeIdIdType.Value = nodeId.IdType.ToString();
                         }
                         var nodeIdIdentifier = localeAndTextPropertyView.Children.FirstOrDefault(x => x.Name == Identifier);
                         if (nodeIdIdentifier != null)
                         {
-                            nodeIdIdentifier.Value = (string)nodeId.Identifier.ToString();
+                            nodeIdIdentifier.Value = nodeId.Identifier.ToString();
                         }
                         // The model is set last, after the children show the parts of the new id.
                         variableCommonPropertiesModel.DataTypeId = nodeId;
@@ -1675,7 +1675,7 @@ namespace Calrito.Opc.Client.Properties.Data
             NodeDisplayValue arrayDimensions = new NodeDisplayValue(true, (IList<uint>)new List<uint>())
             {
                 Name = PropertiesPropertyCreator.ArrayDimensions,
-                Value = this.GetArrayDimnesions(arrayDimensionsValue)
+                Value = this.GetArrayDimensions(arrayDimensionsValue)
             };
             // The list must not be null here, since its Count is read directly.
             for (int i = 0; i < arrayDimensionsValue.Count; i++)
@@ -1703,7 +1703,7 @@ namespace Calrito.Opc.Client.Properties.Data
             // The handler detaches itself at once because it rewrites this row's Value below,
             // which would otherwise call it again.
             _arrayDimensions.PropertyChanged -= ArrayDimensionsPropertyChanged;
-            NodeDisplayValue arrayPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+            NodeDisplayValue arrayPropertyView = (NodeDisplayValue)sender;
             if (e.PropertyName == Value)
             {
                 VariableCommonPropertiesModel variableCommonPropertiesModel = this._propertiesModelBase as VariableCommonPropertiesModel;
@@ -1778,7 +1778,7 @@ namespace Calrito.Opc.Client.Properties.Data
         /// </summary>
         /// <param name="arrayDimensions">The array dimensions.</param>
         /// <returns></returns>
-        private string GetArrayDimnesions(List<uint> arrayDimensions)
+        private string GetArrayDimensions(List<uint> arrayDimensions)
         {
             // A null list and an empty list both give an empty string.
             if (arrayDimensions != null)
@@ -1790,18 +1790,18 @@ namespace Calrito.Opc.Client.Properties.Data
 
                 string result = string.Empty;
                 // The loop runs over a copy, so the caller's list is only read.
-                List<uint> argRaycpy = arrayDimensions.ToList();
-                for (int i = 0; i < argRaycpy.Count; i++)
+                List<uint> dimensionsCopy = arrayDimensions.ToList();
+                for (int i = 0; i < dimensionsCopy.Count; i++)
                 {
                     // The separator is added after every item except the last; for example 3, 4
                     // and 5 give "3 | 4 | 5".
-                    if (i + 1 == argRaycpy.Count)
+                    if (i + 1 == dimensionsCopy.Count)
                     {
-                        result = result + argRaycpy[i];
+                        result = result + dimensionsCopy[i];
                     }
                     else
                     {
-                        result = result + argRaycpy[i] + " | ";
+                        result = result + dimensionsCopy[i] + " | ";
                     }
                 }
                 return result;
@@ -1841,7 +1841,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue accessLevelPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue accessLevelPropertyView = (NodeDisplayValue)sender;
                 VariablePropertiesModel variablePropertiesModel = this._propertiesModelBase as VariablePropertiesModel;
                 if (variablePropertiesModel != null)
                 {
@@ -1918,7 +1918,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue minimumSamplingIntervalPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue minimumSamplingIntervalPropertyView = (NodeDisplayValue)sender;
                 VariablePropertiesModel variablePropertiesModel = this._propertiesModelBase as VariablePropertiesModel;
                 double interval;
                 // Only a value that parses and is greater than zero is stored; zero, negatives and
@@ -1960,7 +1960,7 @@ namespace Calrito.Opc.Client.Properties.Data
         {
             if (e.PropertyName == Value)
             {
-                NodeDisplayValue historizingPropertyView = (NodeDisplayValue)(((NodeDisplayValue)sender));
+                NodeDisplayValue historizingPropertyView = (NodeDisplayValue)sender;
                 VariablePropertiesModel variablePropertiesModel = this._propertiesModelBase as VariablePropertiesModel;
                 if (variablePropertiesModel != null)
                 {
