@@ -123,7 +123,7 @@ namespace Calrito.Opc.Client.Tests
                 loaded.RebrowseCommand.Execute(null);
                 Assert.Equal(EndPoint.Old_Secure, loaded.EndPointDisplayItems[0].EndPoint);
                 Assert.Equal(EndPoint.Old_Unsecure, loaded.EndPointDisplayItems[1].EndPoint);
-                Assert.Same(loaded, loaded.EndPointDisplayItems[0].RecentleyParent);
+                Assert.Same(loaded, loaded.EndPointDisplayItems[0].RecentlyUsedParent);
                 Assert.Equal("Basic256Sha256", loaded.EndPointDisplayItems[0].EndpointDescription.SecurityPolicy);
                 Assert.Equal(secured.Encoding, loaded.EndPointDisplayItems[0].EndpointDescription.Encoding);
                 Assert.Equal("Connect test server", loaded.EndPointDisplayItems[0].EndpointDescription.Server.ApplicationName.Text);

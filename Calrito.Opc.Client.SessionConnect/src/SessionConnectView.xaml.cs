@@ -20,7 +20,7 @@ namespace Calrito.Opc.Client.SessionConnect
         /// <summary>
         /// Discovery endpoint.
         /// </summary>
-        const string DisoveryUrlTcp = "opc.tcp://localhost:4840/";
+        const string DiscoveryUrlTcp = "opc.tcp://localhost:4840/";
 
         #endregion
 
@@ -127,8 +127,8 @@ namespace Calrito.Opc.Client.SessionConnect
                 {
                     displayItem.IsEditedAdd = false;
                     // Leaving edit mode resets the entry to the local discovery URL in
-                    // DisoveryUrlTcp.
-                    displayItem.Name = DisoveryUrlTcp;
+                    // DiscoveryUrlTcp.
+                    displayItem.Name = DiscoveryUrlTcp;
                 }
             }
         }

@@ -48,7 +48,7 @@ namespace Calrito.Opc.Client.SessionConnect {
             this.Devices = new ObservableCollection<SessionConnectDisplayItem>();
             this.InitializeSessionConnect();
             _validationWorker = new BackgroundWorker();
-            _validationWorker.DoWork += _backgroundWorker_DoWork;
+            _validationWorker.DoWork += ValidationWorker_DoWork;
             _validationWorker.WorkerSupportsCancellation = true;
         }
 
@@ -56,7 +56,7 @@ namespace Calrito.Opc.Client.SessionConnect {
         /// Runs ValidateSession on a thread-pool thread, so property changes made during validation
         /// raise their notifications off the UI thread.
         /// </summary>
-        void _backgroundWorker_DoWork(object sender, DoWorkEventArgs e) {
+        void ValidationWorker_DoWork(object sender, DoWorkEventArgs e) {
             ValidateSession();
         }
         #endregion
@@ -365,11 +365,11 @@ namespace Calrito.Opc.Client.SessionConnect {
         }
         private void ExecuteSelectFilePathCommand(object argument) {
             try {
-                FileDialogDescriptor fileDialogDescritor = new FileDialogDescriptor();
-                fileDialogDescritor.Filter = ResSession.OpenCertificateDialgFilter;
-                fileDialogDescritor.Title = ResSession.OpenCertificateDialgTlt;
-                if (this.DialogService.ShowOpenFileDialog(fileDialogDescritor)) {
-                    this.Certificate = fileDialogDescritor.FileName;
+                FileDialogDescriptor fileDialogDescriptor = new FileDialogDescriptor();
+                fileDialogDescriptor.Filter = ResSession.OpenCertificateDialgFilter;
+                fileDialogDescriptor.Title = ResSession.OpenCertificateDialgTlt;
+                if (this.DialogService.ShowOpenFileDialog(fileDialogDescriptor)) {
+                    this.Certificate = fileDialogDescriptor.FileName;
                     // The Certificate setter already raises this notification when the value
                     // changes; this line also raises it when the same file is picked again.
                     this.OnPropertyChanged("Certificate");
@@ -690,17 +690,17 @@ namespace Calrito.Opc.Client.SessionConnect {
             get {
                 // A null selection falls back to the first listed policy, or stays null while the
                 // list is empty.
-                if (this._selectedScurityPolicy == null && this.ListSecurityPolicy.Count > 0) {
-                    this._selectedScurityPolicy = this.ListSecurityPolicy[0];
+                if (this._selectedSecurityPolicy == null && this.ListSecurityPolicy.Count > 0) {
+                    this._selectedSecurityPolicy = this.ListSecurityPolicy[0];
                 }
-                return this._selectedScurityPolicy;
+                return this._selectedSecurityPolicy;
             }
 
             set {
                 // When the user changes this box while a discovered endpoint or server is
                 // selected, the tree item is deselected so the settings count as manual. The focus
                 // flag is consumed so this happens once per focus.
-                if (this.SelectedItem != null && this.SelectedItem.IsSelected && this._selectedScurityPolicy != value) {
+                if (this.SelectedItem != null && this.SelectedItem.IsSelected && this._selectedSecurityPolicy != value) {
                     if (this.SelectedItem is EndPointDisplayItem || this.SelectedItem is UaServerDisplayItem) {
                         if (this.SecurityPolicyBoxFocused)
                         {
@@ -709,13 +709,13 @@ namespace Calrito.Opc.Client.SessionConnect {
                         }
                     }
                 }
-                this._selectedScurityPolicy = value;
+                this._selectedSecurityPolicy = value;
                 // Any policy change invalidates a previous successful validation.
                 this.CanCreateSession = ValidationStates.NotValidated;
                 this.OnPropertyChanged("SelectedSecurityPolicy");
             }
         }
-        private string _selectedScurityPolicy;
+        private string _selectedSecurityPolicy;
 
         /// <summary>
         /// Gets or sets the list of Message Encoding
@@ -1246,14 +1246,14 @@ namespace Calrito.Opc.Client.SessionConnect {
             // is chosen.
             this.ListSecurityPolicy = new ObservableCollection<string>();
 
-            foreach (SecurityPolicy securtyPolicy in Enum.GetValues(typeof(SecurityPolicy))) {
-                this.ListSecurityPolicy.Add(securtyPolicy.ToString());
+            foreach (SecurityPolicy securityPolicy in Enum.GetValues(typeof(SecurityPolicy))) {
+                this.ListSecurityPolicy.Add(securityPolicy.ToString());
             }
 
             // Every encoding is offered until a URL narrows the list.
             this.ListMessageEncoding = new ObservableCollection<MessageEncoding>();
-            foreach (MessageEncoding securtyPolicy in Enum.GetValues(typeof(MessageEncoding))) {
-                this.ListMessageEncoding.Add(securtyPolicy);
+            foreach (MessageEncoding encoding in Enum.GetValues(typeof(MessageEncoding))) {
+                this.ListMessageEncoding.Add(encoding);
             }
 
             this.ListUserIdentityType = new ObservableCollection<UserTokenType>() { 
@@ -1263,11 +1263,11 @@ namespace Calrito.Opc.Client.SessionConnect {
             };
 
             this.ListSecurityMode = new ObservableCollection<MessageSecurityMode>();
-            foreach (MessageSecurityMode securtyMode in Enum.GetValues(typeof(MessageSecurityMode))) {
+            foreach (MessageSecurityMode securityMode in Enum.GetValues(typeof(MessageSecurityMode))) {
                 // Invalid is excluded, which matches the SelectedSecurityMode getter mapping
                 // Invalid to None.
-                if (securtyMode != MessageSecurityMode.Invalid) {
-                    this.ListSecurityMode.Add(securtyMode);
+                if (securityMode != MessageSecurityMode.Invalid) {
+                    this.ListSecurityMode.Add(securityMode);
                 }
             }
            // Both start empty rather than null, so switching to Anonymous stores an empty string.
@@ -1283,8 +1283,8 @@ namespace Calrito.Opc.Client.SessionConnect {
             try {
 
                 // Custom and reverse-connect discovery lists are saved on both OK and Cancel.
-                this._customDirectoryDisplayItem.SaveCustomDicovery();
-                this._reverseConnectDisplayItem.SaveCustomDicovery();
+                this._customDirectoryDisplayItem.SaveCustomDiscovery();
+                this._reverseConnectDisplayItem.SaveCustomDiscovery();
                 if (this.SelectedEndpointDescription != null) {
                 
                     // The chosen mode and policy are written back onto the endpoint before it is

@@ -8,7 +8,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
 {
     /// <summary>
     /// Root of the custom entries: child 0 is the manual server entry and child 1 is the custom
-    /// discovery list; SaveCustomDicovery relies on this order.
+    /// discovery list; SaveCustomDiscovery relies on this order.
     /// </summary>
     public class CustomDiscoveryDisplayItem : SessionConnectDisplayItem
     {
@@ -82,7 +82,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
             }
         }
 
-        public void SaveCustomDicovery()
+        public void SaveCustomDiscovery()
         {
             try
             {

@@ -35,7 +35,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         /// The recently used parent
         /// </summary>
         [IgnoreDataMember]
-        private RecentlyUsedDisplayItem _recentleyParent;
+        private RecentlyUsedDisplayItem _recentlyUsedParent;
 
         /// <summary>
         /// The parent is recently used.
@@ -84,7 +84,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                     // SignAndEncrypt - Basic256Sha256".
                     this.Name = this._endpointDescription.EndpointUrl.Split(new char[] { '/' }).First() + " - " + this._endpointDescription.SecurityMode + " - " + this._endpointDescription.SecurityPolicy.Split(new char[] { '/' }).Last();
                 }
-                if (((EndpointDescription)_endpointDescription).UserIdentityTokens != null)
+                if (_endpointDescription.UserIdentityTokens != null)
                 {
                     this._acceptedUserIdentity = this._endpointDescription.UserIdentityTokens.Select(t => t.TokenType).ToList();
                 }
@@ -129,9 +129,9 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         /// <param name="argument">The argument.</param>
         private void ExecuteRemoveCommand(object argument)
         {
-            // Only valid for items under a recently used list; RecentleyParent must be set before
+            // Only valid for items under a recently used list; RecentlyUsedParent must be set before
             // this command runs.
-            this.RecentleyParent.Remove(this);
+            this.RecentlyUsedParent.Remove(this);
         }
 
         /// <summary>
@@ -218,19 +218,19 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         /// </summary>
         /// <value>The recently Parent.</value>
         [IgnoreDataMember]
-        public RecentlyUsedDisplayItem RecentleyParent
+        public RecentlyUsedDisplayItem RecentlyUsedParent
         {
             get
             {
-                return this._recentleyParent;
+                return this._recentlyUsedParent;
             }
 
             set
             {
-                if (this._recentleyParent != value)
+                if (this._recentlyUsedParent != value)
                 {
-                    this._recentleyParent = value;
-                    this.OnPropertyChanged("RecentleyParent");
+                    this._recentlyUsedParent = value;
+                    this.OnPropertyChanged("RecentlyUsedParent");
                 }
             }
         }

@@ -160,19 +160,18 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                     ServerEnum enumerator = new ServerEnum(ResourceScope.RESOURCE_GLOBALNET, ResourceType.RESOURCETYPE_DISK, ResourceUsage.RESOURCEUSAGE_ALL, ResourceDisplayType.RESOURCEDISPLAYTYPE_NETWORK, "");
                     foreach (string item in enumerator)
                     {
-                        string s = "";
                         // Each enumerated entry is "name|...", and the name is the text before the
                         // first '|' after index 0.
-                        s = item.Substring(0, item.IndexOf("|", 1));
+                        string name = item.Substring(0, item.IndexOf("|", 1));
                         if (item.IndexOf("NETWORK", 1) > 0)
                         {
-                            networks.Add(new NetworkDisplayItem { Name = s });
+                            networks.Add(new NetworkDisplayItem { Name = name });
                         }
                         else
                         {
                             // Entries that are not networks are domains of the most recently added
                             // network; a domain before any network throws and is logged.
-                            networks[networks.Count - 1].NetworkDomainDisplayItems.Add(new NetworkDomainDisplayItem(s, true));
+                            networks[networks.Count - 1].NetworkDomainDisplayItems.Add(new NetworkDomainDisplayItem(name, true));
                         }
                     }
                 }

@@ -38,9 +38,9 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         /// Initializes a new instance of the <see cref="NetworkDomainDisplayItem"/> class.
         /// </summary>
         /// <param name="withComputer">True adds a searching computer node.</param>
-        public NetworkDomainDisplayItem(string searching, bool withComputer)
+        public NetworkDomainDisplayItem(string name, bool withComputer)
         { 
-            this.Name = searching;
+            this.Name = name;
             this._isRebrowse = false;
             this._hosts = new List<SERVER_INFO_101>();
             this._backgroundWorker = new BackgroundWorker();

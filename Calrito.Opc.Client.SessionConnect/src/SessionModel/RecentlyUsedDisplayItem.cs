@@ -177,7 +177,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                         {
                             Name = $"{endpointDescription.EndpointUrl} - {endpointDescription.SecurityPolicy.Split('#').Last()}",
                             ParentIsRecentlyUsed = true,
-                            RecentleyParent = this,
+                            RecentlyUsedParent = this,
                             UseReverseConnect = useReverseConnect
                         };
                         if (useReverseConnect)
@@ -220,7 +220,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                     foreach (var item in EndPointDisplayItems)
                     {
                         item.ParentIsRecentlyUsed = true;
-                        item.RecentleyParent = this;
+                        item.RecentlyUsedParent = this;
                         item.EndPoint = GetEndPointType(item.EndpointDescription);
                         item.EndpointDescription.ServerCertificate = null;
                     }

@@ -27,7 +27,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         {
             AddUaServerDisplayItems = new ObservableCollection<AddUaDisplayItem>();
 
-            // The add-server entry sits at index 0, and SaveCustomDicovery relies on that
+            // The add-server entry sits at index 0, and SaveCustomDiscovery relies on that
             // position.
             _uaServer = new AddUaReverseServerDisplayItem
             {
@@ -76,7 +76,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
 
         #region Public Members
 
-        public void SaveCustomDicovery()
+        public void SaveCustomDiscovery()
         {
             try
             {

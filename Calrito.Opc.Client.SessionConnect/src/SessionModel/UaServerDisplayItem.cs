@@ -102,10 +102,10 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         {
             // The flag is true only during the synchronous part of the expand. The background
             // browse runs after it has been reset.
-            _reborwseExecuted = true;
+            _rebrowseExecuted = true;
             IsExpanded = true;
             ExpandNode();
-            _reborwseExecuted = false;
+            _rebrowseExecuted = false;
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         /// </summary>
         public bool RebrowseExecuted
         {
-            get => _reborwseExecuted;
+            get => _rebrowseExecuted;
             set
             {
             }
@@ -235,7 +235,7 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
         #region Private / Internal Members
 
         #region fields for discovery
-        private bool _reborwseExecuted;
+        private bool _rebrowseExecuted;
         private readonly BackgroundWorker _backgroundWorker;
         private IList<EndpointDescriptionEx> _endPoints;
         private ServerOnNetwork _serverOnNetwork;
