@@ -122,7 +122,7 @@ namespace Calrito.Opc.Client.MessageLog
                                                     Value = (int)value,
                                                     IsChecked = (ApplicationManagement.ApplicationSettings.MessageLogTraceMask &
                                                                  value) == value ||
-                                                                (int)value == 4096
+                                                                value == TraceMasks.CalritoOpcUaClient
                                                 };
                 _messageLogTraceMaskOptions.Add(item);
 
@@ -190,8 +190,7 @@ namespace Calrito.Opc.Client.MessageLog
                             // AddAtBegining moves the queued entries into the displayed collection
                             // and its result becomes the new queue, so the next tick does not add
                             // the same entries again.
-                            Queue<IMessageLogEntryDisplay> newQueue = MessageLogEntries.AddAtBegining(this.MessageLogEntriesQueue.AsEnumerable()) as Queue<IMessageLogEntryDisplay>;
-                            this.MessageLogEntriesQueue = newQueue;
+                            this.MessageLogEntriesQueue = MessageLogEntries.AddAtBegining(this.MessageLogEntriesQueue.AsEnumerable()) as Queue<IMessageLogEntryDisplay>;
                             DeleteCommand.RaiseCanExecuteChanged();
                         }
                     }
@@ -734,11 +733,11 @@ namespace Calrito.Opc.Client.MessageLog
             {
                 if (e != null)
                 {
-                    // Entries whose trace mask has the 4096 bit set are always kept, whatever
-                    // MessageLogTraceMask holds; every other entry needs at least one bit in
-                    // common with that setting. This matches the options list, where the 4096
-                    // option starts checked.
-                    if (((e.TraceMask & 4096) == 0) &&
+                    // Entries whose trace mask has the CalritoOpcUaClient bit set are always kept,
+                    // whatever MessageLogTraceMask holds; every other entry needs at least one bit
+                    // in common with that setting. This matches the options list, where the
+                    // CalritoOpcUaClient option starts checked.
+                    if (((e.TraceMask & (int)TraceMasks.CalritoOpcUaClient) == 0) &&
                         ((e.TraceMask & (Int32)(ApplicationManagement.ApplicationSettings.MessageLogTraceMask)) == 0))
                     {
                         // no filter for trace messages
@@ -814,8 +813,8 @@ namespace Calrito.Opc.Client.MessageLog
         {
             try
             {
-                IMessageLogEntryDisplay eventlogElement = item as IMessageLogEntryDisplay;
-                if (eventlogElement == null)
+                IMessageLogEntryDisplay entry = item as IMessageLogEntryDisplay;
+                if (entry == null)
                 {
                     return false;
                 }
@@ -825,8 +824,8 @@ namespace Calrito.Opc.Client.MessageLog
                 {
                     // Compares the date part only, with both limits inclusive. The limits start as
                     // today, so switching the date filter on at first shows only today's entries.
-                    if ((eventlogElement.DateOfEntry.Date < this.DateOfEntryLowerRangeLimit) ||
-                        (eventlogElement.DateOfEntry.Date > this.DateOfEntryUpperRangeLimit))
+                    if ((entry.DateOfEntry.Date < this.DateOfEntryLowerRangeLimit) ||
+                        (entry.DateOfEntry.Date > this.DateOfEntryUpperRangeLimit))
                     {
                         return false;
                     }
@@ -854,7 +853,7 @@ namespace Calrito.Opc.Client.MessageLog
                             // seconds like the range bounds, which are built without milliseconds.
                             // For example, 10:15:30.750 is compared as 10:15:30, so an upper bound
                             // of 10:15:30 still includes it.
-                            DateTime checkedTime = new DateTime(eventlogElement.DateOfEntry.Ticks - (eventlogElement.DateOfEntry.Ticks % TimeSpan.TicksPerSecond), eventlogElement.DateOfEntry.Kind);
+                            DateTime checkedTime = new DateTime(entry.DateOfEntry.Ticks - (entry.DateOfEntry.Ticks % TimeSpan.TicksPerSecond), entry.DateOfEntry.Kind);
                             if ((checkedTime < timeOfEntryLowerRange) || (checkedTime > timeOfEntryUpperRange))
                             {
                                 return false;
@@ -864,13 +863,13 @@ namespace Calrito.Opc.Client.MessageLog
                 }
 
                 // check for tracemask filtering
-                if (this.TraceMasksFiltered && ((eventlogElement.TraceMasks & this.TraceMasksFilter) == 0))
+                if (this.TraceMasksFiltered && ((entry.TraceMasks & this.TraceMasksFilter) == 0))
                 {
                     return false;
                 }
 
                 // check for message text fitering
-                if (this.MessageTextFiltered && !eventlogElement.MessageText.ToLower().Contains(this.MessageTextFilter.ToLower()))
+                if (this.MessageTextFiltered && !entry.MessageText.ToLower().Contains(this.MessageTextFilter.ToLower()))
                 {
                     return false;
                 }
@@ -880,7 +879,7 @@ namespace Calrito.Opc.Client.MessageLog
                 {
                     // An empty or null thread filter lets every entry through. Otherwise the
                     // thread id is compared as an exact string, so "12" does not match thread 120.
-                    if ((eventlogElement.ThreadId.ToString() != this.ThreadIdFilter) &&
+                    if ((entry.ThreadId.ToString() != this.ThreadIdFilter) &&
                         (this.ThreadIdFilter != null) &&
                         (this.ThreadIdFilter != ""))
                     {

@@ -18,7 +18,7 @@ namespace Calrito.Opc.Client.MessageLog.Model
 
         private DateTime _dateOfEntry;
         private int _threadId;
-        private string _mesageText;
+        private string _messageText;
         private bool _isSelected;
         private TraceMasks _traceMasks;
         private string _traceMaskDisplayName;
@@ -88,11 +88,11 @@ namespace Calrito.Opc.Client.MessageLog.Model
         {
             get
             {
-                return _mesageText;
+                return _messageText;
             }
             set
             {
-                _mesageText = value;
+                _messageText = value;
             }
         }
 
