@@ -29,7 +29,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
 
         private IView<IBrowseOptionsViewModel> _viewBrowseOptions;
         private IShellViewModel _shellViewModel;
-        private bool _canceBrowseRequested;
+        private bool _cancelBrowseRequested;
         private ProjectStructure _projectStructure;
         private IBusySpinnerControlService _busySpinnerControlService;
         private BackgroundWorker _backgroundWorker;
@@ -43,7 +43,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         private DelegateCommand<object> _monitorAllChildrenCommand;
 
         private const string _helpTopic = "Browsing";
-        private State m_lastSubscriptiobnState;
+        private State m_lastSubscriptionState;
         private bool _sessionChanged;
         private SessionDisplayItem _sessionDisplayItem;
         private ConfigurationBrowseToolbar _toolbar;
@@ -124,7 +124,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
             set { _busySpinnerControlService = value; }
         }
 
-        private void UpdateSeesionStateBrowseView()
+        private void UpdateSessionStateBrowseView()
         {
             OnPropertyChanged(nameof(SessionConnected));
         }
@@ -511,7 +511,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                         // the same way.
                         if (displayItem.ChildrenItems.Count == 0 && displayItem.Subscription.CurrentState != State.Disconnected)
                         {
-                            m_lastSubscriptiobnState = displayItem.Subscription.CurrentState;
+                            m_lastSubscriptionState = displayItem.Subscription.CurrentState;
                             displayItem.Disconnect(true);
                         }
 
@@ -727,7 +727,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                 try
                 {
                     SubscriptionDisplayItem subscriptionItem = ProjectStructure.GetCurrentSubscription();
-                    switch (m_lastSubscriptiobnState)
+                    switch (m_lastSubscriptionState)
                     {
                         case State.Connected:
                             subscriptionItem.Connect(true, false);
@@ -736,7 +736,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                             subscriptionItem.Connect(true, true);
                             break;
                     }
-                    m_lastSubscriptiobnState = State.Disconnected;
+                    m_lastSubscriptionState = State.Disconnected;
                 }
                 catch (Exception ex)
                 {
@@ -766,7 +766,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                 // Only Connected or Operational reconnects the subscription, the latter with its
                 // second argument true. Any other saved state leaves it alone. The state is then
                 // reset so a later run does not reconnect again.
-                switch (m_lastSubscriptiobnState)
+                switch (m_lastSubscriptionState)
                 {
                     case State.Connected:
                         displayItem.Connect(true, false);
@@ -775,7 +775,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                         displayItem.Connect(true, true);
                         break;
                 }
-                m_lastSubscriptiobnState = State.Disconnected;
+                m_lastSubscriptionState = State.Disconnected;
 
             }
             catch (Exception ex)
@@ -923,7 +923,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         {
             try
             {
-                _canceBrowseRequested = true;
+                _cancelBrowseRequested = true;
             }
             catch (Exception ex)
             {
@@ -1063,7 +1063,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                     if (_sessionDisplayItem != null && _sessionDisplayItem.Session != null)
                     {
                         _sessionDisplayItem.Session.StateChanged += Session_StateChanged;
-                        UpdateSeesionStateBrowseView();
+                        UpdateSessionStateBrowseView();
                     }
                     // This marks the change so the next selection, which comes from the rebuilt
                     // tree, does not update the properties view of another window. Activation
@@ -1088,7 +1088,7 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                 SessionDisplayItem.BrowseRoot();
             }
 
-            UpdateSeesionStateBrowseView();
+            UpdateSessionStateBrowseView();
         }
 
         /// <summary>
@@ -1187,8 +1187,8 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
                             // The event-notifier flag is read from the server off the UI thread.
                             // It is cached on the item, so later adds of the same object skip this
                             // read.
-                            var nodeToChek = ProjectStructure.SelectedSession.Session.ReadNode(new NodeId(itemToAdd.ReferenceDescription.NodeId.Identifier, itemToAdd.ReferenceDescription.NodeId.NamespaceIndex));
-                            itemToAdd.HasEventNotifier = (nodeToChek as ObjectNodeEx).HasEventNotifier;
+                            var nodeToCheck = ProjectStructure.SelectedSession.Session.ReadNode(new NodeId(itemToAdd.ReferenceDescription.NodeId.Identifier, itemToAdd.ReferenceDescription.NodeId.NamespaceIndex));
+                            itemToAdd.HasEventNotifier = (nodeToCheck as ObjectNodeEx).HasEventNotifier;
                         };
                         backgroundWorker.RunWorkerCompleted += (sender, e) =>
                         {
@@ -1325,10 +1325,10 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         /// </summary>
         private void Session_MoreBrowseReferences(object sender, BrowserEventArgs e)
         {
-            if (_canceBrowseRequested)
+            if (_cancelBrowseRequested)
             {
                 e.Cancel = true;
-                _canceBrowseRequested = false;
+                _cancelBrowseRequested = false;
             }
         }
 

@@ -37,8 +37,6 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
         /// </summary>
         static SearchViewModel()
         {
-            _defaultItems = new List<SearchDisplayItem>();
-
             // Build unpopulated default table
             _defaultItems = new List<SearchDisplayItem>();
 

@@ -332,7 +332,7 @@ namespace Calrito.Opc.Client.DataAccessDocument
                     System.ComponentModel.BackgroundWorker backgroundWorker = new System.ComponentModel.BackgroundWorker();
                     backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler((object senderBack, DoWorkEventArgs eBack) =>
                         {
-                            BaseNode node = this.ProjectStructure.SelectedSession.Session.ReadNode(new NodeId(((ReferenceDescription)itemToAdd.ReferenceDescription).NodeId.Identifier, ((ReferenceDescription)itemToAdd.ReferenceDescription).NodeId.NamespaceIndex));
+                            BaseNode node = this.ProjectStructure.SelectedSession.Session.ReadNode(new NodeId(itemToAdd.ReferenceDescription.NodeId.Identifier, itemToAdd.ReferenceDescription.NodeId.NamespaceIndex));
                             // The cast result is null when the read node is not an ObjectNodeEx,
                             // and the dereference then raises an error that the completion handler
                             // logs.

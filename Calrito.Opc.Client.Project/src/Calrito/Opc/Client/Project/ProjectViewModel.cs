@@ -1117,9 +1117,9 @@ namespace Calrito.Opc.Client.Project
                 return false;
             }
 
-            // Despite its name, allDisabled becomes true when any selected item is collecting.
-            // Stop is therefore enabled if at least one item is logging.
-            var allDisabled = false;
+            // anyCollecting becomes true when any selected item is collecting, so Stop is enabled
+            // if at least one item is logging.
+            var anyCollecting = false;
             foreach (BaseDisplayItem di in SelectedItems)
             {
                 if (di is MethodDisplayItem)
@@ -1130,12 +1130,12 @@ namespace Calrito.Opc.Client.Project
                 {
                     if ((di as MonitoredItemDisplayItem).IsCollectingValues)
                     {
-                        allDisabled = true;
+                        anyCollecting = true;
                     }
                 }
             }
 
-            return allDisabled;
+            return anyCollecting;
         }
         #endregion //private methods
 

@@ -24,13 +24,13 @@ namespace Calrito.Opc.Client.Project.Converters
         public override object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // A value of another type throws here rather than falling through to null.
-            ReferenceDescriptionDisplayItem sesionView = (ReferenceDescriptionDisplayItem)value;
+            ReferenceDescriptionDisplayItem referenceItem = (ReferenceDescriptionDisplayItem)value;
  
-            if (sesionView != null)
+            if (referenceItem != null)
             {
                 // Only Method nodes get the method icon; every other node class shares the green
                 // node icon.
-                if (sesionView.NodeClass == NodeClass.Method)
+                if (referenceItem.NodeClass == NodeClass.Method)
                 {
                     return "pack://application:,,,/Calrito.Opc.Client.Images;component/ImagesForModules/Method.png";
                 }
