@@ -2175,7 +2175,7 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
             this.Name = "EditDataHistoryDlg";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "HistoricalAccess Client";
-            this.Load += new System.EventHandler(this.MainFrm_Load);
+            this.Load += new System.EventHandler(this.EditDataHistoryDlg_Load);
             this.HistoryPnl.ResumeLayout(false);
             this.HistoryTbc.ResumeLayout(false);
             this.ReadRawTab.ResumeLayout(false);

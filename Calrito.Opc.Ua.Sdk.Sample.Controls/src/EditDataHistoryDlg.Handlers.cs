@@ -19,9 +19,9 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
     public partial class EditDataHistoryDlg
     {
         #region Event Handlers
-        private void MainFrm_Load(object sender, EventArgs e)
+        private void EditDataHistoryDlg_Load(object sender, EventArgs e)
         {
-            RetreiveSupportedAggregates();
+            RetrieveSupportedAggregates();
             SetHistoryUpdateReqComboBoxes();
         }
 

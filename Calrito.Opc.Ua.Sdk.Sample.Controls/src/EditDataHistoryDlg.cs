@@ -312,7 +312,7 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
         /// missing or disconnected, or that folder is not in the node cache, the list is left empty
         /// with nothing selected.
         /// </summary>
-        private void RetreiveSupportedAggregates()
+        private void RetrieveSupportedAggregates()
         {
             try
             {
@@ -341,10 +341,10 @@ namespace Calrito.Opc.Ua.Sdk.Sample.Controls
                             // are skipped.
                             if ((node != null) && (node.TypeDefinitionId == ObjectTypeIds.AggregateFunctionType))
                             {
-                                AvailableAggregate av = new AvailableAggregate();
-                                av.NodeId = node.NodeId;
-                                av.DisplayName = m_historicalAccessClient.Session.NodeCache.GetDisplayText(node);
-                                ReadProcessedAggregateCmb.Items.Add(av);
+                                AvailableAggregate aggregate = new AvailableAggregate();
+                                aggregate.NodeId = node.NodeId;
+                                aggregate.DisplayName = m_historicalAccessClient.Session.NodeCache.GetDisplayText(node);
+                                ReadProcessedAggregateCmb.Items.Add(aggregate);
                             }
                         }
 

@@ -118,11 +118,11 @@ public sealed class ServerView : UserControl
     {
         _subscriptionsLv.Items.Clear();
 
-        IList<Subscription> si = _server.CurrentInstance.SubscriptionManager.GetSubscriptions();
+        IList<Subscription> subscriptions = _server.CurrentInstance.SubscriptionManager.GetSubscriptions();
 
-        for (int ii = 0; ii < si.Count; ii++)
+        for (int ii = 0; ii < subscriptions.Count; ii++)
         {
-            Subscription subscription = si[ii];
+            Subscription subscription = subscriptions[ii];
             ListViewItem item = new ListViewItem(subscription.Id.ToString());
             // The int cast truncates the publishing interval toward zero, so 250.7 is shown as
             // 250.

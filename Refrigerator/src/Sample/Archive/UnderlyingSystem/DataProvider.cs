@@ -333,8 +333,7 @@ namespace Sample.Archive.UnderlyingSystem
         };
 
         /// <summary>
-        /// Hourly values over four hours that rise from -20 to 0 and fall back. The literals
-        /// without a cast are already int.
+        /// Hourly values over four hours that rise from -20 to 0 and fall back.
         /// </summary>
         public static List<DataValue> Int32 = new List<DataValue>() {
              new DataValue {
@@ -351,7 +350,7 @@ namespace Sample.Archive.UnderlyingSystem
                 SourceTimestamp = m_baseline.AddHours(2),
                 ServerTimestamp = m_baseline.AddHours(2),
                 StatusCode = StatusCodes.Good,
-                Value = (int)0},
+                Value = 0},
              new DataValue {
                 SourceTimestamp = m_baseline.AddHours(3),
                 ServerTimestamp = m_baseline.AddHours(3),
@@ -660,14 +659,13 @@ namespace Sample.Archive.UnderlyingSystem
         {
             // Number of generated samples. With steps of 1.001 s to 256.256 s, 3,000 samples reach
             // back at most about 769,000 s, roughly 8.9 days, before now.
-            int duration = 3000;
+            int sampleCount = 3000;
             // Generation starts at the current UTC time and walks backwards, so the newest sample
             // is added first. Readers rely on the DefaultView sort to see the rows in ascending
             // time order.
-            DateTime now = DateTime.Now.ToUniversalTime();
-            DateTime timestamp = now;
+            DateTime timestamp = DateTime.Now.ToUniversalTime();
 
-            for (int ii = 0; ii < duration; ii++)
+            for (int ii = 0; ii < sampleCount; ii++)
             {
                 DataValue value = new DataValue();
                 value.SourceTimestamp = timestamp;
