@@ -306,8 +306,8 @@ namespace Calrito.Opc.Client.Tests
 
             Assert.True(received.WaitOne(5000));
             EventFilterEx filter = (EventFilterEx)item.Filter;
-            int message = filter.SelectOperandList.ToList().FindIndex(o => o.PropertyName.Name == "Message");
-            Assert.Equal("Overheated", ((LocalizedText)fields[message].Value).Text);
+            int messageIndex = filter.SelectOperandList.ToList().FindIndex(o => o.PropertyName.Name == "Message");
+            Assert.Equal("Overheated", ((LocalizedText)fields[messageIndex].Value).Text);
             Assert.Equal("Plant", fields[filter.SelectOperandList.ToList().FindIndex(o => o.PropertyName.Name == "SourceName")].Value);
             session.Dispose();
         }

@@ -73,7 +73,7 @@ namespace Opc.Ua.Client
 
         public MonitoredItem FindItemByClientHandle(uint clientHandle) { lock (m_items) return m_items.FirstOrDefault(i => i.ClientHandle == clientHandle); }
 
-        private ServerSubscription ServerItem
+        private ServerSubscription CreatedServerSubscription
         {
             get
             {
@@ -91,12 +91,12 @@ namespace Opc.Ua.Client
             if (Session == null) throw new ServiceResultException(StatusCodes.BadSessionIdInvalid, "The subscription has not been added to a session.");
             ServerSession session = Session.ServerSession;
             m_subscription = Session.ServerInstance.SubscriptionManager.Create(session, PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish, PublishingEnabled);
-            Revised();
+            CopyRevisedSettings();
             CreateItems();
             m_timer = new Timer(OnPublish, null, (int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
         }
 
-        private void Revised()
+        private void CopyRevisedSettings()
         {
             CurrentPublishingInterval = m_subscription.PublishingInterval;
             CurrentKeepAliveCount = m_subscription.MaxKeepAliveCount;
@@ -106,15 +106,15 @@ namespace Opc.Ua.Client
         /// <summary>Sends the changed settings to the server.</summary>
         public void Modify()
         {
-            ServerSubscription subscription = ServerItem;
+            ServerSubscription subscription = CreatedServerSubscription;
             lock (Session.ServerInstance.Lock) subscription.Modify(PublishingInterval, LifetimeCount, KeepAliveCount, MaxNotificationsPerPublish);
-            Revised();
+            CopyRevisedSettings();
             if (m_timer != null) m_timer.Change((int)CurrentPublishingInterval, (int)CurrentPublishingInterval);
         }
 
         public void SetPublishingMode(bool enabled)
         {
-            ServerItem.PublishingEnabled = enabled;
+            CreatedServerSubscription.PublishingEnabled = enabled;
             PublishingEnabled = enabled;
         }
 
@@ -123,7 +123,7 @@ namespace Opc.Ua.Client
         {
             try
             {
-                ServerSubscription subscription = ServerItem;
+                ServerSubscription subscription = CreatedServerSubscription;
                 Stop();
                 Session.ServerInstance.SubscriptionManager.Delete(subscription);
             }
@@ -138,7 +138,7 @@ namespace Opc.Ua.Client
 
         public IList<MonitoredItem> CreateItems()
         {
-            ServerSubscription subscription = ServerItem;
+            ServerSubscription subscription = CreatedServerSubscription;
             List<MonitoredItem> created = new List<MonitoredItem>();
             foreach (MonitoredItem item in MonitoredItems.Where(i => !i.Created))
             {
@@ -155,7 +155,7 @@ namespace Opc.Ua.Client
 
         public IList<MonitoredItem> ModifyItems()
         {
-            ServerSubscription subscription = ServerItem;
+            ServerSubscription subscription = CreatedServerSubscription;
             List<MonitoredItem> modified = new List<MonitoredItem>();
             foreach (MonitoredItem item in MonitoredItems.Where(i => i.Created && i.AttributesModified))
             {
@@ -173,7 +173,7 @@ namespace Opc.Ua.Client
 
         public IList<MonitoredItem> DeleteItems()
         {
-            ServerSubscription subscription = ServerItem;
+            ServerSubscription subscription = CreatedServerSubscription;
             List<MonitoredItem> deleted;
             lock (m_items) { deleted = m_deleted.ToList(); m_deleted.Clear(); }
             foreach (MonitoredItem item in deleted)
@@ -187,7 +187,7 @@ namespace Opc.Ua.Client
         /// <summary>Sets the monitoring mode of created items; the result of each item, in order.</summary>
         public List<ServiceResult> SetMonitoringMode(MonitoringMode monitoringMode, IList<MonitoredItem> monitoredItems)
         {
-            ServerSubscription subscription = ServerItem;
+            ServerSubscription subscription = CreatedServerSubscription;
             List<ServiceResult> results = new List<ServiceResult>();
             foreach (MonitoredItem item in monitoredItems)
             {
@@ -234,11 +234,11 @@ namespace Opc.Ua.Client
 
         private void Deliver(NotificationMessage message)
         {
-            foreach (MonitoredItemNotification change in message.GetDataChanges()) Item(change.ClientHandle, change, message);
-            foreach (EventFieldList fields in message.GetEvents()) Item(fields.ClientHandle, fields, message);
+            foreach (MonitoredItemNotification change in message.GetDataChanges()) NotifyItem(change.ClientHandle, change, message);
+            foreach (EventFieldList fields in message.GetEvents()) NotifyItem(fields.ClientHandle, fields, message);
         }
 
-        private void Item(uint clientHandle, object notification, NotificationMessage message)
+        private void NotifyItem(uint clientHandle, object notification, NotificationMessage message)
         {
             MonitoredItem item = FindItemByClientHandle(clientHandle);
             if (item != null) item.OnNotification(notification, message);
