@@ -718,49 +718,31 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
 
         private void BackgroundWorker_ExecuteMonitorAllChildrenDoWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // This early return skips the finally block, so the spinner is cleared and the
-            // saved subscription state is restored here.
+            // A cancelled run adds no items; the saved subscription state is restored either way.
             if (e.Cancelled)
             {
                 ApplicationManagement.Log(TraceMasks.Information, "MonitorAllChildrenCommand error: ", "Monitor all children operation was canceled.");
-                BusySpinnerControlService.IsBusy = false;
-                try
-                {
-                    SubscriptionDisplayItem subscriptionItem = ProjectStructure.GetCurrentSubscription();
-                    switch (m_lastSubscriptionState)
-                    {
-                        case State.Connected:
-                            subscriptionItem.Connect(true, false);
-                            break;
-                        case State.Operational:
-                            subscriptionItem.Connect(true, true);
-                            break;
-                    }
-                    m_lastSubscriptionState = State.Disconnected;
-                }
-                catch (Exception ex)
-                {
-                    ApplicationManagement.Log(TraceMasks.Error, "MonitorAllChildrenCommand error: ", ex.Message, ex);
-                }
-                return;
             }
 
             try
             {
-                BusySpinnerControlService.SetBusyMessage(BusyIndicatorMessageType.UpdateUIMessage);
-                BusySpinnerControlService.ShowCancelOnBusy = false;
-
-                var monitoredItems = e.Result as List<MonitoredItemDisplayItem>;
-                if (monitoredItems != null)
+                if (!e.Cancelled)
                 {
-                    ProjectStructure.AddMonitoredItemsToUIStructures(monitoredItems);
-                    // This waits at ContextIdle priority, so the items added to the UI structures
-                    // are laid out before the completion is logged.
-                    Application.Current.Dispatcher.Invoke(new Action(delegate ()
-                   {
-                   }), System.Windows.Threading.DispatcherPriority.ContextIdle);
+                    BusySpinnerControlService.SetBusyMessage(BusyIndicatorMessageType.UpdateUIMessage);
+                    BusySpinnerControlService.ShowCancelOnBusy = false;
 
-                    ApplicationManagement.Log(TraceMasks.Information, "MonitorAllChildrenCommand", String.Format("Adding of {0} monitored items completed", monitoredItems.Count));
+                    var monitoredItems = e.Result as List<MonitoredItemDisplayItem>;
+                    if (monitoredItems != null)
+                    {
+                        ProjectStructure.AddMonitoredItemsToUIStructures(monitoredItems);
+                        // This waits at ContextIdle priority, so the items added to the UI structures
+                        // are laid out before the completion is logged.
+                        Application.Current.Dispatcher.Invoke(new Action(delegate ()
+                       {
+                       }), System.Windows.Threading.DispatcherPriority.ContextIdle);
+
+                        ApplicationManagement.Log(TraceMasks.Information, "MonitorAllChildrenCommand", String.Format("Adding of {0} monitored items completed", monitoredItems.Count));
+                    }
                 }
                 SubscriptionDisplayItem displayItem = ProjectStructure.GetCurrentSubscription();
                 // Only Connected or Operational reconnects the subscription, the latter with its
