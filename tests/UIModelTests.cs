@@ -75,19 +75,30 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(new[] { 4, 3, 2 }, queue.ToArray());
             // One overflow tells listeners of one removal.
             Assert.Equal(1, actions.Count(a => a == NotifyCollectionChangedAction.Remove));
+
+            // A batch is told as one Reset, which collection views take, not as ranges of items.
+            queue.Enqueue(new[] { 5, 6 });
+            Assert.Equal(new[] { 5, 6, 4 }, queue.ToArray());
+            Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(actions.Skip(5)));
         }
 
         [Fact]
         public void ObservableCollectionAdvRangeOperations()
         {
             var list = new ObservableCollectionAdv<int>();
+            var actions = new List<NotifyCollectionChangedAction>();
+            list.CollectionChanged += (s, e) => actions.Add(e.Action);
             list.AddRange(new[] { 1, 2, 3 });
             list.InsertRange(1, new[] { 7, 8 });
             Assert.Equal(new[] { 1, 7, 8, 2, 3 }, list.ToArray());
             list.RemoveRange(0, 2);
             Assert.Equal(new[] { 8, 2, 3 }, list.ToArray());
+            list.RemoveRange(new[] { 2 });
+            Assert.Equal(new[] { 8, 3 }, list.ToArray());
             list.ReplaceAllWithRange(new[] { 5 });
             Assert.Equal(new[] { 5 }, list.ToArray());
+            // Each range is told as one Reset, which collection views take, not as a range of items.
+            Assert.All(actions, a => Assert.Equal(NotifyCollectionChangedAction.Reset, a));
         }
 
         [Fact]

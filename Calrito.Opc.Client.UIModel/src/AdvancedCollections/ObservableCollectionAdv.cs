@@ -70,9 +70,8 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
 
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
-            // ToList enumerates the sequence a second time, so a lazily computed sequence must
-            // yield the same items on both passes. The event carries no start index.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection.ToList()));
+            // One Reset, as collection views refuse an Add of several items.
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         /// <summary>
@@ -88,7 +87,8 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
 
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection.ToList()));
+            // A Reset, so that views drop the cleared items too.
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         /// <summary>
@@ -101,11 +101,12 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
                 throw (new ArgumentNullException("collection"));
 
             var thisList = (this.Items as List<T>);
-            thisList.RemoveRange(0, thisList.Count());
+            foreach (T item in collection.ToList())
+                thisList.Remove(item);
 
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, collection.ToList()));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         /// <summary>

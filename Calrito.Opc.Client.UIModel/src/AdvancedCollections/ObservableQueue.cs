@@ -57,24 +57,17 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
 
             var list = (this.Items as List<T>);
             list.InsertRange(0, collection);
-            List<T> lastObject = null;
             // Example: maxSize 3 with [b,a]; enqueuing [c,d,e] gives [c,d,e,b,a]. The two items
             // from index 3 on, b and a, are cut.
             if (_maxSize.HasValue && list.Count >= _maxSize + 1)
             {
-                // The overflow is copied before removal so the Remove event can report those
-                // items.
-                lastObject = list.GetRange(_maxSize.Value, list.Count - _maxSize.Value);
                 list.RemoveRange(_maxSize.Value, list.Count - _maxSize.Value);
             }
 
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
-            if (lastObject != null)
-            {
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, lastObject as IList));
-            }
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection));
+            // One Reset, as collection views refuse an Add or Remove of several items.
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         private void OnPropertyChanged(string propertyName)
