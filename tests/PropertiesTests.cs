@@ -226,7 +226,10 @@ namespace Calrito.Opc.Client.Tests
             m_panel.ExecuteWritePropertyCommand(displayName.Children.First(c => c.Name == "Text"));
             Assert.Equal(new LocalizedText("en", "Tank level"), m_server.Level.DisplayName);
 
+            // A locale given to an empty description keeps its text empty, not the row's "" placeholder.
             NodeDisplayValue description = Row(m_panel.CommonAttributes, "Description");
+            Row(description.Children, "Locale").Value = "en";
+            Assert.Equal(new LocalizedText("en", ""), m_panel.KnownAttributesSource.Description);
             description.Value = "en:how full";
             m_panel.ExecuteWritePropertyCommand(description);
             Assert.Equal(new[] { Tuple.Create("Display Name", ValidationResultType.None, ""), Tuple.Create("Description", ValidationResultType.Error, "Description: BadNotWritable") }, notices);

@@ -480,15 +480,15 @@ namespace Calrito.Opc.Client.Properties.Control
             }
         }
         /// <summary>
-        /// Scrolls the nearest enclosing ScrollViewer by the raw delta and marks the event handled,
-        /// so nested controls do not take the wheel. Example: Delta -120 moves the offset down by
-        /// 120.
+        /// Scrolls the nearest enclosing ScrollViewer, if any, by the raw delta and marks the event
+        /// handled, so nested controls do not take the wheel. Example: Delta -120 moves the offset
+        /// down by 120.
         /// </summary>
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             FrameworkElement source = e.OriginalSource as FrameworkElement;
             ScrollViewer sv = FindAncestor<ScrollViewer>(source);
-            sv.ScrollToVerticalOffset(sv.VerticalOffset - e.Delta);
+            sv?.ScrollToVerticalOffset(sv.VerticalOffset - e.Delta);
             e.Handled = true;
         }
         /// <summary>

@@ -533,8 +533,8 @@ namespace Calrito.Opc.Client.Properties.Data
                         this._displayName.Value = string.Format("{0}:{1}", string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? "\"\"" : localeAndTextPropertyView.Value, result[1]);
                         // Writing the parent value above raises the parent's event first, which
                         // rewrites both children and the model; this line then sets the model
-                        // again from the same parts.
-                        this._propertiesModelBase.DisplayName = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1]);
+                        // again from the same parts, the text without the placeholder's quotes.
+                        this._propertiesModelBase.DisplayName = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1].Replace("\"", null));
                     }
                 }
                 if (localeAndTextPropertyView.Name == Text)
@@ -631,7 +631,7 @@ namespace Calrito.Opc.Client.Properties.Data
                         // An emptied locale becomes the quote placeholder so the parent still
                         // splits into two parts.
                         this._description.Value = string.Format("{0}:{1}", string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? "\"\"" : localeAndTextPropertyView.Value, result[1]);
-                        this._propertiesModelBase.Description = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1]);
+                        this._propertiesModelBase.Description = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1].Replace("\"", null));
                     }
                 }
                 if (localeAndTextPropertyView.Name == Text)
@@ -745,8 +745,8 @@ namespace Calrito.Opc.Client.Properties.Data
             };
             
             // The count is read through a cast to List, so the collection must derive from List of
-            // RolePermissionType; a null collection throws here.
-            NodeDisplayValue response = NodeDisplayValueModel.CreateValueNodeDisplayValue(value, rolePermissionsNode, name, String.Format("RolePermissionType[{0}]", ((List<RolePermissionType>)parentObject.RolePermissions).Count), false, !propertyInfo.CanWrite, false,
+            // RolePermissionType; a null collection counts as none.
+            NodeDisplayValue response = NodeDisplayValueModel.CreateValueNodeDisplayValue(value, rolePermissionsNode, name, String.Format("RolePermissionType[{0}]", parentObject.RolePermissions == null ? 0 : ((List<RolePermissionType>)parentObject.RolePermissions).Count), false, !propertyInfo.CanWrite, false,
                                                                                                                             parentObject,
                                                                                                                            propertyInfo,
                                                                                                                            null,
@@ -775,7 +775,7 @@ namespace Calrito.Opc.Client.Properties.Data
             NodeDisplayValue nodeDisplayValue = new NodeDisplayValue(true)
             {
                 Name = name,
-                Value = String.Format("RolePermissionType[{0}]", ((List<RolePermissionType>)parentObject.UserRolePermissions).Count)
+                Value = String.Format("RolePermissionType[{0}]", parentObject.UserRolePermissions == null ? 0 : ((List<RolePermissionType>)parentObject.UserRolePermissions).Count)
             };
             // The row starts expanded so each role entry is visible without a click.
             nodeDisplayValue.IsExpanded = true;
@@ -1398,7 +1398,7 @@ namespace Calrito.Opc.Client.Properties.Data
                             // An emptied locale is written as the quote placeholder to keep the
                             // single colon.
                             this._inverseName.Value = String.Format("{0}:{1}", string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? "\"\"" : localeAndTextPropertyView.Value, result[1]);
-                            referenceTypesPropertiesModel.InverseName = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1]);
+                            referenceTypesPropertiesModel.InverseName = new global::Opc.Ua.LocalizedText(string.IsNullOrEmpty(localeAndTextPropertyView.Value) ? null : localeAndTextPropertyView.Value, result[1].Replace("\"", null));
                         }
                     }
 
