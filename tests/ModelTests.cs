@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -230,15 +231,20 @@ namespace Calrito.Opc.Client.Tests
             SubscriptionDisplayItem subscription = m_project.CreateSubscription(session);
             subscription.PublishingInterval = 250;
             WaitUntil(() => subscription.PublishingInterval == 250);
-            m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
+            MonitoredItemDisplayItem pressure = m_project.CreateMonitoredItem(subscription, "Pressure", new ExpandedNodeId(m_server.Pressure.NodeId), NodeClass.Variable, true);
             m_project.CreateProcessingEventItem(subscription, "Boiler", new ExpandedNodeId(m_server.Boiler.NodeId), null);
             WaitUntil(() => subscription.ChildrenItems.All(i => !i.IsProcessing));
+            pressure.OwnMonitoredItem.Filter = new DataChangeFilter { DeadbandType = (uint)DeadbandType.Absolute, DeadbandValue = 0.5 };
             session.Connect(true, true);
             m_project.CreateMethod(subscription, "Vent", m_server.Boiler.NodeId, m_server.Vent.NodeId);
             ((MethodDisplayItem)subscription.ChildrenItems[2]).InputArguments[0].Value = 30.0;
             string file = Path.GetTempFileName();
 
+            // Saved where the decimal separator is a comma, opened where it is a point.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             m_project.SaveProject(file);
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Assert.False(m_project.ProjectIsModified);
             m_project.DeleteSession(session);
             SessionDisplayItem loaded = Assert.Single(m_project.OpenProject(file));
@@ -254,6 +260,7 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(250, loadedSubscription.PublishingInterval);
             var item = Assert.IsType<MonitoredItemDisplayItem>(loadedSubscription.ChildrenItems[0]);
             Assert.Equal(m_server.Pressure.NodeId, item.OwnMonitoredItem.NodeId);
+            Assert.Equal(0.5, ((DataChangeFilter)item.OwnMonitoredItem.Filter).DeadbandValue);
             Assert.Contains(item, m_project.MonitoredItemDisplayItems);
             var eventItem = Assert.IsType<EventItemDisplayItem>(loadedSubscription.ChildrenItems[1]);
             Assert.Equal("Boiler", eventItem.Name);
@@ -277,6 +284,7 @@ namespace Calrito.Opc.Client.Tests
             Assert.Equal(Converters.StateDemoClient.Reporting, item.ActualState);
             m_project.DeleteSession(loaded);
             File.Delete(file);
+            CultureInfo.CurrentCulture = culture;
         }
 
         [Fact]

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -611,7 +612,7 @@ namespace Calrito.Opc.Client.Model
                                                 new X509Certificate2(
                                                     session.CertificatePath,
                                                     string.Empty,
-                                                    X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                                                    X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
                                         }
                                         catch (Exception e)
                                         {
@@ -1945,10 +1946,9 @@ namespace Calrito.Opc.Client.Model
             {
                 writer.WriteElementString("DeadbandType", DeadbandType.ToString());
 
-                // "r" formats the double so it parses back to the same value. Writing and
-                // Double.Parse both use the current culture, so the decimal separator is the same
-                // only when both run under the same culture.
-                writer.WriteElementString("DeadbandValue", DeadbandValue.ToString("r"));
+                // "r" formats the double so it parses back to the same value, with a decimal
+                // point whatever the culture, so the file opens on any machine.
+                writer.WriteElementString("DeadbandValue", DeadbandValue.ToString("r", CultureInfo.InvariantCulture));
 
                 writer.WriteElementString("Trigger", Trigger.ToString());
             }
@@ -1973,7 +1973,9 @@ namespace Calrito.Opc.Client.Model
                         }
                         if (reader.IsStartElement("DeadbandValue"))
                         {
-                            filter.DeadbandValue = Double.Parse(reader.ReadElementContentAsString());
+                            // Files saved before hold the saving machine's separator: a comma is read as the
+                            // decimal point ("r" writes no group separators).
+                            filter.DeadbandValue = Double.Parse(reader.ReadElementContentAsString().Replace(',', '.'), CultureInfo.InvariantCulture);
                             readAny = true;
                         }
                         if (reader.IsStartElement("Trigger"))

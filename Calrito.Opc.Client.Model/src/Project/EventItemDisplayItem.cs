@@ -331,8 +331,9 @@ namespace Calrito.Opc.Client.Model.Project
             // The search starts at the last index, which is the root.
             SearchRecursive(rootNode, this.LoadedFilterTypePath.Count -1);
 
-            // Deselect and close if path is whit dead ending tree branches
-            if(rootNode != this.SelectedFilterType)
+            // Deselect and close if path is whit dead ending tree branches; with no node of the
+            // path found, nothing is selected and the tree is shown closed.
+            if(this.SelectedFilterType != null && rootNode != this.SelectedFilterType)
             {
                 this.SelectedFilterType.IsExpanded = false;
             }
