@@ -235,10 +235,11 @@ namespace Calrito.Opc.Client.SessionConnect {
                         break;
                     }
                 case UserTokenType.Certificate: {
-                        // Certificate holds a file path. The file is loaded with Password, and its
-                        // key is persisted in the machine key store as exportable.
+                        // Certificate holds a file path. The file is loaded with Password; its key
+                        // is kept in the machine key store as exportable only while the
+                        // certificate lives, not persisted.
                         userIdentity = new UserIdentity(new X509IdentityToken {
-                            Certificate = new X509Certificate2(this.Certificate, this.Password, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet)
+                            Certificate = new X509Certificate2(this.Certificate, this.Password, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.MachineKeySet)
                         }.Certificate);
                     }
                     break;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using Microsoft.Practices.Prism.Commands;
 using Calrito.Opc.Client.Interfaces.Services;
 using Calrito.Opc.Client.Model;
@@ -204,9 +205,8 @@ namespace Calrito.Opc.Client.SessionConnect.SessionModel
                 {
                     this.NetworkDomainDisplayItems.RemoveAt(0);
                 }
-                // Shows the domains of the second network only; with fewer than two networks this
-                // throws and is logged, leaving the placeholder removed and the list empty.
-                this.NetworkDomainDisplayItems = this.Networks[1].NetworkDomainDisplayItems;
+                // Shows the domains of every network found.
+                this.NetworkDomainDisplayItems = new ObservableCollection<NetworkDomainDisplayItem>(this.Networks.SelectMany(network => network.NetworkDomainDisplayItems));
             }
             catch (Exception exception)
             {
