@@ -184,6 +184,32 @@ namespace Calrito.Opc.Client.Tests
         }
 
         [Fact]
+        public void CancelBrowseStopsAContinuedBrowseAfterItsPageOnce()
+        {
+            SessionDisplayItem session = ConnectedSession();
+            // The tree loaded down to the Boiler, so that a refresh browses the Boiler alone.
+            ReferenceDescriptionDisplayItem boiler = m_viewModel.Nodes[0];
+            foreach (string name in new[] { "Objects", "Boiler" })
+            {
+                boiler.LoadChildrenSynchronously();
+                boiler = (ReferenceDescriptionDisplayItem)boiler.Children.Single(n => n.DisplayName == name);
+            }
+            m_viewModel.SelectedItem = boiler;
+            session.Session.BrowseDescription.MaxReferencesReturned = 1;
+
+            m_viewModel.CancelBrowseCommand.Execute(null);
+            m_viewModel.RefreshCommand.Execute(null);
+            ModelTests.WaitUntil(() => m_ui.Idle);
+            Assert.Equal("Pressure", Assert.Single(boiler.BrowseResult).DisplayName);
+
+            // The next browse reads every page again.
+            m_viewModel.RefreshCommand.Execute(null);
+            ModelTests.WaitUntil(() => m_ui.Idle);
+            Assert.Equal(2, boiler.BrowseResult.Count);
+            m_project.DeleteSession(session);
+        }
+
+        [Fact]
         public void SearchOpensTheTreeDownToANodeNotLoadedYetAndSelectsIt()
         {
             SessionDisplayItem session = ConnectedSession();

@@ -1033,18 +1033,20 @@ namespace Calrito.Opc.Client.ConfigurationBrowse
             get { return _sessionDisplayItem; }
             protected set
             {
-                // The old session's state handler is removed before the field is replaced, so a
-                // discarded session can no longer trigger root browses here.
+                // The old session's state and browse handlers are removed before the field is
+                // replaced, so a discarded session can no longer trigger root browses here.
                 if (_sessionDisplayItem != value)
                 {
                     if (_sessionDisplayItem != null)
                     {
                         _sessionDisplayItem.Session.StateChanged -= Session_StateChanged;
+                        _sessionDisplayItem.Session.MoreBrowseReferences -= Session_MoreBrowseReferences;
                     }
                     _sessionDisplayItem = value;
                     if (_sessionDisplayItem != null && _sessionDisplayItem.Session != null)
                     {
                         _sessionDisplayItem.Session.StateChanged += Session_StateChanged;
+                        _sessionDisplayItem.Session.MoreBrowseReferences += Session_MoreBrowseReferences;
                         UpdateSessionStateBrowseView();
                     }
                     // This marks the change so the next selection, which comes from the rebuilt

@@ -76,6 +76,12 @@ namespace Calrito.Opc.Ua.Client
         /// <summary>The options of Browse without options of its own.</summary>
         public BrowseDescriptionEx BrowseDescription { get; set; }
 
+        /// <summary>
+        /// Raised before each further page of a browse that continues until done; Cancel stops it
+        /// with the references read so far.
+        /// </summary>
+        public event EventHandler<BrowserEventArgs> MoreBrowseReferences;
+
         public BrowseHandler BrowseHandler { get; private set; }
 
         /// <summary>The stack's session while connected; null otherwise.</summary>
@@ -231,8 +237,17 @@ namespace Calrito.Opc.Ua.Client
                 IncludeSubtypes = browseDescription.IncludeSubtypes,
                 NodeClassMask = browseDescription.NodeClassMask,
                 MaxReferencesReturned = browseDescription.MaxReferencesReturned,
-                ContinueUntilDone = browseDescription.ContinueUntilDone,
                 ResultMask = browseDescription.ResultMask
+            };
+            // Each further page is asked for: without ContinueUntilDone the first page is all, else
+            // a MoreBrowseReferences handler may cancel the rest.
+            browser.MoreReferences += (sender, e) =>
+            {
+                e.Cancel = !browseDescription.ContinueUntilDone;
+                if (!e.Cancel && MoreBrowseReferences != null)
+                {
+                    MoreBrowseReferences(this, e);
+                }
             };
 
             return browser.Browse(nodeId).Select(reference => new ReferenceDescriptionEx(reference)

@@ -374,7 +374,10 @@ namespace Opc.Ua.Client
         public void Dispose() { }
     }
 
-    /// <summary>Browses one node at a time with fixed options; continued browses are followed when ContinueUntilDone is set.</summary>
+    /// <summary>
+    /// Browses one node at a time with fixed options; continued browses are followed to the end. Without
+    /// ContinueUntilDone, MoreReferences is asked before each further page and may cancel the rest.
+    /// </summary>
     public class Browser
     {
         public Browser(Session session)
@@ -395,6 +398,7 @@ namespace Opc.Ua.Client
         public uint NodeClassMask { get; set; }
         public uint ResultMask { get; set; }
         public bool ContinueUntilDone { get; set; }
+        public event BrowserEventHandler MoreReferences;
 
         public ReferenceDescriptionCollection Browse(NodeId nodeId)
         {
@@ -408,16 +412,20 @@ namespace Opc.Ua.Client
             byte[] continuationPoint = results[0].ContinuationPoint;
             while (continuationPoint != null)
             {
+                BrowserEventArgs args = new BrowserEventArgs();
+                if (!ContinueUntilDone && MoreReferences != null) MoreReferences(this, args);
                 ReferenceDescriptionCollection more;
-                Session.BrowseNext(null, !ContinueUntilDone, continuationPoint, out continuationPoint, out more);
-                if (!ContinueUntilDone) break;
+                Session.BrowseNext(null, args.Cancel, continuationPoint, out continuationPoint, out more);
+                if (args.Cancel) break;
                 references.AddRange(more);
             }
             return references;
         }
     }
 
-    /// <summary>Named by Calrito.Opc.Ua.Sdk.Client's delegates and the browse view model's handler; nothing raises it here.</summary>
+    public delegate void BrowserEventHandler(Browser sender, BrowserEventArgs e);
+
+    /// <summary>Asks a MoreReferences handler whether a browse goes on; Cancel stops it with the references read so far.</summary>
     public class BrowserEventArgs : EventArgs
     {
         public bool Cancel { get; set; }
