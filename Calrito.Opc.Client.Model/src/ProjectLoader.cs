@@ -1973,8 +1973,8 @@ namespace Calrito.Opc.Client.Model
                         }
                         if (reader.IsStartElement("DeadbandValue"))
                         {
-                            // Files saved before hold the saving machine's separator: a comma is read as the
-                            // decimal point ("r" writes no group separators).
+                            // Files saved before hold the saving machine's separator: a comma
+                            // is read as the decimal point ("r" writes no group separators).
                             filter.DeadbandValue = Double.Parse(reader.ReadElementContentAsString().Replace(',', '.'), CultureInfo.InvariantCulture);
                             readAny = true;
                         }

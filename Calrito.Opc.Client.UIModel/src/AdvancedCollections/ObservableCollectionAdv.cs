@@ -68,10 +68,8 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
 
             (this.Items as List<T>).InsertRange(this.Items.Count, collection);
 
-            OnPropertyChanged("Count");
-            OnPropertyChanged("Item[]");
             // One Reset, as collection views refuse an Add of several items.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            OnReset();
         }
 
         /// <summary>
@@ -85,10 +83,8 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
             this.Items.Clear();
             (this.Items as List<T>).InsertRange(0, collection);
 
-            OnPropertyChanged("Count");
-            OnPropertyChanged("Item[]");
             // A Reset, so that views drop the cleared items too.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            OnReset();
         }
 
         /// <summary>
@@ -104,9 +100,7 @@ namespace Calrito.Opc.Client.UIModel.AdvancedCollections
             foreach (T item in collection.ToList())
                 thisList.Remove(item);
 
-            OnPropertyChanged("Count");
-            OnPropertyChanged("Item[]");
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            OnReset();
         }
 
         /// <summary>
