@@ -17,13 +17,13 @@ namespace Calrito.Opc.Client.Model
 		/// <summary>
 		/// A string representation of the passed trace mask.
 		/// </summary>
-		public string GetTraceMaskString(TraceMasks traceMask)
+		public string GetTraceMaskString(Ua.Toolkit.TraceMasks traceMask)
 		{
 			// SYNC is mapped explicitly; every other value uses its enum name, so renaming an enum
 			// member changes the text shown in the trace options.
 			switch (traceMask)
 			{
-				case TraceMasks.SYNC:
+				case Ua.Toolkit.TraceMasks.SYNC:
 					return "SYNC";
 
 				default:
